@@ -1,0 +1,85 @@
+using System;
+using System.Threading.Tasks;
+
+namespace FenmeBex.Network
+{
+	/// <summary>
+	/// This class is used to provide a resiliency for CSOM calls with CircuitBreaker decoration.
+	/// <seealso cref="RetryHandlerFactory.Create(ICircuitBreaker)"/>
+	/// </summary>
+	internal class RetryHandlerWithCircuitBreakerDecorator : IRetryHandler
+	{
+		#region Public Properties
+
+		/// <summary>
+		/// The decorator reports the inner handler's Id so both identify as one handler.
+		/// </summary>
+		public Guid Id => this.innerHanlder.Id;
+
+		#endregion
+
+		#region Private Fields
+
+		private readonly ICircuitBreaker circuitBreaker;
+		private readonly IRetryHandler innerHanlder;
+
+		#endregion
+
+		#region Ctor
+
+		public RetryHandlerWithCircuitBreakerDecorator(IRetryHandler innerHanlder, ICircuitBreaker circuitBreaker)
+		{
+			this.innerHanlder = innerHanlder ?? throw new ArgumentNullException(nameof(innerHanlder));
+			// Inner events are forwarded so subscribers on the decorator can still veto or restart
+			// retries.
+			this.innerHanlder.AttemptFailed += this.RaiseAttemptFailed;
+			this.innerHanlder.RetryLimitExceeded += this.RaiseRetryLimitExceeded;
+
+			this.circuitBreaker = circuitBreaker ?? throw new ArgumentNullException(nameof(circuitBreaker));
+		}
+		#endregion
+
+		#region Event Handling
+
+		public event EventHandler<AttemptFailedEventArgs> AttemptFailed;
+		public event EventHandler<RetryLimitExceededEventArgs> RetryLimitExceeded;
+
+		#endregion
+
+		#region IRetryHandling Members
+
+		public IRetryHandler DisableAutoRetry()
+		{
+			// Returns the inner handler, so chained calls after this bypass the circuit breaker.
+			return this.innerHanlder.DisableAutoRetry();
+		}
+
+		public void ExecuteQuery(Action action)
+		{
+			// Each retry attempt passes through the breaker, updating LastException per attempt.
+			Action actionWithCircuitBreaker = () => this.circuitBreaker.ExecuteQuery(action);
+			this.innerHanlder.ExecuteQuery(actionWithCircuitBreaker);
+		}
+
+		public async Task ExecuteQueryAsync(Func<Task> action)
+		{
+			Func<Task> actionWithCircuitBreaker = async () => await this.circuitBreaker.ExecuteQueryAsync(action);
+			await this.innerHanlder.ExecuteQueryAsync(actionWithCircuitBreaker);
+		}
+		#endregion
+
+		#region Private Methods
+
+		private void RaiseAttemptFailed(object sender, AttemptFailedEventArgs e)
+		{
+			// The original sender, the inner handler, is passed on rather than the decorator.
+			this.AttemptFailed?.Invoke(sender, e);
+		}
+
+		private void RaiseRetryLimitExceeded(object sender, RetryLimitExceededEventArgs e)
+		{
+			this.RetryLimitExceeded?.Invoke(sender, e);
+		}
+		#endregion
+	}
+}

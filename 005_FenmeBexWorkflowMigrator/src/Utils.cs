@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Abstractions;
+using System.Windows.Forms;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.Lists;
+using FenmeBex.WorkflowManagement.Taxonomy;
+using FenmeBex.WorkflowManagement.Workflows;
+using FenmeBex.WorkflowMigrator.Common;
+using FenmeBex.WorkflowMigrator.Properties;
+
+namespace FenmeBex.WorkflowMigrator
+{
+    internal static class Utils
+    {
+#region Strings
+
+        /// <summary>
+        /// Returns str unchanged when maxChars is below 1. Otherwise a longer string keeps maxChars
+        /// - 1 characters plus an ellipsis, so the result is exactly maxChars long; for "Approval",
+        /// 5 gives "Appr…". A null str throws when its length is read.
+        /// </summary>
+        public static string Truncate(string str, int maxChars)
+        {
+            if (maxChars < 1)
+            {
+                return str;
+            }
+
+            if (str.Length > maxChars)
+            {
+                return str.Substring(0, maxChars - 1) + "…";
+            }
+
+            return str;
+        }
+
+        /// <summary>
+        /// Maps each workflow template type to its display string; any value not listed falls back
+        /// to the unknown string.
+        /// </summary>
+        public static string GetWorkflowTypeString(WorkflowTemplateType type)
+        {
+            switch (type)
+            {
+                case WorkflowTemplateType.Feature:
+                    return Resources.StrFeatureWorkflow;
+
+                case WorkflowTemplateType.GlobalReusable:
+                    return Resources.StrGloballyReusableWorkflow;
+
+                case WorkflowTemplateType.List:
+                    return Resources.StrListWorkflow;
+
+                case WorkflowTemplateType.Reusable:
+                    return Resources.StrReusableWorkflow;
+
+                case WorkflowTemplateType.Site:
+                    return Resources.StrSiteWorkflow;
+
+                default:
+                    return Resources.StrUnknown;
+            }
+        }
+
+        /// <summary>
+        /// Returns the lower-cased display name for an item's kind, with "item" for any other kind.
+        /// A null item reaches that fallback, since every type test fails on null.
+        /// </summary>
+        public static string GetMigrationItemTypeString(MigrationItem mi)
+        {
+            if (mi is WorkflowItemBase)
+            {
+                return Resources.StrWorkflow.ToLower();
+            }
+
+            if (mi is ContentTypeItem)
+            {
+                return Resources.StrContentType.ToLower();
+            }
+
+            if (mi is ListItem)
+            {
+                // A list is named as a document library only when its Type says so; every other
+                // list type reads as a plain list.
+                return (mi as ListItem).Type == ListItemType.DocumentLibrary ? Resources.StrDocumentLibrary.ToLower() : Resources.StrList.ToLower();
+            }
+
+            if (mi is TermItem)
+            {
+                return Resources.StrTermSet.ToLower();
+            }
+
+            return "item";
+        }
+
+        /// <summary>
+        /// Picks KB below 500 KB, MB below 1024 MB and GB otherwise, always with two decimals. For
+        /// example, 600 KB (614400 bytes) gives "0.59 MB", and 2 GB gives "2.00 GB".
+        /// </summary>
+        public static string GetBytesCount(long bytesCount)
+        {
+            var bytesPerKilobyte = (decimal)bytesCount / 1024;
+            var kilobytesPerMegabyte = (decimal)bytesCount / 1024 / 1024;
+            var megabytesPerGigabyte = (decimal)bytesCount / 1024 / 1024 / 1024;
+
+            if (bytesPerKilobyte < 500) // less than 500 kylobytes
+            {
+                return string.Format("{0:0.00} {1}", bytesPerKilobyte, Resources.StrKB);
+            }
+
+            if (kilobytesPerMegabyte < 1024)
+            {
+                return string.Format("{0:0.00} {1}", kilobytesPerMegabyte, Resources.StrMB);
+            }
+
+            return string.Format("{0:0.00} {1}", megabytesPerGigabyte, Resources.StrGB);
+        }
+
+#endregion
+    }
+}
