@@ -1,0 +1,7 @@
+namespace FenmeBex.Network
+{
+	public interface ICircuitBreakerFactory
+	{
+		ICircuitBreaker Create();
+	}
+}

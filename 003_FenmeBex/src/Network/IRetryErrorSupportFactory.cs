@@ -1,0 +1,7 @@
+namespace FenmeBex.Network
+{
+	public interface IRetryErrorSupportFactory
+	{
+		IRetryErrorSupport Create();
+	}
+}

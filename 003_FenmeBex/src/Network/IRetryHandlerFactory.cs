@@ -1,0 +1,9 @@
+namespace FenmeBex.Network
+{
+	public interface IRetryHandlerFactory
+	{
+		IRetryHandler Create();
+
+		IRetryHandler Create(ICircuitBreaker circuitBreaker);
+	}
+}
