@@ -71,6 +71,8 @@ namespace FenmeBex.Network
 						}
 						break;
 				}
+				// A WebException is also an InvalidOperationException; only the cases above are retried.
+				return false;
 			}
 
 			// The connection was forcibly closed by the target host.

@@ -1,0 +1,18 @@
+namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
+{
+    using System;
+    using System.ServiceModel;
+    using System.ServiceModel.Channels;
+
+    /// <summary>
+    /// The WS-Trust (February 2005) Issue operation, in the Begin/End async pattern.
+    /// </summary>
+    [ServiceContract]
+    public interface IWSTrustFeb2005Contract
+    {
+        [OperationContract(AsyncPattern = true, Action = "http://schemas.xmlsoap.org/ws/2005/02/trust/RST/Issue", ReplyAction = "http://schemas.xmlsoap.org/ws/2005/02/trust/RSTR/Issue")]
+        IAsyncResult BeginIssue(Message request, AsyncCallback callback, object state);
+
+        Message EndIssue(IAsyncResult asyncResult);
+    }
+}

@@ -1,0 +1,19 @@
+// Replacement of the SharePoint client library (Microsoft.SharePoint.Client), which no registry serves:
+// only the members the project's code calls.
+using System;
+using Newtonsoft.Json.Linq;
+
+namespace Microsoft.SharePoint.Client
+{
+	public partial class ListCollection : ClientObjectCollection<List>
+	{
+		internal ListCollection(ClientRuntimeContext context, JArray path) : base(context, path, (c, p) => new List(c, p))
+		{
+		}
+
+		public List GetById(Guid id)
+		{
+			return new List(Context, ObjectPath.Method(Path, nameof(GetById), id));
+		}
+	}
+}
