@@ -14,7 +14,8 @@ namespace FenmeBex.DesktopConsole
     /// </summary>
     public static void SetExplorerTheme(Control control)
     {
-      SetWindowTheme(control.Handle, "EXPLORER", 0);
+      if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+        SetWindowTheme(control.Handle, "EXPLORER", 0);
     }
 
     [DllImport("user32")]
@@ -36,6 +37,8 @@ namespace FenmeBex.DesktopConsole
     /// </summary>
     public static bool ActivateWindow(string className, string caption)
     {
+      if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        return false;
       var handle = FindWindow(className, caption);
       if (handle != IntPtr.Zero)
       {

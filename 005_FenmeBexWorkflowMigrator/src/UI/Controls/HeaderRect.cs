@@ -40,7 +40,8 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
 
             // If the list view has no child window the callback never runs, and the result from
             // the previous call on this instance is returned.
-            NativeMethods.EnumChildWindows(listView.Handle, EnumWindowCallBack, IntPtr.Zero);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                NativeMethods.EnumChildWindows(listView.Handle, EnumWindowCallBack, IntPtr.Zero);
 
             return headerRectangle;
         }

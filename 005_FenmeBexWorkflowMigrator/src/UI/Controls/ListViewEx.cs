@@ -243,7 +243,7 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
                     {
                         // The explorer theme and native double buffering are applied once, on the
                         // first paint, when the handle surely exists.
-                        if (!aeroStyleEnabled)
+                        if (!aeroStyleEnabled && Environment.OSVersion.Platform == PlatformID.Win32NT)
                         {
                             NativeMethods.SetWindowTheme(Handle, "explorer", null);
                             NativeMethods.SendMessage(
