@@ -1,0 +1,8 @@
+namespace FenmeBex.WorkflowManagement
+{
+	public enum RetriableNetworkErrorDialogResult
+	{
+		Retry,
+		Cancel
+	}
+}
