@@ -66,6 +66,11 @@ namespace Microsoft.SharePoint.Client
 			return result;
 		}
 
+		internal void Enqueue(ClientAction action)
+		{
+			pending.Add(action);
+		}
+
 		/// <summary>
 		/// Sends what was queued since the last query (also when that is nothing) and fills the objects.
 		/// A failed query drops its batch.

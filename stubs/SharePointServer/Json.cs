@@ -30,6 +30,15 @@ namespace SharePointServer
 				writer.Serialize(file, value);
 		}
 
+		/// <summary>
+		/// Sets the properties that a client's Update(changes) names on a model object.
+		/// </summary>
+		public static void Populate(JObject changes, object target)
+		{
+			using (var reader = changes.CreateReader())
+				Serializer.Populate(reader, target);
+		}
+
 		public static JObject Parse(string text)
 		{
 			using (var reader = new JsonTextReader(new StringReader(text)))

@@ -1,5 +1,6 @@
 // The stand-in SharePoint server (these machines have no SharePoint): the client library's endpoint.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using SharePointServer.Model;
@@ -22,9 +23,21 @@ namespace SharePointServer.Handlers
 				var batch = Json.Parse(System.Text.Encoding.UTF8.GetString(request.Body));
 				var root = new QueryRoot(request);
 				var results = new JObject();
+				// Within a batch a path names one object: a method step (such as Add) runs once, and later
+				// actions on the same path or below it reach what it returned.
+				var resolved = new Dictionary<string, object>();
 				foreach (JObject action in batch["actions"])
 				{
-					object value = action["path"].Aggregate((object)root, (target, step) => ObjectModel.Step(target, (JObject)step));
+					object value = root;
+					var steps = new JArray();
+					foreach (JObject step in action["path"])
+					{
+						steps.Add(step);
+						string key = steps.ToString(Newtonsoft.Json.Formatting.None);
+						if (!resolved.TryGetValue(key, out var next))
+							resolved[key] = next = ObjectModel.Step(value, step);
+						value = next;
+					}
 					results[(string)action["id"]] = ObjectModel.Serialize(value, action["select"]?.ToObject<string[]>());
 				}
 				reply["results"] = results;
