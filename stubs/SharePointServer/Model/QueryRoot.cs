@@ -8,7 +8,7 @@ namespace SharePointServer.Model
 	/// Where every object path of a query starts: the request's web, its site collection, and the
 	/// server-side utilities.
 	/// </summary>
-	internal sealed class QueryRoot
+	internal sealed partial class QueryRoot
 	{
 		private readonly ServerRequest request;
 		private WebModel web;

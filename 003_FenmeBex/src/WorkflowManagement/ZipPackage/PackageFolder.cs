@@ -19,12 +19,12 @@ namespace FenmeBex.WorkflowManagement.ZipPackage
 		internal PackageFolder(ZipArchive archive, string path, string packagePath)
 		{
 			this.archive = archive;
-			this.Path = path.TrimEnd('/') + "/";
+			this.Path = path.Trim('/').Length == 0 ? "" : path.Trim('/') + "/";
 			this.PackagePath = packagePath;
 		}
 
 		/// <summary>
-		/// The folder's path within the zip file, ending with '/'.
+		/// The folder's path within the zip file, ending with '/'; empty for the root.
 		/// </summary>
 		public string Path { get; }
 
