@@ -24,6 +24,7 @@ namespace SharePointServer
 				["_vti_bin/client.svc/ProcessQuery"] = ClientQueryHandler.Handle,
 				["_vti_bin/sites.asmx"] = SoapHandler.Handle,
 				["_vti_bin/authentication.asmx"] = SoapHandler.Handle,
+				["_vti_bin/webpartpages.asmx"] = SoapHandler.Handle,
 				["_api/contextinfo"] = ContextInfoHandler.Handle,
 				["_vti_bin/_vti_aut/author.dll"] = AuthorDllHandler.Handle,
 			};

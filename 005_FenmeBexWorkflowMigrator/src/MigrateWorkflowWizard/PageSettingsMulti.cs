@@ -157,18 +157,18 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 			HeaderSubscriptionLists.Visible = false;
 			switch (type)
 			{
-				case WorkflowTemplateType.Site:
+				case WorkflowTemplateType.List:
 					HeaderAssociationList.Visible = true;
 					break;
-				case WorkflowTemplateType.List:
-				case WorkflowTemplateType.ListBeta:
+				case WorkflowTemplateType.Reusable:
+				case WorkflowTemplateType.GlobalReusable:
 					if (hasContentTypeWorkflow) { HeaderContentType.Visible = true; }
 					if (hasEDocWorkflow) { HeaderSubscriptionLists.Visible = true; }
 					break;
-				case WorkflowTemplateType.Reusable:
-					// Reusable templates hide the automatic start columns; their cells still keep
+				case WorkflowTemplateType.Site:
+					// Site workflows hide the automatic start columns; their cells still keep
 					// the package values and are read back in Deactivated.
-					HeaderIsStartOnChange.Visible = false; // can not start reusable workflows automatically in SfenmeBex
+					HeaderIsStartOnChange.Visible = false; // can not start site workflows automatically in SfenmeBex
 					HeaderIsStartOnCreate.Visible = false;
 					break;
 			}
@@ -242,9 +242,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 					uploadOptions.NewContentTypeId = newContentTypeId;
 					uploadOptions.WorkflowTitle = workflowTitle;
 					var package = GetWorkflowItem(id);
-					// Only SP2013 list workflows read the subscriptions text; names that resolve
+					// Only SP2013 reusable workflows read the subscriptions text; names that resolve
 					// to no list are dropped without error.
-					if (package.Platform == WorkflowEngineKind.SP2013 && package.WorkflowType == WorkflowTemplateType.List) // List E-Document
+					if (package.Platform == WorkflowEngineKind.SP2013 && package.WorkflowType == WorkflowTemplateType.Reusable)
 					{
 						// RemoveEmptyEntries plus the trim handle the "; " separator written when
 						// the grid was filled.
@@ -255,7 +255,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 							.Where(i => i != null)
 							.Select(i => i.Value));
 					}
-					if (package.WorkflowType == WorkflowTemplateType.Site) { uploadOptions.AssociatedListId = associationListId; }
+					if (package.WorkflowType == WorkflowTemplateType.List) { uploadOptions.AssociatedListId = associationListId; }
 					
 					var action = new ActionMigrateWorkflow(package, uploadOptions, overwriteOption, Wizard.IsLicensed);
 

@@ -8,7 +8,7 @@ namespace SharePointServer.Handlers
 {
 	/// <summary>
 	/// SOAP 1.1 operations of {web}/_vti_bin/NAME.asmx, chosen by the SOAPAction header; the request
-	/// body is not read. Each operation gives the XML inside its Result element.
+	/// body is read only by the operations that take arguments. Each operation gives the XML inside its Result element.
 	/// </summary>
 	internal static class SoapHandler
 	{
@@ -20,6 +20,8 @@ namespace SharePointServer.Handlers
 			{
 				["sites.asmx/GetUpdatedFormDigestInformation"] = FormDigestInformation,
 				["authentication.asmx/Mode"] = request => "Windows",
+				["webpartpages.asmx/ValidateWorkflowMarkupAndCreateSupportObjects"] = WebPartPagesHandler.ValidateWorkflowMarkup,
+				["webpartpages.asmx/AssociateWorkflowMarkup"] = WebPartPagesHandler.AssociateWorkflowMarkup,
 			};
 
 		public static void Handle(ServerRequest request)
