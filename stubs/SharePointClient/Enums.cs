@@ -11,7 +11,14 @@ namespace Microsoft.SharePoint.Client
 
 	public enum ListTemplateType
 	{
+		GenericList = 100,
 		DocumentLibrary = 101
+	}
+
+	public enum BaseType
+	{
+		GenericList = 0,
+		DocumentLibrary = 1
 	}
 
 	public enum FileSystemObjectType

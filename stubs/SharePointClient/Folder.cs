@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Microsoft.SharePoint.Client
 {
-	public class Folder : ClientObject
+	public partial class Folder : ClientObject
 	{
 		internal Folder(ClientRuntimeContext context, JArray path) : base(context, path)
 		{

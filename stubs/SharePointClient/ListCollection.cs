@@ -15,5 +15,27 @@ namespace Microsoft.SharePoint.Client
 		{
 			return new List(Context, ObjectPath.Method(Path, nameof(GetById), id));
 		}
+
+		public List GetByTitle(string title)
+		{
+			return new List(Context, ObjectPath.Method(Path, nameof(GetByTitle), title));
+		}
+
+		public List Add(ListCreationInformation parameters)
+		{
+			return InvokeNew(nameof(Add), (c, p) => new List(c, p), parameters);
+		}
+	}
+
+	public sealed class ListCreationInformation
+	{
+		public string Title { get; set; }
+
+		public string Description { get; set; }
+
+		/// <summary>
+		/// A <see cref="ListTemplateType"/> value, or another template number.
+		/// </summary>
+		public int TemplateType { get; set; }
 	}
 }

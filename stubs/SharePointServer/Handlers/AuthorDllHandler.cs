@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using SharePointServer.Model;
 
 namespace SharePointServer.Handlers
 {
@@ -39,6 +40,7 @@ namespace SharePointServer.Handlers
 						string path = RpcParameters.Decode(document["document_name"]);
 						string file = FilePath(request, path);
 						Directory.CreateDirectory(Path.GetDirectoryName(file));
+						KeepVersion(request, path, file);
 						using (var stream = File.Create(file))
 							stream.Write(request.Body, headerLength + 1, Math.Max(0, request.Body.Length - headerLength - 1));
 						SetMetaInfo(file, RpcParameters.MetaInfo(document["meta_info"]));
@@ -76,9 +78,13 @@ namespace SharePointServer.Handlers
 		private static void GetDocument(ServerRequest request, string method, Dictionary<string, string> parameters)
 		{
 			string path = RpcParameters.Decode(parameters["document_name"]);
-			if (parameters.ContainsKey("doc_version"))
-				throw new RpcException(400, "The stand-in keeps no earlier versions of a document.");
 			string file = ExistingFile(request, path);
+			if (parameters.TryGetValue("doc_version", out string version) && version.TrimStart('V') != FileVersions.CurrentLabel(request.LoadWeb(), path))
+			{
+				file = FileVersions.File(request.LoadWeb(), path, version.TrimStart('V'));
+				if (!File.Exists(file))
+					throw new RpcException(404, $"The document '{path}' has no version {version}.");
+			}
 			var packet = Packet(method, $"<p>message=successfully retrieved document '{path}' from '{path}'", DocumentInfo(request, path, file));
 			request.Reply(200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(packet).Concat(File.ReadAllBytes(file)).ToArray());
 		}
@@ -104,6 +110,16 @@ namespace SharePointServer.Handlers
 			    && DateTime.TryParseExact(value.Replace(" -0000", ""), TimeFormat, CultureInfo.InvariantCulture,
 				    DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out DateTime time))
 				File.SetLastWriteTimeUtc(file, time);
+		}
+
+		/// <summary>
+		/// A file of a library with versioning goes into its history before it is written again.
+		/// </summary>
+		private static void KeepVersion(ServerRequest request, string path, string file)
+		{
+			var web = request.LoadWeb();
+			if (File.Exists(file) && web.Lists.Any(l => l.EnableVersioning && path.TrimStart('/').StartsWith(l.Url + "/", StringComparison.OrdinalIgnoreCase)))
+				FileVersions.Keep(web, path, file);
 		}
 
 		private static string FilePath(ServerRequest request, string webRelativePath)

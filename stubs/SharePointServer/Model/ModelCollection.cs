@@ -10,7 +10,7 @@ namespace SharePointServer.Model
 		Guid Id { get; }
 	}
 
-	internal sealed class ModelCollection<T> : List<T> where T : IModelItem
+	internal class ModelCollection<T> : List<T> where T : IModelItem
 	{
 		public ModelCollection()
 		{

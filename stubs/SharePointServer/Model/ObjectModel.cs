@@ -23,7 +23,8 @@ namespace SharePointServer.Model
 			var type = target.GetType();
 			if (step["args"] is JArray args)
 			{
-				var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+				// A collection's own Add(info) comes before the Add(item) of the list it derives from.
+				var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).OrderBy(m => m.DeclaringType == type ? 0 : 1)
 					.FirstOrDefault(m => m.DeclaringType != typeof(object) && m.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && m.GetParameters().Length == args.Count)
 					?? throw new ArgumentException($"{Name(type)} has no method {name} with {args.Count} arguments.");
 				var values = method.GetParameters().Select((p, i) => args[i].ToObject(p.ParameterType, Json.Serializer)).ToArray();
@@ -45,6 +46,8 @@ namespace SharePointServer.Model
 		/// </summary>
 		public static JToken Serialize(object value, IList<string> select)
 		{
+			if (value is JToken token)
+				return token.DeepClone();
 			if (value == null || IsScalar(value.GetType()))
 				return value == null ? JValue.CreateNull() : JToken.FromObject(value);
 			if (value is IEnumerable items)
@@ -53,7 +56,7 @@ namespace SharePointServer.Model
 			var result = new JObject();
 			var properties = select != null && select.Count > 0
 				? select.Select(name => FindProperty(value.GetType(), name))
-				: value.GetType().GetProperties().Where(p => IsScalar(p.PropertyType));
+				: value.GetType().GetProperties().Where(p => IsScalar(p.PropertyType) || typeof(JToken).IsAssignableFrom(p.PropertyType));
 			foreach (var property in properties)
 				result[property.Name] = Serialize(property.GetValue(value), null);
 			return result;

@@ -30,7 +30,7 @@ namespace SharePointServer.Model
 
 		public uint Language { get; set; }
 
-		public ModelCollection<ListModel> Lists { get; set; } = new ModelCollection<ListModel>();
+		public ListModelCollection Lists { get; set; } = new ListModelCollection();
 
 		[JsonIgnore]
 		public string ServerRelativeUrl { get; private set; }
@@ -63,6 +63,7 @@ namespace SharePointServer.Model
 			web.request = request;
 			web.Folder = folder;
 			web.ServerRelativeUrl = serverRelativeUrl;
+			web.Lists.Web = web;
 			foreach (var list in web.Lists)
 				list.Web = web;
 			return web;
