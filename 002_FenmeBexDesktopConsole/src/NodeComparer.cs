@@ -14,8 +14,8 @@ namespace FenmeBex.DesktopConsole
 		}
 
 		/// <summary>
-		/// Null sorts before everything else. Both TreeNodes must belong to this console; otherwise
-		/// GetNode returns null and CompareTo throws.
+		/// Null sorts before everything else. A TreeNode whose Node is not registered yet (the tree
+		/// sorts it in while AddNode adds it) is placed by its text until AddNode sorts again.
 		/// </summary>
 		public int Compare(object x, object y)
 		{
@@ -34,6 +34,8 @@ namespace FenmeBex.DesktopConsole
 			var node1 = _console.GetNode((TreeNode)x);
 			var node2 = _console.GetNode((TreeNode)y);
 
+			if (node1 == null || node2 == null)
+				return string.Compare(((TreeNode)x).Text, ((TreeNode)y).Text, StringComparison.CurrentCulture);
 			return node1.CompareTo(node2);
 		}
 	}

@@ -1,5 +1,5 @@
 using System;
-using HarePoint.WorkflowManagement.Taxonomy;
+using FenmeBex.WorkflowManagement.Taxonomy;
 
 namespace FenmeBex.WorkflowMigrator
 {

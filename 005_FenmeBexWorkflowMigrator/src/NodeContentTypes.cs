@@ -106,10 +106,10 @@ namespace FenmeBex.WorkflowMigrator
                         finally
                         {
                             IsRefreshInProgress = false;
-                            // The workflow panel is enabled only after a refresh that finished
+                            // The content type panel is enabled only after a refresh that finished
                             // without any error; a failed refresh leaves it disabled until a later
                             // refresh succeeds.
-                            Console.PanelWorkflow.Enabled = IsConnected && !IsRefreshInProgress && getListsException == null;
+                            Console.PanelContentType.Enabled = IsConnected && !IsRefreshInProgress && getListsException == null;
                             View.OnSelectionChanged();
                             if (getListsException != null)
                                 View.ShowAlertMessage(Properties.Resources.StrCantGetItemsList, getListsException.Message);

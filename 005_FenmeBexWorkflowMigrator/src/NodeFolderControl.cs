@@ -82,7 +82,7 @@ namespace FenmeBex.WorkflowMigrator
             sb.AppendLine( "<tr>" );
             sb.AppendColumn( WebUtility.HtmlEncode( site.Title ) );
             sb.AppendColumn( WebUtility.HtmlEncode( site.SiteInformation.Title ) );
-            sb.AppendColumn( WebUtility.HtmlEncode( site.SiteInformation.SfenmeBexVersion ) );
+            sb.AppendColumn( WebUtility.HtmlEncode( site.SiteInformation.SharePointVersion ) );
             sb.AppendColumn( WebUtility.HtmlEncode( username ) );
             sb.AppendColumn( string.Format( @"<a href=""{0}"">{0}</a>", WebUtility.HtmlEncode( site.Url ) ) );
 

@@ -10,10 +10,12 @@ using FenmeBex.WorkflowMigrator.FilesUploadWizard;
 using FenmeBex.WorkflowMigrator.Properties;
 using NLog;
 using Microsoft.SharePoint.Client;
-using HarePoint.WorkflowManagement;
-using HarePoint.WorkflowManagement.Lists;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowMigrator.Common;
 using Wizard = FenmeBex.WorkflowMigrator.FilesDownloadWizard.Wizard;
+using ListItem = FenmeBex.WorkflowManagement.Lists.ListItem;
+using ListItemCollection = FenmeBex.WorkflowManagement.Lists.ListItemCollection;
 
 namespace FenmeBex.WorkflowMigrator
 {
@@ -265,7 +267,7 @@ namespace FenmeBex.WorkflowMigrator
                     var overallProgress = listProgress + ((listsSaved * 100) / listsCount);
                     startTime = DateTime.UtcNow;
                     View.BeginInvoke(new Action(() =>
-                        View.UpdateProgress(overallProgress, list.Title + ": " + string.Format(Resource.StrItemsSaved, itemsSaved, list.ItemCount))));
+                        View.UpdateProgress(overallProgress, list.Title + ": " + string.Format(Resources.StrItemsSaved, itemsSaved, list.ItemCount))));
                 }
 
                 itemsSaved++;
@@ -358,9 +360,9 @@ namespace FenmeBex.WorkflowMigrator
                         // another worker.
                         IsRefreshInProgress = false;
 
-                        // Workflow actions are enabled only when connected and the last refresh
+                        // List actions are enabled only when connected and the last refresh
                         // completed without error.
-                        Console.PanelWorkflow.Enabled = IsConnected && !IsRefreshInProgress && getListsException == null;
+                        Console.PanelList.Enabled = IsConnected && !IsRefreshInProgress && getListsException == null;
                         View.OnSelectionChanged();
                         if (getListsException != null)
                             View.ShowAlertMessage(Resources.StrCantGetItemsList, getListsException.Message);

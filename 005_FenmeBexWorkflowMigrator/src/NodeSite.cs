@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using FenmeBex.DesktopConsole;
 using FenmeBex.Network;
-using HarePoint.WorkflowManagement.WebServiceWrappers;
+using FenmeBex.WorkflowManagement.WebServiceWrappers;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using FenmeBex.WorkflowMigrator.Properties;
@@ -278,6 +278,7 @@ namespace FenmeBex.WorkflowMigrator
                 Console.ButtonContentTypeUpload.Enabled = IsConnected && !IsConnectingInProgress;
                 Console.ButtonTermUpload.Enabled = IsConnected && !IsConnectingInProgress;
                 Console.ButtonTermUpload.Visible = true;
+                Console.ButtonContentTypeUpload.Visible = true;
                 Console.ButtonWorkflowUpload.Visible = true;
                 Console.ButtonListUpload.Visible = true;
                 Console.ButtonListUploadFiles.Visible = true;
@@ -300,7 +301,7 @@ namespace FenmeBex.WorkflowMigrator
                 {
                     _clientContext.Load(_clientContext.Site);
                 });
-                return SharePointClientAuthenticator.Authentication.Cookies;
+                return SharePointClientAuthenticator.Authentication.Cookie;
             }
             else
             {

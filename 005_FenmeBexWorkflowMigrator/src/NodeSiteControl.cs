@@ -276,7 +276,7 @@ namespace FenmeBex.WorkflowMigrator
             {
                 siteInfo = new SiteInformation(string.Empty);
             }
-            this.labelSfenmeBexVersion.Text = string.IsNullOrEmpty(siteInfo.SfenmeBexVersion) ? Resources.StrNA : siteInfo.SfenmeBexVersion;
+            this.labelSfenmeBexVersion.Text = string.IsNullOrEmpty(siteInfo.SharePointVersion) ? Resources.StrNA : siteInfo.SharePointVersion;
             this.labelServerVersion.Text = string.IsNullOrEmpty(siteInfo.ServerVersion) ? Resources.StrNA : siteInfo.ServerVersion;
             this.labelStorageUsed.Text = Utils.GetBytesCount(siteInfo.StorageUsed);
             // Zero is read as "no quota", so 37 shows as "37%" but 0 never shows as "0%".

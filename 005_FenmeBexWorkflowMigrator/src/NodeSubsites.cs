@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using FenmeBex.Network;
-using HarePoint.WorkflowManagement;
+using FenmeBex.WorkflowManagement;
 using NLog;
 
 namespace FenmeBex.WorkflowMigrator

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement;
+using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowMigrator.Properties;
 using FenmeBex.WorkflowMigrator.UI.Wizards.ExportListViewWizard;
 using Microsoft.SharePoint.Client;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement.Workflows;
+using FenmeBex.WorkflowManagement.Workflows;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Config;
 using Microsoft.SharePoint.Client;

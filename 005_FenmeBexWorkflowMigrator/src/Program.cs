@@ -32,7 +32,7 @@ namespace FenmeBex.WorkflowMigrator
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             // The retry factory chain is handed to the console once here, so every retry handler
             // in the run shares it.
-            HarePointDesktopConsole.Run(new MigratorConsole(new RetryHandlerFactory(new RetrySupportFactory())));
+            FenmeBexDesktopConsole.Run(new MigratorConsole(new RetryHandlerFactory(new RetrySupportFactory())));
         }
 
         /// <summary>

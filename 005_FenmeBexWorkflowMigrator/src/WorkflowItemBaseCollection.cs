@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using HarePoint.WorkflowManagement.Workflows;
+using FenmeBex.WorkflowManagement.Workflows;
 
 namespace FenmeBex.WorkflowMigrator
 {

@@ -158,7 +158,17 @@ namespace System.Windows.Forms
         public bool Visible
         {
             get { return Item.Available; }
-            set { Item.Available = value; }
+            set
+            {
+                Item.Available = value;
+                // The tool strip and its group box do not resize by themselves for an item that
+                // appears or goes.
+                if (Item.Owner != null)
+                {
+                    Item.Owner.Size = Item.Owner.GetPreferredSize(Size.Empty);
+                    Item.Owner.Parent?.PerformLayout();
+                }
+            }
         }
 
         public bool Enabled

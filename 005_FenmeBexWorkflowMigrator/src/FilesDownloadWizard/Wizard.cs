@@ -5,6 +5,7 @@ using FenmeBex.DesktopConsole.Wizard;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.MigrateWizard;
 using FenmeBex.WorkflowMigrator.UI;
+using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using FenmeBex.WorkflowMigrator.UI.Wizards.ExportListViewWizard;
@@ -25,7 +26,7 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
         {
         }
 
-        public Wizard(MigratorConsole console, UI.NodeSite sourceSite, ListItem[] lists)
+        public Wizard(MigratorConsole console, NodeSite sourceSite, ListItem[] lists)
             : base(console.Window.Handle)
         {
             Image = Properties.Resources.ImgListDownloadFiles32;

@@ -1,6 +1,6 @@
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using HarePoint.WorkflowManagement;
+using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using Microsoft.SharePoint.Client;

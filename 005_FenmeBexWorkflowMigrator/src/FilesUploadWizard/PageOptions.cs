@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement.Lists;
+using FenmeBex.WorkflowManagement.Lists;
 
 namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 {

@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 
-using HarePoint.WorkflowManagement.Lists;
+using FenmeBex.WorkflowManagement.Lists;
 
 using PelriRia.ExchangeSearch.Controls;
 using System.Drawing;
-using HarePoint.WorkflowManagement;
+using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Properties;
 

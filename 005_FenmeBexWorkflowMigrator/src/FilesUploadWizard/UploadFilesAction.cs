@@ -7,16 +7,16 @@ using System.Text;
 using System.Windows.Forms;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
-using HarePoint.WorkflowManagement;
-using HarePoint.WorkflowManagement.ContentTypes;
-using HarePoint.WorkflowManagement.Lists;
-using HarePoint.WorkflowManagement.Security;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.Lists;
+using FenmeBex.WorkflowManagement.Security;
 using FenmeBex.WorkflowMigrator.Config;
 using FenmeBex.WorkflowMigrator.Properties;
 using Microsoft.SharePoint.Client;
 using System.Management;
 using NLog;
-using ListItem = HarePoint.WorkflowManagement.Lists.ListItem;
+using ListItem = FenmeBex.WorkflowManagement.Lists.ListItem;
 
 namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 {

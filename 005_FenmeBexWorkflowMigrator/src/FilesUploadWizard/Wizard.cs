@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement.Lists;
+using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
-using HarePoint.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.ContentTypes;
 using FenmeBex.DesktopConsole.Wizard;
 using FenmeBex.WorkflowMigrator.Config;
 using FenmeBex.WorkflowMigrator.MigrateWizard;

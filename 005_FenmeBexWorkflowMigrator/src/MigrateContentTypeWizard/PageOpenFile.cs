@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using FenmeBex.WorkflowManagement;
+using ZipPackage = FenmeBex.WorkflowManagement.ZipPackage;
 
 namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard {
     public class PageOpenFile : MigrateWizard.PageOpenFile {

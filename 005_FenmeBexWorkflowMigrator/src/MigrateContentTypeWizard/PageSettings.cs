@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement;
-using HarePoint.WorkflowManagement.ContentTypes;
-using HarePoint.WorkflowManagement.Web.Wizard;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.Web.Wizard;
 
 namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
 {

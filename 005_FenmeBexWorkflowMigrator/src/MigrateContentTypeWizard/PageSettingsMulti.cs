@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement;
-using HarePoint.WorkflowManagement.ContentTypes;
-using HarePoint.WorkflowManagement.Web.Wizard;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.Web.Wizard;
 using FenmeBex.WorkflowMigrator.Properties;
 
 namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard

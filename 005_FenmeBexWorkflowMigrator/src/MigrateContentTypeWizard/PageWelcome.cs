@@ -2,8 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
-using HarePoint.WorkflowManagement.ContentTypes;
-using HarePoint.WorkflowManagement.Web.Wizard;
+using FenmeBex.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.Web.Wizard;
 using FenmeBex.WorkflowMigrator.Properties;
 
 namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard

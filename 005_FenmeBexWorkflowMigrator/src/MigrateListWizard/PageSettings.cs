@@ -1,9 +1,9 @@
 #region Usings
 
 using FenmeBex.Migrator.UI.Model;
-using HarePoint.SharePointModel;
-using HarePoint.WorkflowManagement;
-using HarePoint.WorkflowManagement.Lists;
+using FenmeBex.SharePointModel;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowMigrator.MigrateWorkflowWizard;
 using PelriRia.ExchangeSearch.Controls;
 using Microsoft.SharePoint.Client;
@@ -72,7 +72,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
     /// <summary>
     /// The item that is being migrated
     /// </summary>
-    protected HarePoint.WorkflowManagement.Lists.ListItem Item
+    protected FenmeBex.WorkflowManagement.Lists.ListItem Item
     {
       // The page always works on the first wizard list item only.
       get { return Wizard.ListItems[0]; }
@@ -256,7 +256,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
     private void bwListDependencies_DoWork(object sender, DoWorkEventArgs e)
     {
-      var keeper = new OverwriteOptionKeeper(Wizard, overwrite: true)
+      var keeper = new OverwriteOptionKeeper(Wizard, showApplyToAll: true)
       {
         EnableApplyToAllOption = false
       };

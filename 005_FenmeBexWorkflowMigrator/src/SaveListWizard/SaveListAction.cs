@@ -181,7 +181,7 @@ namespace FenmeBex.WorkflowMigrator.SaveListWizard
             if (args.HasDialogResult)
             {
                 e.Handled = true;
-                e.Result = dialog.Result;
+                e.Result = ((IFileCopyFailedDialog)dialog).Result;
             }
         }
     }

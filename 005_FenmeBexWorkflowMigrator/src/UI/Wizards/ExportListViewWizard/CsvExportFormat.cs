@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Abstractions;
 using System.Collections.Generic;
+using System.Linq;
 using CsvHelper;
 using System.Globalization;
 

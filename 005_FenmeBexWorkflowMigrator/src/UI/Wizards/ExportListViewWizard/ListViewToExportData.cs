@@ -16,7 +16,7 @@ namespace FenmeBex.WorkflowMigrator.UI.Wizards.ExportListViewWizard
             // ToExportField again, titled with the header text.
             return new ExportData
             {
-                Items = listView.Content,
+                Items = (System.Collections.Generic.IEnumerable<object>)listView.Content,
                 Fields = listView.Columns
                     .Cast<ColumnHeader>()
                     .Select(c => listView.ColumnSetting(c).ToExportField(c.Text))

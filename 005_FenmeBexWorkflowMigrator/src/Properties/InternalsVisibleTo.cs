@@ -1,0 +1,2 @@
+// The command line (006) runs the console's headless save actions and texts.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WorkflowMigratorCon")]
