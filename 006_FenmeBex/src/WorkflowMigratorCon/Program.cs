@@ -2,7 +2,7 @@ using FenmeBex.WorkflowMigrator;
 using FenmeBex.WorkflowMigrator.CommandLine;
 using FenmeBex.DesktopConsole.Licensing;
 using FenmeBex.Network;
-using FenmeBex.SfenmeBex.Common;
+using FenmeBex.SharePoint.Common;
 using System;
 using System.Diagnostics;
 using System.IO;
