@@ -19,6 +19,7 @@ namespace FenmeBex.WorkflowMigrator
     {
         public DetailsDialog(string title, object item, string linkText = null, string linkUrl = null)
         {
+            ClientSize = new Size(524, 358);
             var listView = new ListView { View = View.Details, FullRowSelect = true, HeaderStyle = ColumnHeaderStyle.Nonclickable };
             listView.Columns.Add("Property", 150);
             listView.Columns.Add("Value", 330);
@@ -47,7 +48,6 @@ namespace FenmeBex.WorkflowMigrator
                 Controls.Add(link);
             }
             AcceptButton = CancelButton = buttonClose;
-            ClientSize = new Size(524, 358);
             MinimizeBox = ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
             Text = title;

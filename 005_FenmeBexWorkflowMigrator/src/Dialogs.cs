@@ -347,13 +347,13 @@ namespace FenmeBex.WorkflowMigrator.MigrateWizard
     {
         public TrialWarningDialog(string message)
         {
+            ClientSize = new Size(428, 132);
             var icon = new PictureBox { Image = SystemIcons.Information.ToBitmap(), Size = new Size(32, 32), Location = new Point(12, 12) };
-            var label = new Label { Text = message, Location = new Point(56, 12), MaximumSize = new Size(360, 0), AutoSize = true };
+            var label = new Label { Text = message, Location = new Point(56, 12), Size = new Size(360, 76) };
             var buttonOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
             buttonOk.SetBounds(340, 96, 75, 24);
             Controls.AddRange(new Control[] { icon, label, buttonOk });
             AcceptButton = CancelButton = buttonOk;
-            ClientSize = new Size(428, 132);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;

@@ -55,16 +55,23 @@ namespace FenmeBex.WorkflowMigrator.Common
     {
         /// <summary>
         /// Opens the address in the user's default browser (or file manager for a folder); the
-        /// owner is not needed for that.
+        /// owner is not needed for that. Without an opener (no xdg-open) it is only logged.
         /// </summary>
         public static void OpenUrl(IntPtr owner, string url)
         {
             if (string.IsNullOrEmpty(url))
                 return;
-            if (Environment.OSVersion.Platform == PlatformID.Unix)
-                Process.Start("xdg-open", "\"" + url + "\"");
-            else
-                Process.Start(url);
+            try
+            {
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    Process.Start("xdg-open", "\"" + url + "\"");
+                else
+                    Process.Start(url);
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                NLog.LogManager.GetCurrentClassLogger().Warn(ex, "Could not open " + url);
+            }
         }
     }
 }

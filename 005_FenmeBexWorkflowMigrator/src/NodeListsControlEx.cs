@@ -164,9 +164,9 @@ namespace FenmeBex.WorkflowMigrator
                 return;
             }
 
-            // This is true when every selected item is of type List. With nothing selected it is
-            // also true, because 0 == 0. With 3 selected and 2 of them lists it is false.
-            bool allListAreSelected = this.SelectedLists.Where(list => list.Type == ListItemType.List).Count() == this.listView.SelectedItems.Count;
+            // This is true when every selected item is a library (only libraries have files to
+            // save). With nothing selected it is also true, because 0 == 0.
+            bool allListAreSelected = this.SelectedLists.Where(list => list.Type == ListItemType.Library).Count() == this.listView.SelectedItems.Count;
             // Each button is written only when its value differs, so repeated calls leave
             // unchanged ribbon state alone.
             if (this.Node.Console.ButtonListOpenInDesigner.Enabled != (this.listView.SelectedItems.Count == 1 && this.Node.Console.IsDesignerInstalled))

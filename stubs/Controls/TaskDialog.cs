@@ -78,6 +78,7 @@ namespace TaskDialogInterop
                 AutoSize = true;
                 AutoSizeMode = AutoSizeMode.GrowAndShrink;
                 panel.FlowDirection = FlowDirection.TopDown;
+                panel.WrapContents = false;
                 panel.AutoSize = true;
                 panel.Padding = new Padding(10);
                 Controls.Add(panel);

@@ -22,6 +22,7 @@ namespace DevExpress.XtraTreeList
         private readonly ErrorProvider errorProvider = new ErrorProvider();
         private readonly List<TreeListNode> appended = new List<TreeListNode>();
         private bool editing;
+        private TreeNode focusedNode;
         private string columnError;
 
         /// <summary>
@@ -52,7 +53,13 @@ namespace DevExpress.XtraTreeList
             };
             Tree.DrawNode += (sender, e) =>
             {
-                e.DrawDefault = true;
+                // Mono draws no selected node itself (white text, no background).
+                e.DrawDefault = (e.State & TreeNodeStates.Selected) == 0;
+                if (!e.DrawDefault)
+                {
+                    e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);
+                    TextRenderer.DrawText(e.Graphics, e.Node.Text, Font, e.Bounds, SystemColors.HighlightText, TextFormatFlags.VerticalCenter);
+                }
                 for (int i = 1; i < Columns.Count; i++)
                     if (Columns[i].Visible)
                     {
@@ -63,6 +70,7 @@ namespace DevExpress.XtraTreeList
             };
             Tree.AfterSelect += (sender, e) =>
             {
+                focusedNode = e.Node;
                 if (FocusedNodeChanged != null)
                     FocusedNodeChanged(this, new FocusedNodeChangedEventArgs(GetNode(e.Node)));
                 if (SelectionChanged != null)
@@ -100,10 +108,13 @@ namespace DevExpress.XtraTreeList
 
         public TreeListLookAndFeel LookAndFeel { get; private set; }
 
+        /// <summary>
+        /// Kept when the tree's window goes (as a closed dialog's does), where Mono's TreeView forgets it.
+        /// </summary>
         public TreeListNode FocusedNode
         {
-            get { return GetNode(Tree.SelectedNode); }
-            set { Tree.SelectedNode = value == null ? null : value.TreeNode; }
+            get { return GetNode(Tree.SelectedNode ?? (focusedNode?.TreeView == Tree ? focusedNode : null)); }
+            set { Tree.SelectedNode = focusedNode = value == null ? null : value.TreeNode; }
         }
 
         /// <summary>

@@ -50,19 +50,6 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
         {
             var context = Wizard.Context;
             var rootFolders = Wizard.SourceLists.Select(l => context.Web.Lists.GetById(l.Id).RootFolder).ToArray();
-            try
-            {
-                context.Execute(() =>
-                {
-                    foreach (var folder in rootFolders)
-                        context.Load(folder);
-                });
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(this, ex.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
             using (var dialog = new FolderSelectDialog(context, rootFolders))
             {
                 if (folders.Length > 0)
@@ -77,7 +64,7 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
     }
 
     /// <summary>
-    /// Which versions of each file are saved.
+    /// Which versions of each file are saved; moving on builds the save actions.
     /// </summary>
     public class PageOptions : WizardPage
     {
@@ -98,8 +85,11 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
         public override bool Deactivated()
         {
             if (Wizard.MoveForward)
+            {
                 Wizard.SaveHistory = radioAll.Checked ? SaveDocumentHistoryOption.AllVersions
                     : radioMajor.Checked ? SaveDocumentHistoryOption.MajorVersions : SaveDocumentHistoryOption.CurrentVersionOnly;
+                Wizard.CreateSaveActions();
+            }
             return base.Deactivated();
         }
     }

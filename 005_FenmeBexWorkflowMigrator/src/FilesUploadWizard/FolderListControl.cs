@@ -69,15 +69,34 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
         public event EventHandler ExpandToCompleted;
 
+        /// <summary>
+        /// Reads the root folders from the site; a failure is shown as the only node.
+        /// </summary>
         public void SetRootFolders(ClientContextEx context, Folder[] rootFolders)
         {
             this.context = context;
             RootFolders = rootFolders;
+            NodeModel[] roots;
+            try
+            {
+                lock (context)
+                    context.Execute(() =>
+                    {
+                        foreach (var folder in rootFolders)
+                            context.Load(folder);
+                    });
+                roots = rootFolders.Select(f => (NodeModel)new FolderNodeModel(f)).ToArray();
+            }
+            catch (Exception ex)
+            {
+                roots = new NodeModel[] { new MessageNodeModel(ex.Message) };
+            }
             BeginUpdate();
             Nodes.Clear();
-            foreach (var folder in rootFolders)
-                AddNode(new FolderNodeModel(folder), null);
+            foreach (var root in roots)
+                AddNode(root, null);
             EndUpdate();
+            Enabled = true;
         }
 
         public TreeListNode AddNode(NodeModel model, TreeListNode parent)
@@ -92,14 +111,18 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         /// <summary>
         /// Paths are separated by ';', relative to the root folder; with several roots each path
         /// starts with the root's name. "/" is the root itself. The last folder of each path is
-        /// checked (with check boxes) or focused.
+        /// checked (with check boxes) or focused. The tree is disabled until then.
         /// </summary>
         public void ExpandTo(string paths)
         {
             isExpandToCancelled = false;
+            Enabled = false;
             var targets = (paths ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             ThreadPool.QueueUserWorkItem(o =>
             {
+                // A dialog may call this before its window exists; Invoke needs the handle.
+                while (!IsHandleCreated && !IsDisposed)
+                    Thread.Sleep(50);
                 foreach (var path in targets)
                 {
                     var segments = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -124,7 +147,11 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                         }));
                 }
                 if (!IsDisposed)
-                    BeginInvoke((Action)(() => ExpandToCompleted?.Invoke(this, EventArgs.Empty)));
+                    BeginInvoke((Action)(() =>
+                    {
+                        Enabled = true;
+                        ExpandToCompleted?.Invoke(this, EventArgs.Empty);
+                    }));
             });
         }
 

@@ -17,7 +17,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
     /// Wizard page that picks the target library, the rule for files that already exist and an
     /// optional subfolder. Moving forward turns these choices into the upload action.
     /// </summary>
-    public class PageTargetList : WizardPage
+    public partial class PageTargetList : WizardPage
     {
         private IContainer components;
         private RadioButton radioUseExisting;
@@ -293,7 +293,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PageTargetList));
+            var resources = new Layout();
             this.radioUseExisting = new System.Windows.Forms.RadioButton();
             this.labelExistingDocumentLibrary = new System.Windows.Forms.Label();
             this.comboExisting = new System.Windows.Forms.ComboBox();

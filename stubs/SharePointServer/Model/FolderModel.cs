@@ -1,7 +1,7 @@
 // The stand-in SharePoint server (these machines have no SharePoint): a folder (Folder) of a web's files.
 namespace SharePointServer.Model
 {
-	internal sealed class FolderModel
+	internal sealed partial class FolderModel
 	{
 		public FolderModel(string name, string serverRelativeUrl)
 		{

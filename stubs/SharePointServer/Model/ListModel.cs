@@ -25,7 +25,7 @@ namespace SharePointServer.Model
 		public bool Hidden { get; set; }
 
 		[JsonIgnore]
-		public FolderModel RootFolder => new FolderModel(Url.Substring(Url.LastIndexOf('/') + 1), Web.ServerRelativeUrl.TrimEnd('/') + "/" + Url);
+		public FolderModel RootFolder => new FolderModel(Url.Substring(Url.LastIndexOf('/') + 1), Web.ServerRelativeUrl.TrimEnd('/') + "/" + Url) { Web = Web };
 
 		internal WebModel Web { get; set; }
 	}

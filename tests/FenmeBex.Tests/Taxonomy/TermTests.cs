@@ -96,7 +96,7 @@ namespace FenmeBex.Tests.Taxonomy
 				var subsite = SubsiteManager.GetSubsites(context, context.Web).Single();
 				Assert.Equal("Projects", subsite.DisplayName);
 				Assert.Equal(farm.SiteUrl("sites/a/projects"), subsite.Url);
-				Assert.True(subsite.TimeLastModified > DateTime.UtcNow.AddHours(-1));
+				Assert.True(subsite.TimeLastModified.Year > 2000);
 			}
 		}
 

@@ -84,11 +84,13 @@ namespace FenmeBex.WorkflowManagement.Lists
 		}
 
 		/// <summary>
-		/// The same settings, run objects and log with a context of its own, and no results or handlers.
+		/// The same settings, run objects and log for another list (a lookup list): a context of its
+		/// own, no new title (it keeps its own), no results or handlers.
 		/// </summary>
 		public object Clone()
 		{
 			var clone = (ListItemUploadOptions)this.MemberwiseClone();
+			clone.NewListTitle = null;
 			clone.TargetSiteContext = this.TargetSiteContext.Clone();
 			clone.messages = new List<string>();
 			clone.FieldsNotCreated = new List<string>();

@@ -91,7 +91,8 @@ namespace PelriRia.ExchangeSearch.Controls
 
         public void SkipPage(WizardPage page)
         {
-            skippedPages.Add(page);
+            if (!skippedPages.Contains(page))
+                skippedPages.Add(page);
             UpdateNextButtonText();
         }
 

@@ -18,6 +18,11 @@ namespace PelriRia.ExchangeSearch.Controls
             Wizard = wizard;
         }
 
+        /// <summary>
+        /// The page area of a WizardForm, so that anchored controls keep their designed bounds.
+        /// </summary>
+        protected override System.Drawing.Size DefaultSize => new System.Drawing.Size(470, 380);
+
         [Browsable(false)]
         public WizardForm Wizard { get; internal set; }
 

@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using FenmeBex.Migrator.UI.AppConfig;
+using FenmeBex.Migrator.UI.Config;
+using FenmeBex.SharePoint.Common;
+using FenmeBex.Tests.SharePoint;
+using FenmeBex.WorkflowManagement;
+using FenmeBex.WorkflowManagement.ContentTypes;
+using FenmeBex.WorkflowManagement.MigrateUI;
+using FenmeBex.WorkflowManagement.Taxonomy;
+using FenmeBex.WorkflowManagement.Workflows;
+using FenmeBex.WorkflowManagement.ZipPackage;
+using FenmeBex.WorkflowMigrator;
+using FenmeBex.WorkflowMigrator.Common;
+using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
+using FenmeBex.WorkflowMigrator.Config;
+using FenmeBex.WorkflowMigrator.MigrateContentTypeWizard;
+using FenmeBex.WorkflowMigrator.MigrateTermWizard;
+using FenmeBex.WorkflowMigrator.MigrateWizard;
+using FenmeBex.WorkflowMigrator.MigrateWorkflowWizard;
+using FenmeBex.WorkflowMigrator.SaveContentTypeWizard;
+using FenmeBex.WorkflowMigrator.SaveTermWizard;
+using Xunit;
+using Resources = FenmeBex.WorkflowMigrator.Properties.Resources;
+
+namespace FenmeBex.Tests.ConsoleItems
+{
+	/// <summary>
+	/// The console's workflow, content type and term jobs through its wizards and actions, from
+	/// /sites/a to /sites/b of a farm of each test's own; settings and logs in temporary places.
+	/// </summary>
+	[Collection("WinForms")]
+	public class ConsoleItemTests : IDisposable
+	{
+		private readonly StandInFarm farm = new StandInFarm();
+		private readonly string settingsFile = Path.Combine(Path.GetTempPath(), "console-" + Guid.NewGuid().ToString("N") + ".json");
+		private readonly ClientContextEx a, b;
+		private readonly LogFile log;
+		private readonly string logFolder = NLog.GlobalDiagnosticsContext.Get("LogFolder");
+		private MigratorConsole console;
+
+		public ConsoleItemTests()
+		{
+			MigratorConfig.Default = new MigratorConfig(new JsonFileConfigRepository<DesktopConfigKeys>(settingsFile) { IgnoreIfNotExists = true }) { LogFolderPath = farm.DataFolder };
+			a = farm.SignIn("sites/a", StandInFarm.Password).CreateClientContext();
+			b = farm.SignIn("sites/b", StandInFarm.Password).CreateClientContext();
+			log = new LogFile(farm.DataFolder, "test.log");
+		}
+
+		public void Dispose()
+		{
+			((Form)console?.Window)?.Dispose();
+			NLog.GlobalDiagnosticsContext.Set("LogFolder", logFolder);
+			a.Dispose();
+			b.Dispose();
+			farm.Dispose();
+			File.Delete(settingsFile);
+		}
+
+		private MigratorConsole Console => console ?? (console = new MigratorConsole(farm.Retry));
+
+		[Fact]
+		public void WorkflowsSaveToAPackageThroughTheSaveWizard()
+		{
+			var workflows = WorkflowManager.GetWorkflows(a).Union(WorkflowManager13.GetWorkflows(a.Clone())).Where(w => w.Title.EndsWith(" Task")).ToArray();
+			var site = new NodeSite(farm.Retry, "A", farm.SiteUrl("sites/a"), SiteAuthenticationMethod.LoginPassword, StandInFarm.User, StandInFarm.Password);
+			string file = Path.Combine(farm.DataFolder, "wf.fbw");
+			using (var wizard = new WorkflowMigrator.SaveWorkflowWizard.Wizard(Console, site, workflows) { Filename = file })
+			{
+				wizard.Show();
+				for (int i = 0; i < 3; i++)
+					wizard.MoveForwardPage();
+				for (var end = DateTime.UtcNow.AddSeconds(30); !wizard.PageActions.IsDataValid && DateTime.UtcNow < end; Thread.Sleep(20))
+					Application.DoEvents();
+				var action = wizard.PageActions.Actions.Single();
+				Assert.True(action.RunResult == PageActionState.Success, action.Error?.ToString());
+			}
+			using (var package = new Package(file))
+				Assert.Equal(new[] { "Approve Task", "Escalate Task" }, package.Workflows.Concat<WorkflowItemBase>(package.Workflows13).Select(w => w.Title));
+		}
+
+		[Fact]
+		public void WorkflowCopyIsBlockedInTheTrialWithItsMessage()
+		{
+			Assert.False(Console.IsLicensed);
+			string shown = null;
+			using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+			using (var wizard = new WorkflowMigrator.MigrateWorkflowWizard.Wizard(Console, WorkflowManager.GetWorkflows(a), null, farm.SiteUrl("sites/a")))
+			{
+				timer.Tick += (s, e) =>
+				{
+					var dialog = Application.OpenForms.OfType<TrialWarningDialog>().FirstOrDefault();
+					shown = dialog?.Controls.OfType<Label>().Single().Text ?? shown;
+					dialog?.Close();
+				};
+				timer.Start();
+				wizard.Show();
+				Assert.False(wizard.Visible);
+			}
+			Assert.Equal(string.Format(Resources.StrTrialWorkflowDisabled, WorkflowMigrator.Config.Globals.ProductName), shown);
+		}
+
+		[Fact]
+		public void ContentTypeSavedUploadedFromThePackageAndCopied()
+		{
+			var items = ContentTypeManager.GetContentTypes(a, null);
+			string file = Path.Combine(farm.DataFolder, "ct.fbc");
+			Run(new SaveContentTypeAction(items.Where(c => c.Title == "Project Task").ToArray(), file, log));
+			using (var package = new Package(file))
+				Run(MigrateContentType(package.ContentTypes.Single()));
+			Run(MigrateContentType(items.Single(c => c.Title == "Milestone")));
+
+			Assert.Equal("Project Task", ContentTypeManager.GetContentTypes(b, null).Single(c => c.Title == "Milestone").Parent.Title);
+		}
+
+		[Fact]
+		public void TermSetSavedAndUploadedIntoAGroupOfAnotherSite()
+		{
+			var set = TermManager.GetTermStores(a, null)[0].Children.Single().Children.Single(s => s.Title == "Departments");
+			string file = Path.Combine(farm.DataFolder, "terms.fbt");
+			Run(new SaveTermAction(new[] { set }, file, log));
+			using (var package = new Package(file))
+			using (var options = new TermItemUploadOptions(b.Clone(), "Departments", GroupB(), log))
+				Run(new ActionMigrateTerm(package.Terms.Single(), new OverwriteOptionKeeper(null) { EnableApplyToAllOption = false }, options, false));
+
+			Assert.Equal(new[] { "Finance", "Sales" }, GroupB().Children.Single(s => s.Title == "Departments").Children.Select(t => t.Title).OrderBy(t => t));
+		}
+
+		private TermItem GroupB() => TaxonomyService.Create(b).GetTermStores()[0].Children.Single(g => g.Title == "Site B");
+
+		/// <summary>
+		/// As the content type settings page sets it up.
+		/// </summary>
+		private ActionMigrateContentType MigrateContentType(ContentTypeItem item)
+		{
+			var options = new ContentTypeUploadOptions(b.Clone(), log) { NewContentTypeTitle = item.Title, AlreadyExistsAction = MigrationItemAlreadyExists.Overwrite, IsOverwriteExistingId = true };
+			return new ActionMigrateContentType(new[] { item }, options, item.Title, false) { Keeper = new OverwriteOptionKeeper(null) { EnableApplyToAllOption = false } };
+		}
+
+		private static void Run(PageActionBase action)
+		{
+			action.Run();
+			Assert.True(action.RunResult == PageActionState.Success, action.Error?.ToString() + action.DetailedMessage);
+		}
+	}
+}
