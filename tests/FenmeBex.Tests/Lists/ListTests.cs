@@ -120,6 +120,32 @@ namespace FenmeBex.Tests.Lists
 		}
 
 		[Fact]
+		public void CopiedPermissionsFromPackageBreakInheritanceAndReportUnknownPrincipals()
+		{
+			string file = Path.Combine(farm.DataFolder, "permissions.zip");
+			using (var source = Connect(farm, "sites/a"))
+			using (var package = new Package())
+			{
+				package.Lists.Add(ListManager.GetLists(source).Single(l => l.Title == "Projects"));
+				package.Save(file);
+			}
+			using (var package = new Package(file))
+			using (var target = Connect(farm, "sites/b"))
+			using (var options = Options(target.Clone(), "Secret Projects"))
+			{
+				options.IsCopyPermissions = true;
+				var list = target.Web.Lists.GetById(package.Lists.Single().Upload(options));
+				target.Execute(() =>
+				{
+					target.Load(list);
+					target.Load(list.RoleAssignments);
+				});
+				Assert.True(list.HasUniqueRoleAssignments && list.RoleAssignments.Single().Member.LoginName == "admin" && list.RoleAssignments.Single().RoleDefinitionBindings.Single().Name == "Full Control");
+				Assert.Contains("contoso\\former", options.Messages.Single());
+			}
+		}
+
+		[Fact]
 		public void ItemCapStopsQuietlyAndMissingLookupListLeavesFieldNotCreated()
 		{
 			using (var source = Connect(farm, "sites/a"))

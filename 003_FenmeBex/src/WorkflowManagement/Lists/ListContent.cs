@@ -40,6 +40,11 @@ namespace FenmeBex.WorkflowManagement.Lists
 
 		public string[] LookupListNames { get; set; } = new string[0];
 
+		/// <summary>
+		/// The principals' login names with the names of their roles when the list does not inherit its permissions.
+		/// </summary>
+		public Dictionary<string, string[]> RoleAssignments { get; set; }
+
 		public List<FieldData> Fields { get; set; } = new List<FieldData>();
 
 		public List<ViewData> Views { get; set; } = new List<ViewData>();
@@ -178,7 +183,11 @@ namespace FenmeBex.WorkflowManagement.Lists
 					context.Load(view.ViewFields);
 				foreach (var item in items)
 					context.Load(library ? (SP.ClientObject)item.Versions : item.AttachmentFiles);
+				if (list.HasUniqueRoleAssignments)
+					context.Load(list.RoleAssignments);
 			});
+			if (list.HasUniqueRoleAssignments)
+				data.RoleAssignments = list.RoleAssignments.ToDictionary(a => a.Member.LoginName, a => a.RoleDefinitionBindings.Select(r => r.Name).ToArray());
 			data.Views = list.Views.Select(v => new ViewData
 			{
 				Title = v.Title, ViewFields = v.ViewFields.ToArray(), ViewQuery = v.ViewQuery, RowLimit = v.RowLimit, DefaultView = v.DefaultView,

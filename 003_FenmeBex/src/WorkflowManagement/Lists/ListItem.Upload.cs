@@ -80,8 +80,8 @@ namespace FenmeBex.WorkflowManagement.Lists
 				this.UploadContentTypes(options, target);
 			if (options.IsCopyViewPages)
 				CopyViews(context, content, target, fields);
-			if (options.IsCopyPermissions)
-				options.AddMessage("The permissions of '{0}' were not copied: the list inherits those of the target site.", title);
+			if (options.IsCopyPermissions && content.RoleAssignments != null)
+				CopyPermissions(options, content, target, title);
 			if (options.IsCopyListItems)
 			{
 				if (content.Type == ListType.DocumentLibrary)
@@ -165,6 +165,26 @@ namespace FenmeBex.WorkflowManagement.Lists
 					existing.Update();
 				}
 			});
+		}
+
+		/// <summary>
+		/// Breaks the target's inheritance and gives each principal its roles, resolved by name on the target.
+		/// </summary>
+		private static void CopyPermissions(ListItemUploadOptions options, ListData content, SP.List target, string title)
+		{
+			var context = options.TargetSiteContext;
+			context.Execute(() => target.BreakRoleInheritance(false, false));
+			foreach (var assignment in content.RoleAssignments)
+			{
+				try
+				{
+					context.Execute(() => target.RoleAssignments.Add(assignment.Key, assignment.Value));
+				}
+				catch (SP.ServerException e)
+				{
+					options.AddMessage("The permissions of '{0}' on the list '{1}' were not copied: {2}", assignment.Key, title, e.Message);
+				}
+			}
 		}
 
 		/// <summary>
