@@ -216,6 +216,8 @@ namespace FenmeBex.Tests.ConsoleLists
 				wizard.Show();
 				wizard.MoveForwardPage();
 				wizard.PageSource.Controls.Find("textFolder", true).Single().Text = folder;
+				// The page learns that the folder exists from its count, once the count's result is shown.
+				Pump(() => !wizard.PageSource.IsCountingFiles);
 				Next(wizard, wizard.PageSource);
 				((UIToolbox.CheckGroupBox)wizard.PageTargetList.Controls.Find("checkGroupBox", true).Single()).Checked = true;
 				wizard.PageTargetList.Controls.Find("textTargetFolderPath", true).Single().Text = "Reports";
