@@ -45,4 +45,15 @@ namespace Microsoft.SharePoint.Client
 			return GetEnumerator();
 		}
 	}
+
+	/// <summary>
+	/// A list a server method returns, loaded as a collection.
+	/// </summary>
+	public sealed class ClientObjectList<T> : ClientObjectCollection<T> where T : ClientObject
+	{
+		internal ClientObjectList(ClientRuntimeContext context, JArray path, Func<ClientRuntimeContext, JArray, T> createItem)
+			: base(context, path, createItem)
+		{
+		}
+	}
 }

@@ -9,14 +9,16 @@ using SharePointServer.Model;
 namespace SharePointServer
 {
 	/// <summary>
-	/// A request with its whole body, the web it addresses and the signed-in user.
+	/// A request with its whole body, the web it addresses, the signed-in user and the addresses the
+	/// server listens on.
 	/// </summary>
 	internal sealed class ServerRequest
 	{
-		public ServerRequest(HttpListenerContext http, Farm farm)
+		public ServerRequest(HttpListenerContext http, Farm farm, string[] serverUrls)
 		{
 			Http = http;
 			Farm = farm;
+			ServerUrls = serverUrls;
 			using (var body = new MemoryStream())
 			{
 				http.Request.InputStream.CopyTo(body);
@@ -29,6 +31,11 @@ namespace SharePointServer
 		public Farm Farm { get; }
 
 		public byte[] Body { get; }
+
+		/// <summary>
+		/// The roots the server listens on, e.g. "http://127.0.0.1:PORT/".
+		/// </summary>
+		public string[] ServerUrls { get; }
 
 		/// <summary>
 		/// The rest of the path after the web, e.g. "_vti_bin/sites.asmx".

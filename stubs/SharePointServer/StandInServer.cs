@@ -90,7 +90,7 @@ namespace SharePointServer
 			ServerRequest request = null;
 			try
 			{
-				request = new ServerRequest(http, farm);
+				request = new ServerRequest(http, farm, listener.Prefixes.ToArray());
 				var segments = http.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)
 					.Select(Uri.UnescapeDataString).ToList();
 				int webLength = farm.FindWeb(segments);

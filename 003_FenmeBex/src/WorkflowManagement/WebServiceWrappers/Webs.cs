@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
+using Microsoft.SharePoint.Client;
 
 namespace FenmeBex.WorkflowManagement.WebServiceWrappers
 {
@@ -16,13 +18,15 @@ namespace FenmeBex.WorkflowManagement.WebServiceWrappers
 		}
 
 		/// <summary>
-		/// The URLs under which the web application serving the url is reached. The web services of a
-		/// web give no access to the farm's alternate access mappings, so the url itself is the one
-		/// address known.
+		/// The URLs under which the web application serving the url is reached, as the server reports
+		/// them (its alternate access mappings). The server answers for the context's web, whose
+		/// address the url is.
 		/// </summary>
 		public string[] GetAlternateUrls(string url)
 		{
-			return new[] { url };
+			ClientObjectList<AlternateUrl> urls = null;
+			context.Execute(() => context.Load(urls = ServerSettings.GetAlternateUrls(context)));
+			return urls.Select(u => u.Uri).ToArray();
 		}
 
 		public void Dispose()
