@@ -222,6 +222,7 @@ namespace FenmeBex.WorkflowMigrator
     {
         public ExceptionDialog(Exception exception)
         {
+            ClientSize = new Size(560, 342);
             var label = new Label { Text = Resources.StrExceptionDialogText, AutoSize = true, Location = new Point(12, 12) };
             var text = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Text = exception.ToString() };
             var buttonClose = new Button { Text = "Close", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
@@ -230,7 +231,6 @@ namespace FenmeBex.WorkflowMigrator
             buttonClose.SetBounds(473, 306, 75, 24);
             Controls.AddRange(new Control[] { label, text, buttonClose });
             AcceptButton = CancelButton = buttonClose;
-            ClientSize = new Size(560, 342);
             StartPosition = FormStartPosition.CenterScreen;
             Text = Globals.ProductName;
         }

@@ -46,6 +46,8 @@ namespace FenmeBex.WorkflowMigrator
         public void UpdateTerms(TermStore[] termStores)
         {
             treeView.BeginUpdate();
+            // Mono's TreeView keeps a cleared node selected, which would leave its buttons enabled.
+            treeView.SelectedNode = null;
             treeView.Nodes.Clear();
             foreach (var store in termStores)
                 treeView.Nodes.Add(CreateNode(store));

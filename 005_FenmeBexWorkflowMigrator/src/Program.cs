@@ -49,7 +49,7 @@ namespace FenmeBex.WorkflowMigrator
                 dialog.ShowDialog();
 
                 Logger l = LogManager.GetCurrentClassLogger();
-                l.Fatal(e);
+                l.Fatal(e.Exception);
             }
 
             Application.Exit();
@@ -70,7 +70,7 @@ namespace FenmeBex.WorkflowMigrator
                 dialog.ShowDialog();
 
                 Logger l = LogManager.GetCurrentClassLogger();
-                l.Fatal(e);
+                l.Fatal(ex);
             }
 
            // The runtime may already be terminating the process after this event; Exit just closes

@@ -75,6 +75,7 @@ namespace System.Windows.Forms
             Page.Text = text;
             flow.Dock = DockStyle.Fill;
             flow.WrapContents = false;
+            flow.AutoScroll = true;
             Page.Controls.Add(flow);
             Panels = new RibbonCollection<RibbonPanel>((index, panel) =>
             {

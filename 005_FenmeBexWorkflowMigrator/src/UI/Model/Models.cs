@@ -34,12 +34,17 @@ namespace FenmeBex.Migrator.UI.Model.ContentTypes
 
 namespace FenmeBex.Migrator.UI.Model.Users
 {
-    public class Principal
+    /// <summary>
+    /// Sorts by the name it shows.
+    /// </summary>
+    public class Principal : IComparable
     {
         public string Title { get; set; }
         public string LoginName { get; set; }
 
         public override string ToString() => Title;
+
+        public int CompareTo(object obj) => string.Compare(Title, (obj as Principal)?.Title, StringComparison.CurrentCulture);
     }
 }
 
