@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using FenmeBex.DesktopConsole;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
 using FenmeBex.Network;
@@ -23,15 +24,17 @@ namespace FenmeBex.Tests.Console
 	{
 		private readonly StandInFarm farm;
 		private readonly string settingsFile = Path.Combine(Path.GetTempPath(), "console-" + Guid.NewGuid().ToString("N") + ".json");
+		private readonly string logFolder = NLog.GlobalDiagnosticsContext.Get("LogFolder");
 
 		public MigratorConsoleTests(StandInFarm farm)
 		{
 			this.farm = farm;
-			MigratorConfig.Default = new MigratorConfig(new JsonFileConfigRepository<DesktopConfigKeys>(settingsFile) { IgnoreIfNotExists = true });
+			MigratorConfig.Default = new MigratorConfig(new JsonFileConfigRepository<DesktopConfigKeys>(settingsFile) { IgnoreIfNotExists = true }) { LogFolderPath = farm.DataFolder };
 		}
 
 		public void Dispose()
 		{
+			NLog.GlobalDiagnosticsContext.Set("LogFolder", logFolder);
 			File.Delete(settingsFile);
 		}
 
@@ -58,6 +61,25 @@ namespace FenmeBex.Tests.Console
 			return site;
 		}
 
+		/// <summary>
+		/// Clicks the ribbon button; the dialog it shows is given to answer, which closes it.
+		/// </summary>
+		private static void Press(RibbonButton button, Action<Form> answer)
+		{
+			using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(answer);
+				timer.Start();
+				button.PerformClick();
+			}
+		}
+
+		private static void Answer(Form dialog, string text)
+		{
+			dialog.Controls.OfType<TextBox>().Single().Text = text;
+			dialog.AcceptButton.PerformClick();
+		}
+
 		[Fact]
 		public void ConnectFillsTheChildNodesFromTheServerAndTheConnectionIsKept()
 		{
@@ -77,6 +99,50 @@ namespace FenmeBex.Tests.Console
 			var saved = console.Nodes.Single().Nodes.OfType<NodeSite>().Single();
 			Assert.Equal(farm.SiteUrl("sites/a"), saved.Url);
 			Assert.False(saved.IsPasswordEmpty);
+			console.Close();
+		}
+
+		[Fact]
+		public void AFolderAddedAndRenamedKeepsTheSiteMovedIntoItAndARemovedSiteIsGone()
+		{
+			var console = Start();
+			foreach (var web in new[] { "sites/a", "sites/b" })
+				Press(console.ButtonAddSite, d => { ((SiteConnectionSettingsDialog)d).Url = farm.SiteUrl(web); d.AcceptButton.PerformClick(); });
+			Press(console.ButtonAddFolder, d => Answer(d, "New"));
+			var folder = console.Nodes.Single().GetFirstChild<NodeFolder>();
+			folder.Select();
+			Press(console.ButtonFolderRename, d => Answer(d, "Team"));
+			var data = new DataObject(typeof(Node).FullName, console.FindSite(farm.SiteUrl("sites/a")));
+			console.OnTreeViewDragDrop(folder, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
+			console.FindSite(farm.SiteUrl("sites/b")).Select();
+			Press(console.ButtonRemove, d => d.DialogResult = DialogResult.Yes);
+			console.Close();
+
+			console = Start();
+			var saved = console.Nodes.Single().Nodes.Single();
+			Assert.Equal("Team", saved.Title);
+			Assert.Equal(farm.SiteUrl("sites/a"), saved.Nodes.OfType<NodeSite>().Single().Url);
+			console.Close();
+		}
+
+		[Fact]
+		public void TheListInformationButtonShowsTheSelectedListsDetails()
+		{
+			var console = Start();
+			var site = AddSite(console, StandInFarm.Password);
+			Pump(() => site.GetFirstChild<NodeLists>() is NodeLists n && !n.IsRefreshInProgress && n.AllLists.Any());
+			var lists = site.GetFirstChild<NodeLists>();
+			lists.Select();
+			var view = (ListView)lists.View.Control.Controls.Find("listView", true).Single();
+			view.Items.Cast<ListViewItem>().Single(i => i.Text == "Tasks").Selected = true;
+			Pump(() => console.ButtonListInformation.Enabled);
+			string[] rows = null;
+			Press(console.ButtonListInformation, d =>
+			{
+				rows = d.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray();
+				d.Close();
+			});
+			Assert.Contains("Title=Tasks", rows);
 			console.Close();
 		}
 
