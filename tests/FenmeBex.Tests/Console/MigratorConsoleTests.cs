@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using FenmeBex.DesktopConsole;
 using FenmeBex.DesktopConsole.Licensing;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
@@ -29,15 +30,17 @@ namespace FenmeBex.Tests.Console
 	{
 		private readonly StandInFarm farm;
 		private readonly string settingsFile = Path.Combine(Path.GetTempPath(), "console-" + Guid.NewGuid().ToString("N") + ".json");
+		private readonly string logFolder = NLog.GlobalDiagnosticsContext.Get("LogFolder");
 
 		public MigratorConsoleTests(StandInFarm farm)
 		{
 			this.farm = farm;
-			MigratorConfig.Default = new MigratorConfig(new JsonFileConfigRepository<DesktopConfigKeys>(settingsFile) { IgnoreIfNotExists = true });
+			MigratorConfig.Default = new MigratorConfig(new JsonFileConfigRepository<DesktopConfigKeys>(settingsFile) { IgnoreIfNotExists = true }) { LogFolderPath = farm.DataFolder };
 		}
 
 		public void Dispose()
 		{
+			NLog.GlobalDiagnosticsContext.Set("LogFolder", logFolder);
 			File.Delete(settingsFile);
 		}
 
@@ -64,6 +67,25 @@ namespace FenmeBex.Tests.Console
 			return site;
 		}
 
+		/// <summary>
+		/// Runs show; each modal dialog it opens is given to answer, which closes it.
+		/// </summary>
+		private static void AnswerDialogs(Action show, Action<Form> answer)
+		{
+			using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(answer);
+				timer.Start();
+				show();
+			}
+		}
+
+		private static void Answer(Form dialog, string text)
+		{
+			dialog.Controls.OfType<TextBox>().Single().Text = text;
+			dialog.AcceptButton.PerformClick();
+		}
+
 		[Fact]
 		public void ConnectFillsTheChildNodesFromTheServerAndTheConnectionIsKept()
 		{
@@ -83,6 +105,50 @@ namespace FenmeBex.Tests.Console
 			var saved = console.Nodes.Single().Nodes.OfType<NodeSite>().Single();
 			Assert.Equal(farm.SiteUrl("sites/a"), saved.Url);
 			Assert.False(saved.IsPasswordEmpty);
+			console.Close();
+		}
+
+		[Fact]
+		public void AFolderAddedAndRenamedKeepsTheSiteMovedIntoItAndARemovedSiteIsGone()
+		{
+			var console = Start();
+			foreach (var web in new[] { "sites/a", "sites/b" })
+				AnswerDialogs(console.ButtonAddSite.PerformClick, d => { ((SiteConnectionSettingsDialog)d).Url = farm.SiteUrl(web); d.AcceptButton.PerformClick(); });
+			AnswerDialogs(console.ButtonAddFolder.PerformClick, d => Answer(d, "New"));
+			var folder = console.Nodes.Single().GetFirstChild<NodeFolder>();
+			folder.Select();
+			AnswerDialogs(console.ButtonFolderRename.PerformClick, d => Answer(d, "Team"));
+			var data = new DataObject(typeof(Node).FullName, console.FindSite(farm.SiteUrl("sites/a")));
+			console.OnTreeViewDragDrop(folder, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
+			console.FindSite(farm.SiteUrl("sites/b")).Select();
+			AnswerDialogs(console.ButtonRemove.PerformClick, d => d.DialogResult = DialogResult.Yes);
+			console.Close();
+
+			console = Start();
+			var saved = console.Nodes.Single().Nodes.Single();
+			Assert.Equal("Team", saved.Title);
+			Assert.Equal(farm.SiteUrl("sites/a"), saved.Nodes.OfType<NodeSite>().Single().Url);
+			console.Close();
+		}
+
+		[Fact]
+		public void TheListInformationButtonShowsTheSelectedListsDetails()
+		{
+			var console = Start();
+			var site = AddSite(console, StandInFarm.Password);
+			Pump(() => site.GetFirstChild<NodeLists>() is NodeLists n && !n.IsRefreshInProgress && n.AllLists.Any());
+			var lists = site.GetFirstChild<NodeLists>();
+			lists.Select();
+			var view = (ListView)lists.View.Control.Controls.Find("listView", true).Single();
+			view.Items.Cast<ListViewItem>().Single(i => i.Text == "Tasks").Selected = true;
+			Pump(() => console.ButtonListInformation.Enabled);
+			string[] rows = null;
+			AnswerDialogs(console.ButtonListInformation.PerformClick, d =>
+			{
+				rows = d.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray();
+				d.Close();
+			});
+			Assert.Contains("Title=Tasks", rows);
 			console.Close();
 		}
 
@@ -145,7 +211,11 @@ namespace FenmeBex.Tests.Console
 			Application.ThreadException += handler;
 			try
 			{
-				CloseWhenShown<ExceptionDialog>(dialog => shown = dialog.Controls.OfType<TextBox>().Single().Text, () => Application.OnThreadException(error));
+				AnswerDialogs(() => Application.OnThreadException(error), d =>
+				{
+					shown = d.Controls.OfType<TextBox>().Single().Text;
+					d.Close();
+				});
 			}
 			finally
 			{
@@ -175,7 +245,11 @@ namespace FenmeBex.Tests.Console
 			try
 			{
 				string caption = null;
-				CloseWhenShown<Form>(box => caption = box.Text, () => console = Start(), box => box.GetType().Name == "MessageBoxForm");
+				AnswerDialogs(() => console = Start(), d =>
+				{
+					caption = d.Text;
+					d.Close();
+				});
 				Assert.Equal(string.Format(Resources.StrTrialTitle, Globals.ProductName, 0), caption);
 				Assert.True(((Form)console.Window).IsDisposed);
 
@@ -192,26 +266,6 @@ namespace FenmeBex.Tests.Console
 			{
 				foreach (var storage in storages)
 					storage.CreateTrial(DateTime.Now);
-			}
-		}
-
-		/// <summary>
-		/// Runs show, which opens a modal form, and closes that form once it is shown.
-		/// </summary>
-		private static void CloseWhenShown<T>(Action<T> read, Action show, Func<T, bool> match = null) where T : Form
-		{
-			using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
-			{
-				timer.Tick += (s, e) =>
-				{
-					var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f));
-					if (form == null)
-						return;
-					read(form);
-					form.Close();
-				};
-				timer.Start();
-				show();
 			}
 		}
 	}
