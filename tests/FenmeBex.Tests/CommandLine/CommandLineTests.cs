@@ -51,13 +51,16 @@ namespace FenmeBex.Tests.CommandLine
 		}
 
 		[Fact]
-		public void UploadCreatesThePackagesListsOnTheTargetSite()
+		public void UploadCreatesThePackagesListsAndLibraryFilesWithTheirVersionsOnTheTargetSite()
 		{
 			string file = Temp("upload.zip");
-			Run("save", "sites/a", "/list:Tasks", "/filename:" + file);
-			Run("upload", "sites/b", "/filename:" + file, "/list:Tasks", "/rename");
+			Run("save", "sites/a", "/list:Tasks", "/list:Documents", "/filename:" + file);
+			Run("upload", "sites/b", "/filename:" + file, "/rename", "/includeVersionHistory");
 			Assert.Contains("Tasks", ListTitles("sites/b"));
 			Assert.Contains("Projects", ListTitles("sites/b"));
+			// The renamed library "Documents (1)" has the folder "Documents 1".
+			Assert.Equal(File.ReadAllBytes(Temp("sites/a/_files/Shared Documents/Reports/logo.bmp")), File.ReadAllBytes(Temp("sites/b/_files/Documents 1/Reports/logo.bmp")));
+			Assert.Equal(2, Directory.GetFiles(Temp("sites/b/_versions/Documents 1/Welcome.txt")).Length);
 		}
 
 		[Fact]
@@ -75,12 +78,15 @@ namespace FenmeBex.Tests.CommandLine
 			string folder = Temp("local");
 			Directory.CreateDirectory(Path.Combine(folder, "sub"));
 			File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+			File.WriteAllText(Path.Combine(folder, "a (v1.0).txt"), "a0");
 			File.WriteAllText(Path.Combine(folder, "b.doc"), "b");
 			File.WriteAllText(Path.Combine(folder, "sub", "c.txt"), "c");
-			Run("upload-files", "sites/b", "/list:Documents", "/path:" + folder, "/filter:*.txt");
+			Run("upload-files", "sites/b", "/list:Documents", "/path:" + folder, "/filter:*.txt", "/includeVersionHistory");
 			string library = Path.Combine(farm.DataFolder, "sites/b/_files/Shared Documents");
 			Assert.Equal("c", File.ReadAllText(Path.Combine(library, "sub", "c.txt")));
 			Assert.True(File.Exists(Path.Combine(library, "a.txt")));
+			Assert.Equal("a0", File.ReadAllText(Path.Combine(farm.DataFolder, "sites/b/_versions/Shared Documents/a.txt/1.0")));
+			Assert.False(File.Exists(Path.Combine(library, "a (v1.0).txt")));
 			Assert.False(File.Exists(Path.Combine(library, "b.doc")));
 		}
 

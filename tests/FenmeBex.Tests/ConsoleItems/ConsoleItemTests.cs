@@ -113,7 +113,12 @@ namespace FenmeBex.Tests.ConsoleItems
 				Run(MigrateContentType(package.ContentTypes.Single()));
 			Run(MigrateContentType(items.Single(c => c.Title == "Milestone")));
 
-			Assert.Equal("Project Task", ContentTypeManager.GetContentTypes(b, null).Single(c => c.Title == "Milestone").Parent.Title);
+			var types = ContentTypeManager.GetContentTypes(b, null);
+			Assert.Equal("Project Task", types.Single(c => c.Title == "Milestone").Parent.Title);
+			var fields = b.Web.ContentTypes.GetById(types.Single(c => c.Title == "Project Task").ContentTypeId).Fields;
+			b.Execute(() => b.Load(fields));
+			Assert.Equal(new[] { "Title", "Status", "DueDate" }, fields.Select(f => f.InternalName));
+			Assert.Contains("<CHOICE>In Progress</CHOICE>", fields.Single(f => f.InternalName == "Status").SchemaXml);
 		}
 
 		[Fact]
@@ -126,7 +131,9 @@ namespace FenmeBex.Tests.ConsoleItems
 			using (var options = new TermItemUploadOptions(b.Clone(), "Departments", GroupB(), log))
 				Run(new ActionMigrateTerm(package.Terms.Single(), new OverwriteOptionKeeper(null) { EnableApplyToAllOption = false }, options, false));
 
-			Assert.Equal(new[] { "Finance", "Sales" }, GroupB().Children.Single(s => s.Title == "Departments").Children.Select(t => t.Title).OrderBy(t => t));
+			var copy = GroupB().Children.Single(s => s.Title == "Departments");
+			Assert.Equal(new[] { "Finance", "Sales" }, copy.Children.Select(t => t.Title).OrderBy(t => t));
+			Assert.Equal("Field Sales", copy.Children.Single(t => t.Title == "Sales").Children.Single().Title);
 		}
 
 		private TermItem GroupB() => TaxonomyService.Create(b).GetTermStores()[0].Children.Single(g => g.Title == "Site B");

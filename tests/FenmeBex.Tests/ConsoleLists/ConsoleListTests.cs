@@ -18,6 +18,7 @@ using FenmeBex.WorkflowMigrator.UI.Wizards.ExportListViewWizard;
 using Newtonsoft.Json.Linq;
 using PelriRia.ExchangeSearch.Controls;
 using Xunit;
+using SP = Microsoft.SharePoint.Client;
 
 namespace FenmeBex.Tests.ConsoleLists
 {
@@ -78,13 +79,27 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
-		public void ListCopiedToAConnectionWithTheListItLooksUp()
+		public void ListCopiedToAConnectionWithTheListItLooksUpItsLookupValuesAndAttachments()
 		{
 			Copy("Tasks");
 			var copied = ListsOf("sites/b");
 			Assert.Equal(3, copied.Single(l => l.Title == "Tasks").ItemCount);
 			Assert.Equal(new[] { "Projects" }, copied.Single(l => l.Title == "Tasks").LookupListNames);
 			Assert.Equal(2, copied.Single(l => l.Title == "Projects").ItemCount);
+			using (var b = farm.SignIn("sites/b", StandInFarm.Password).CreateClientContext())
+			{
+				var tasks = b.Web.Lists.GetById(copied.Single(l => l.Title == "Tasks").Id).GetItems(SP.CamlQuery.CreateAllItemsQuery());
+				var projects = b.Web.Lists.GetById(copied.Single(l => l.Title == "Projects").Id).GetItems(SP.CamlQuery.CreateAllItemsQuery());
+				b.Execute(() =>
+				{
+					b.Load(tasks);
+					b.Load(projects);
+				});
+				Assert.Equal((long)projects.Single(p => (string)p["Title"] == "Office move").Id, tasks.Single(i => (string)i["Title"] == "Archive last year's files")["Project"]);
+				var report = tasks.Single(i => (string)i["Title"] == "Prepare the quarterly report");
+				b.Execute(() => b.Load(report.AttachmentFiles));
+				Assert.Equal("notes.txt", report.AttachmentFiles.Single().FileName);
+			}
 		}
 
 		[Fact]

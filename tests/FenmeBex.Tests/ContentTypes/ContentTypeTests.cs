@@ -1,11 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using FenmeBex.Tests.SharePoint;
 using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.ContentTypes;
 using FenmeBex.WorkflowManagement.Lists;
-using FenmeBex.WorkflowManagement.ZipPackage;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using Xunit;
 
@@ -17,40 +15,6 @@ namespace FenmeBex.Tests.ContentTypes
 	public class ContentTypeTests
 	{
 		private const string ProjectTask = "0x0100A1D5E1B2C3F44E0C9B7A6F5E4D3C2B1A";
-
-		[Fact]
-		public void SavedContentTypeReopensAndUploadsToAnotherSiteWithItsColumns()
-		{
-			using (var farm = new StandInFarm())
-			using (var source = Connect(farm, "sites/a"))
-			using (var target = Connect(farm, "sites/b"))
-			{
-				var item = ContentTypeManager.GetContentTypes(source, null).Single(c => c.Title == "Project Task");
-				Assert.Equal(new object[] { ProjectTask, "Custom Content Types", "Item", "/sites/a", false },
-					new object[] { item.ContentTypeId, item.Group, item.Parent.Title, item.Scope, item.Hidden });
-				string file = Path.Combine(farm.DataFolder, "types.zip");
-				using (var package = new Package())
-				{
-					package.ContentTypes.Add(item);
-					package.Save(file);
-				}
-				using (var package = new Package(file))
-				{
-					var saved = package.ContentTypes.Single();
-					Assert.Null(saved.Context);
-					Assert.Equal("Item", saved.Parent.Title);
-					var options = Options(target, MigrationItemAlreadyExists.Overwrite);
-					saved.Upload(options);
-					Assert.Empty(options.Messages);
-				}
-
-				Assert.Equal("Item", ContentTypeManager.GetContentTypes(target, null).Single(c => c.ContentTypeId == ProjectTask).Parent.Title);
-				var fields = target.Web.ContentTypes.GetById(ProjectTask).Fields;
-				target.Execute(() => target.Load(fields));
-				Assert.Equal(new[] { "Title", "Status", "DueDate" }, fields.Select(f => f.InternalName));
-				Assert.Contains("<CHOICE>In Progress</CHOICE>", fields.Single(f => f.InternalName == "Status").SchemaXml);
-			}
-		}
 
 		[Fact]
 		public void ExistingContentTypeAsksThenUpdatesOrCopiesUnderANewTitleAndTheCopyDeletes()

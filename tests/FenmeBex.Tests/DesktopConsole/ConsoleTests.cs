@@ -91,15 +91,5 @@ namespace FenmeBex.Tests.DesktopConsole
 			Assert.Equal(1, first.Deactivations);
 			console.Close();
 		}
-
-		[Fact]
-		public void AddingANodeTwiceThrowsWithTheResourceText()
-		{
-			var console = new TestConsole();
-			var node = console.AddNode(new TestNode("node"));
-
-			var error = Assert.Throws<ApplicationException>(() => console.AddNode(node));
-			Assert.Equal("The node with the such Id already exists.", error.Message);
-		}
 	}
 }

@@ -6,9 +6,7 @@ using FenmeBex.Tests.SharePoint;
 using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
-using FenmeBex.WorkflowMigrator.FilesUploadWizard;
 using Xunit;
-using SP = Microsoft.SharePoint.Client;
 
 namespace FenmeBex.Tests.Lists
 {
@@ -47,37 +45,6 @@ namespace FenmeBex.Tests.Lists
 				new ItemFilesDownloader().SaveItems(documents, "Reports", reports);
 				Assert.Equal(new[] { Path.Combine(reports, "Reports", "logo.bmp") }, Directory.GetFiles(reports, "*", SearchOption.AllDirectories));
 			}
-		}
-
-		[Fact]
-		public void DownloadedHistoryUploadsIntoANewLibraryAsItsVersions()
-		{
-			string folder = Path.Combine(farm.DataFolder, "history");
-			using (var source = ListTests.Connect(farm, "sites/a"))
-				new ItemFilesDownloader { SaveHistory = SaveDocumentHistoryOption.AllVersions }.SaveItems(Documents(source), null, folder);
-			Assert.True(File.Exists(Path.Combine(folder, "Welcome (v1.1).txt")));
-
-			using (var target = ListTests.Connect(farm, "sites/b"))
-			{
-				ListItem.CreateList(target, "Uploaded", SP.ListTemplateType.DocumentLibrary);
-				var library = ListManager.GetLists(target).Single(l => l.Title == "Uploaded");
-				var local = new LocalFilesSource { ParseVersionHistory = true };
-				local.SetFolder(folder, EnumSubfolders.AllFoldersAndFiles);
-				library.ItemCount = local.FilesCount;
-				Assert.Equal(2, library.ItemCount);
-				using (var options = ListTests.Options(target.Clone(), library.Title))
-				{
-					options.IsCopyFileVersions = true;
-					new ItemsUploader(library, options, new ListItemUploadVariables(null)).Upload(new FileItemSource(local, library.ServerRelativeUrl + "/"));
-					Assert.Empty(options.Messages);
-				}
-				Assert.Equal(3, ListManager.GetLists(target).Single(l => l.Title == "Uploaded").ItemCount);
-			}
-			string uploaded = Path.Combine(farm.DataFolder, "sites/b/_files/Uploaded");
-			Assert.Equal(File.ReadAllBytes(Seed("_files/Shared Documents/Reports/logo.bmp")), File.ReadAllBytes(Path.Combine(uploaded, "Reports/logo.bmp")));
-			Assert.Equal(File.ReadAllBytes(Seed("_files/Shared Documents/Welcome.txt")), File.ReadAllBytes(Path.Combine(uploaded, "Welcome.txt")));
-			Assert.Equal(new[] { "1.0", "1.1" }.Select(v => File.ReadAllText(Seed("_versions/Shared Documents/Welcome.txt/" + v))),
-				new[] { "1.0", "2.0" }.Select(v => File.ReadAllText(Path.Combine(farm.DataFolder, "sites/b/_versions/Uploaded/Welcome.txt", v))));
 		}
 
 		[Fact]

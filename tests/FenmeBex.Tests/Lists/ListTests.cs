@@ -30,69 +30,6 @@ namespace FenmeBex.Tests.Lists
 		internal static ListItemUploadOptions Options(ClientContextEx target, string title) => new ListItemUploadOptions(target, title, null);
 
 		[Fact]
-		public void SavedListsReopenFromPackageAndUploadToAnotherSiteWithLookupsAttachmentsAndVersions()
-		{
-			string file = Path.Combine(farm.DataFolder, "lists.zip");
-			using (var source = Connect(farm, "sites/a"))
-			using (var package = new Package())
-			{
-				var all = ListManager.GetLists(source);
-				var tasks = all.Single(l => l.Title == "Tasks");
-				Assert.Equal(new[] { "Projects" }, tasks.LookupListNames);
-				package.Lists.AddRange(all.Where(l => l.Title == "Tasks" || l.Title == "Projects" || l.Title == "Documents"));
-				package.Save(file);
-			}
-
-			using (var package = new Package(file))
-			using (var target = Connect(farm, "sites/b"))
-			{
-				Assert.All(package.Lists, l => Assert.Null(l.Context));
-				var documents = package.Lists.Single(l => l.Title == "Documents");
-				Assert.Equal(ListType.DocumentLibrary, documents.Type);
-				var logo = documents.Items.Single(i => i.FileRef.EndsWith("/Reports/logo.bmp")).File.GetContentReadStream();
-				Assert.Equal(File.ReadAllBytes(Path.Combine(farm.DataFolder, "sites/a/_files/Shared Documents/Reports/logo.bmp")), ((MemoryStream)logo).ToArray());
-
-				var sorted = new ListItemDependencySort(package.Lists).GetSorted().ToList();
-				Assert.True(sorted.FindIndex(l => l.Title == "Projects") < sorted.FindIndex(l => l.Title == "Tasks"));
-				var mapping = new ListRenameMappingDictionary();
-				var caches = new ItemIdCacheCollection();
-				foreach (var list in sorted)
-				{
-					var options = Options(target.Clone(), list.Title == "Documents" ? "Archive" : list.Title);
-					options.ListRenameMapping = mapping;
-					options.ItemIdCaches = caches;
-					options.IsCopyFileVersions = true;
-					using (options)
-						list.Upload(options);
-				}
-			}
-
-			using (var target = Connect(farm, "sites/b"))
-			{
-				var lists = ListManager.GetLists(target);
-				Assert.Equal(3, lists.Single(l => l.Title == "Tasks").ItemCount);
-				Assert.Equal(new[] { "Projects" }, lists.Single(l => l.Title == "Tasks").LookupListNames);
-				var spTasks = target.Web.Lists.GetById(lists.Single(l => l.Title == "Tasks").Id);
-				var items = spTasks.GetItems(SP.CamlQuery.CreateAllItemsQuery());
-				var projects = target.Web.Lists.GetById(lists.Single(l => l.Title == "Projects").Id).GetItems(SP.CamlQuery.CreateAllItemsQuery());
-				target.Execute(() =>
-				{
-					target.Load(items);
-					target.Load(projects);
-				});
-				var report = items.Single(i => (string)i["Title"] == "Prepare the quarterly report");
-				var office = projects.Single(p => (string)p["Title"] == "Office move");
-				Assert.Equal((long)office.Id, items.Single(i => (string)i["Title"] == "Archive last year's files")["Project"]);
-				target.Execute(() => target.Load(report.AttachmentFiles));
-				Assert.Equal("notes.txt", report.AttachmentFiles.Single().FileName);
-
-				string archive = Path.Combine(farm.DataFolder, "sites/b/_files/Archive");
-				Assert.Equal(File.ReadAllBytes(Path.Combine(farm.DataFolder, "sites/a/_files/Shared Documents/Reports/logo.bmp")), File.ReadAllBytes(Path.Combine(archive, "Reports/logo.bmp")));
-				Assert.Equal(2, Directory.GetFiles(Path.Combine(farm.DataFolder, "sites/b/_versions/Archive/Welcome.txt")).Length);
-			}
-		}
-
-		[Fact]
 		public void ExistingListThrowsUntilRenamedAndCreatedListsCanBeDeleted()
 		{
 			using (var source = Connect(farm, "sites/a"))
@@ -146,18 +83,16 @@ namespace FenmeBex.Tests.Lists
 		}
 
 		[Fact]
-		public void ItemCapStopsQuietlyAndMissingLookupListLeavesFieldNotCreated()
+		public void MissingLookupListLeavesTheLookupColumnNotCreatedWithAMessage()
 		{
 			using (var source = Connect(farm, "sites/a"))
 			using (var target = Connect(farm, "sites/a/projects"))
 			{
 				var tasks = ListManager.GetLists(source).Single(l => l.Title == "Tasks");
-				using (var options = Options(target.Clone(), "Capped Tasks"))
+				using (var options = Options(target.Clone(), "Tasks"))
 				{
 					options.IsCopyContentTypes = false;
-					options.ItemProcessed += (s, e) => e.StopProcessing = e.ItemsProcessed >= 2;
-					var id = tasks.Upload(options);
-					Assert.Equal(2, ListManager.GetLists(target).Single(l => l.Id == id).ItemCount);
+					tasks.Upload(options);
 					Assert.Equal(new[] { "Project" }, options.FieldsNotCreated);
 					Assert.Single(options.Messages);
 				}

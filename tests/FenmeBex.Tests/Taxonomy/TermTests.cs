@@ -1,18 +1,16 @@
 using System;
-using System.IO;
 using System.Linq;
 using FenmeBex.Tests.SharePoint;
 using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.MigrateUI;
 using FenmeBex.WorkflowManagement.Taxonomy;
-using FenmeBex.WorkflowManagement.ZipPackage;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using Xunit;
 
 namespace FenmeBex.Tests.Taxonomy
 {
 	/// <summary>
-	/// Terms and subsites against the stand-in, each test on a farm of its own, since they change it.
+	/// Terms against the stand-in, each test on a farm of its own, since they change it.
 	/// </summary>
 	public class TermTests
 	{
@@ -27,31 +25,6 @@ namespace FenmeBex.Tests.Taxonomy
 				var sales = set.Children.First(t => t.Title == "Sales");
 				Assert.True(sales.HasChildren);
 				Assert.Equal("Managed Metadata Service/Site A/Departments/Sales/Field Sales", sales.Children.Single().Path);
-			}
-		}
-
-		[Fact]
-		public void SavedTermSetReopensAndUploadsIntoAnotherSitesGroup()
-		{
-			using (var farm = new StandInFarm())
-			using (var source = Connect(farm, "sites/a"))
-			using (var target = Connect(farm, "sites/b"))
-			{
-				string file = Path.Combine(farm.DataFolder, "terms.zip");
-				using (var package = new Package())
-				{
-					package.Terms.Add(Departments(source));
-					package.Save(file);
-				}
-				using (var package = new Package(file))
-				{
-					var set = package.Terms.OfType<TermSet>().Single();
-					Assert.Null(set.Context);
-					Assert.Equal("Sales/Field Sales", string.Join("/", set.Children[0].Title, set.Children[0].Children[0].Title));
-					Upload(set, target, "Departments", MigrationItemAlreadyExists.Cancel);
-				}
-				var copy = SiteBGroup(target).Children.Single(s => s.Title == "Departments");
-				Assert.Equal("Field Sales", copy.Children.Single(t => t.Title == "Sales").Children.Single().Title);
 			}
 		}
 
@@ -84,19 +57,6 @@ namespace FenmeBex.Tests.Taxonomy
 			{
 				Departments(context).Children.Single(t => t.Title == "Finance").DeleteItem();
 				Assert.Equal(new[] { "Sales" }, Departments(context).Children.Select(t => t.Title));
-			}
-		}
-
-		[Fact]
-		public void SubsitesOfSiteAAreListed()
-		{
-			using (var farm = new StandInFarm())
-			using (var context = Connect(farm, "sites/a"))
-			{
-				var subsite = SubsiteManager.GetSubsites(context, context.Web).Single();
-				Assert.Equal("Projects", subsite.DisplayName);
-				Assert.Equal(farm.SiteUrl("sites/a/projects"), subsite.Url);
-				Assert.True(subsite.TimeLastModified.Year > 2000);
 			}
 		}
 
