@@ -138,27 +138,30 @@ namespace FenmeBex.Tests.CommandLine
 			Assert.ThrowsAny<Exception>(() => Args("copy", url, "/list:A"));
 		}
 
+		/// <summary>
+		/// Runs the command-line program in a process of its own, with the given HOME.
+		/// </summary>
+		internal static (int Code, string Output) Exe(string home, params string[] args)
+		{
+			var start = new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkflowMigratorCon.exe") }.Concat(args).Select(a => "\"" + a + "\"")))
+			{ UseShellExecute = false, RedirectStandardOutput = true };
+			start.EnvironmentVariables["HOME"] = home;
+			using (var process = Process.Start(start))
+			{
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				return (process.ExitCode, output);
+			}
+		}
+
 		[Fact]
 		public void TheProgramStartsATrialOnAFreshMachineAndExitsWithItsCodes()
 		{
 			string home = Temp("home");
 			Directory.CreateDirectory(home);
-			(int Code, string Output) Exe(params string[] args)
-			{
-				var start = new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkflowMigratorCon.exe") }.Concat(args).Select(a => "\"" + a + "\"")))
-				{ UseShellExecute = false, RedirectStandardOutput = true };
-				start.EnvironmentVariables["HOME"] = home;
-				using (var process = Process.Start(start))
-				{
-					string output = process.StandardOutput.ReadToEnd();
-					process.WaitForExit();
-					return (process.ExitCode, output);
-				}
-			}
-
-			Assert.Equal(1, Exe().Code);
-			Assert.Equal(2, Exe("save", farm.SiteUrl("sites/a")).Code);
-			var run = Exe("save", farm.SiteUrl("sites/a"), "/list:Nope", "/filename:" + Temp("p.zip"), "/user:" + StandInFarm.User, "/password:" + StandInFarm.Password);
+			Assert.Equal(1, Exe(home).Code);
+			Assert.Equal(2, Exe(home, "save", farm.SiteUrl("sites/a")).Code);
+			var run = Exe(home, "save", farm.SiteUrl("sites/a"), "/list:Nope", "/filename:" + Temp("p.zip"), "/user:" + StandInFarm.User, "/password:" + StandInFarm.Password);
 			Assert.Equal(3, run.Code);
 			Assert.Contains("You are using the trial version", run.Output);
 			Assert.Contains("Error: Nope: The specified list was not found.", run.Output);

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -188,9 +187,9 @@ namespace FenmeBex.Tests.Console
 		public void TheWorkflowsViewSortsByModifiedBy()
 		{
 			var console = Start();
-			var workflows = AddSite(console, StandInFarm.Password);
-			Pump(() => workflows.Nodes.OfType<NodeWorkflows>().Any(n => !n.IsRefreshInProgress));
-			var list = workflows.GetFirstChild<NodeWorkflows>().View.Control.Controls.OfType<ListViewEx>().Single();
+			var site = AddSite(console, StandInFarm.Password);
+			Pump(() => site.Nodes.OfType<NodeWorkflows>().Any(n => !n.IsRefreshInProgress));
+			var list = site.GetFirstChild<NodeWorkflows>().View.Control.Controls.OfType<ListViewEx>().Single();
 			Pump(() => list.Items.Count == 4);
 
 			list.Sort(list.Columns.Cast<ColumnHeader>().Single(c => c.Name == "ModifiedBy"), true);
@@ -253,14 +252,9 @@ namespace FenmeBex.Tests.Console
 				Assert.Equal(string.Format(Resources.StrTrialTitle, Globals.ProductName, 0), caption);
 				Assert.True(((Form)console.Window).IsDisposed);
 
-				var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WorkflowMigratorCon.exe") + "\" save http://127.0.0.1/ /list:Tasks /filename:t.zip")
-				{ UseShellExecute = false, RedirectStandardOutput = true };
-				using (var process = Process.Start(start))
-				{
-					Assert.Equal("You trial period has expired.", process.StandardOutput.ReadToEnd().Trim());
-					process.WaitForExit();
-					Assert.Equal(255, process.ExitCode);
-				}
+				var run = CommandLine.CommandLineTests.Exe(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "save", "http://127.0.0.1/", "/list:Tasks", "/filename:t.zip");
+				Assert.Equal(255, run.Code);
+				Assert.Equal("You trial period has expired.", run.Output.Trim());
 			}
 			finally
 			{
