@@ -14,8 +14,10 @@ namespace PelriRia.ExchangeSearch.Controls
             get { return gradient; }
             set
             {
+                gradient.GradientChanged -= GradientChanged;
                 gradient = value;
                 gradient.GradientChanged += GradientChanged;
+                CreateBrush();
                 this.Invalidate();
             }
         }
@@ -27,18 +29,29 @@ namespace PelriRia.ExchangeSearch.Controls
             InitializeComponent();
             this.ResizeRedraw = true;
             this.SizeChanged += GradientPanel_SizeChanged;
+            gradient.GradientChanged += GradientChanged;
             CreateBrush();
         }
         private void CreateBrush()
         {
             if (brush != null)
                 brush.Dispose();
+            brush = null;
+            if (this.ClientRectangle.Width == 0 || this.ClientRectangle.Height == 0)
+                return;
             Rectangle rect = new Rectangle(this.ClientRectangle.X, this.ClientRectangle.Y, this.ClientRectangle.Width, this.ClientRectangle.Height);
             brush = new LinearGradientBrush(rect, gradient.ColorA, gradient.ColorB, gradient.GradientFillStyle);
         }
         private void GradientChanged(object sender, EventArgs e)
         {
+            CreateBrush();
             this.Invalidate();
+        }
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            base.OnPaintBackground(e);
+            if (brush != null)
+                e.Graphics.FillRectangle(brush, this.ClientRectangle);
         }
         private void GradientPanel_SizeChanged(object sender, EventArgs e)
         {
@@ -56,6 +69,8 @@ namespace PelriRia.ExchangeSearch.Controls
             {
                 components.Dispose();
             }
+            if (disposing && brush != null)
+                brush.Dispose();
             base.Dispose(disposing);
         }
         private void InitializeComponent()
@@ -73,8 +88,8 @@ namespace PelriRia.ExchangeSearch.Controls
         public override void PaintValue(System.Drawing.Design.PaintValueEventArgs e)
         {
             GradientFill g = (GradientFill)e.Value;
-            LinearGradientBrush brush = new LinearGradientBrush(e.Bounds, g.ColorA, g.ColorB, g.GradientFillStyle);
-            e.Graphics.FillRectangle(brush, e.Bounds);
+            using (LinearGradientBrush brush = new LinearGradientBrush(e.Bounds, g.ColorA, g.ColorB, g.GradientFillStyle))
+                e.Graphics.FillRectangle(brush, e.Bounds);
         }
     }
 }
