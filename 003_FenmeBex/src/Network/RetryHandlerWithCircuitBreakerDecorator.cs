@@ -50,8 +50,9 @@ namespace FenmeBex.Network
 
 		public IRetryHandler DisableAutoRetry()
 		{
-			// Returns the inner handler, so chained calls after this bypass the circuit breaker.
-			return this.innerHanlder.DisableAutoRetry();
+			// Returns the decorator, so chained calls after this still pass through the circuit breaker.
+			this.innerHanlder.DisableAutoRetry();
+			return this;
 		}
 
 		public void ExecuteQuery(Action action)

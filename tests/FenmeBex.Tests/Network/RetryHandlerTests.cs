@@ -68,6 +68,9 @@ namespace FenmeBex.Tests.Network
 			Assert.IsType<IOException>(seenByBreaker);
 			Assert.Null(breaker.LastException);
 			Assert.True(breaker.IsClosed);
+
+			Assert.Throws<RetriableNetworkException>(() => handler.DisableAutoRetry().ExecuteQuery(() => throw new IOException("reset")));
+			Assert.IsType<IOException>(breaker.LastException);
 		}
 	}
 }
