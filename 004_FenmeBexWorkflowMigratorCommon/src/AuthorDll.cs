@@ -197,7 +197,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.Append(longRelativeUrlEncoded);
 			requestHeader.AppendFormat(";meta_info=[{0}]", GetMetaInfo(clientContext, metaInfo));
 			requestHeader.Append("]");
-			requestHeader.AppendFormat("&put_option={0}&comment={1}&keep_checked_out=false", isOverwrite ? "overwrite" : "overwrite",
+			requestHeader.AppendFormat("&put_option={0}&comment={1}&keep_checked_out=false", isOverwrite ? "overwrite" : "edit",
 				UrlEncode(comments));
 			ClientResult<string> formattedDateTime = null;
 			lock (clientContext)
@@ -553,11 +553,12 @@ namespace FenmeBex.WorkflowMigrator.Common
 				if (header != null)
 				{
 					header.CopyTo(requestStream);
-					requestBytesWritten += header.Length;
+					headerBytesWritten = header.Length;
+					requestBytesWritten += headerBytesWritten;
 				}
 				if (content != null)
 					requestBytesWritten += content.CopyToPiped(requestStream, reportRequestStreamProgress, 32768);
-				reportRequestStreamProgress(requestBytesWritten);
+				reportRequestStreamProgress(requestBytesWritten - headerBytesWritten);
 
 				if (!request.SendChunked && contentLength != requestBytesWritten)
 					throw new RetriableContextException(new IOException($"Request stream size does not match the number of bytes written. Request={request.ContentLength}, copied={requestBytesWritten}, CanSeek={content.CanSeek}, headerSize={header.Length}, headerCopied={headerBytesWritten}, contentSize={contentSize}."));

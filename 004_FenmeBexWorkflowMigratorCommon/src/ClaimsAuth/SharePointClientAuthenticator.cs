@@ -381,8 +381,8 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
             {
                 logger.Info("Logging in...");
                 // A new context is built on Url for each probe, and no client context is reused.
-                var ctx = new ClientContextEx(Url, _retryHandler) { Credentials = credentials };
-                ctx.Execute(() => ctx.Load(ctx.Web));
+                using (var ctx = new ClientContextEx(Url, _retryHandler) { Credentials = credentials })
+                    ctx.Execute(() => ctx.Load(ctx.Web));
                 logger.Info("Logged in.");
                 return true;
             }
@@ -623,8 +623,8 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                 cookieString = cookieString.Substring(p + 1);
             }
             var cookie = new Cookie(name, cookieString);
-            // Authority includes a non-default port, for example "site:8443".
-            cookie.Domain = Url.Authority;
+            // The host alone: a cookie's domain has no port, even for a site such as "site:8443".
+            cookie.Domain = Url.Host;
             _cookies = new CookieCollection();
             _cookies.Add(cookie);
             logger.Info("O365 cookies were retrieved successfully.");

@@ -15,7 +15,7 @@ namespace SharePointServer.Handlers
 	/// the form-encoded parameters; put document adds "\n" and the file's bytes. An answer is an HTML
 	/// packet up to "&lt;/html&gt;"; get document appends the file's bytes right after it. A failure is
 	/// HTTP 200 with "&lt;li&gt;status=" and "&lt;li&gt;msg=" lines; the status codes are the stand-in's
-	/// own (404 no such file, 400 a request it cannot serve).
+	/// own (404 no such file, 400 a request it cannot serve, 409 a file that put document may not overwrite).
 	/// </summary>
 	internal static class AuthorDllHandler
 	{
@@ -39,6 +39,9 @@ namespace SharePointServer.Handlers
 						var document = RpcParameters.Parse(parameters["document"], ';');
 						string path = RpcParameters.Decode(document["document_name"]);
 						string file = FilePath(request, path);
+						parameters.TryGetValue("put_option", out string putOption);
+						if (File.Exists(file) && !(putOption ?? "").Contains("overwrite"))
+							throw new RpcException(409, $"A file with URL '{path}' already exists.");
 						Directory.CreateDirectory(Path.GetDirectoryName(file));
 						KeepVersion(request, path, file);
 						using (var stream = File.Create(file))

@@ -32,6 +32,7 @@ namespace FenmeBex.Tests.SharePoint
 					Assert.Equal(bytes.Length, length);
 					Assert.Equal(bytes, copy.ToArray());
 				}
+				Assert.Throws<AuthorDllServerException>(() => AuthorDll.PutDocument(context, url, new MemoryStream(new byte[10]), 10, false));
 			}
 			Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(farm.DataFolder, "sites", "a", "_files", "Shared Documents", "Reports", "data.bin")));
 		}
