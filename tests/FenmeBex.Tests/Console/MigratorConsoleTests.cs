@@ -8,6 +8,7 @@ using FenmeBex.DesktopConsole;
 using FenmeBex.DesktopConsole.Licensing;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
+using FenmeBex.Migrator.UI.Model.Lists;
 using FenmeBex.Network;
 using FenmeBex.SharePoint.Common;
 using FenmeBex.Tests.SharePoint;
@@ -194,6 +195,22 @@ namespace FenmeBex.Tests.Console
 
 			list.Sort(list.Columns.Cast<ColumnHeader>().Single(c => c.Name == "ModifiedBy"), true);
 			Assert.All(list.Items.Cast<ListViewItem>(), i => Assert.Equal("Stand-in Admin", i.SubItems[2].Text));
+			console.Close();
+		}
+
+		[Fact]
+		public void TheListsViewSortsByDescriptionThatSomeListsLack()
+		{
+			var console = Start();
+			var site = AddSite(console, StandInFarm.Password);
+			Pump(() => site.GetFirstChild<NodeLists>() is NodeLists n && !n.IsRefreshInProgress && n.AllLists.Any());
+			var lists = site.GetFirstChild<NodeLists>();
+			lists.Select();
+			var view = (ListViewEx)lists.View.Control.Controls.Find("listView", true).Single();
+
+			view.Sort(view.Columns.Cast<ColumnHeader>().Single(c => c.Name == "Description"), false);
+			Assert.Equal("Projects", view.Items[0].Text);
+			Assert.Null(((ListModel)view.Items[view.Items.Count - 1].Tag).Description);
 			console.Close();
 		}
 

@@ -17,13 +17,11 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
 
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                // Also matches fields typed as a base of ColumnHeader, such as object, so the
-                // dynamic access below fails at run time if such a field holds another type or
-                // null.
+                // Also matches fields typed as a base of ColumnHeader, such as object, so only a
+                // value that is a ColumnHeader is named; another type or null is passed over.
                 if (field.FieldType.IsAssignableFrom(columnHeaderType))
                 {
-                    dynamic currentValue = field.GetValue(container);
-                    if (string.IsNullOrEmpty(currentValue.Name))
+                    if (field.GetValue(container) is ColumnHeader currentValue && string.IsNullOrEmpty(currentValue.Name))
                     {
                         currentValue.Name = field.Name;
                     }

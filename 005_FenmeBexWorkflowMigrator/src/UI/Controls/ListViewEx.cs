@@ -84,9 +84,10 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
                     sortColumnHeader = columnHeader;
                     sortOrderAscending = ascending;
 
-                    // An empty DisplayProperty makes the sorter constructor throw, so a column
-                    // must be set up with SetupColumn before it is sorted.
-                    ListViewItemSorter = new ListViewItemSorter(ColumnSetting(columnHeader).DisplayProperty)
+                    // An empty DisplayProperty falls back to the column name, as when items are
+                    // built.
+                    var displayProperty = ColumnSetting(columnHeader).DisplayProperty;
+                    ListViewItemSorter = new ListViewItemSorter(string.IsNullOrWhiteSpace(displayProperty) ? columnHeader.Name : displayProperty)
                     {
                         Ascending = ascending
                     };
@@ -258,7 +259,10 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
                 case WM_CONTEXTMENU:
                     // The message still reaches the base handler afterwards, so any
                     // ContextMenuStrip on the control is still processed.
-                    OpenHeaderContextMenu();
+                    if (EnableHeaderMenu)
+                    {
+                        OpenHeaderContextMenu();
+                    }
                     break;
             }
 
@@ -288,11 +292,14 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
                     columnRight += column.Width;
                     if (columnRight > relativeLocation)
                     {
+                        // Released once it has closed, after any click on its items.
+                        contextMenu.Closed += (s, e) => BeginInvoke((Action)contextMenu.Dispose);
                         contextMenu.Show(Control.MousePosition);
                         return;
                     }
                 }
             }
+            contextMenu.Dispose();
         }
 
         public ColumnSetting ColumnSetting(ColumnHeader header)

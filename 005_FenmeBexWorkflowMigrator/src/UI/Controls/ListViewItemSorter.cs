@@ -51,10 +51,15 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
             var valueX = GetPropertyValue(objectX, displayProperty);
             var valueY = GetPropertyValue(objectY, displayProperty);
 
+            // A null value, or a missing property, sorts like a null item.
+            if (valueX == null)
+            {
+                return valueY == null ? 0 : (Ascending ? -1 : 1);
+            }
+
             if (valueX is IComparable comparableX)
             {
-                // Needs the value of x to be IComparable. A null value, or a missing property,
-                // makes valueX null and throws below, while a null valueY goes to CompareTo.
+                // Needs the value of x to be IComparable. A null valueY goes to CompareTo.
                 return Ascending ? comparableX.CompareTo(valueY) : -comparableX.CompareTo(valueY);
             }
             else
