@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using FenmeBex.WorkflowMigrator.UI.Controls;
+using PelriRia.ExchangeUtils.SnapInLib;
 using Xunit;
 
 namespace FenmeBex.Tests.Console
@@ -62,6 +64,14 @@ namespace FenmeBex.Tests.Console
 			var columns = new Columns();
 			ColumnHeaderHelper.SetupColumnHeaderNames(columns);
 			Assert.Equal("columnTitle", columns.columnTitle.Name);
+		}
+
+		[Fact]
+		public void TheHeaderStructuresHaveTheNativeLayout()
+		{
+			Assert.Equal(16, Marshal.SizeOf(typeof(HDHITTESTINFO)));
+			Assert.Equal(8, (int)Marshal.OffsetOf(typeof(HDHITTESTINFO), "flags"));
+			Assert.Equal(IntPtr.Size, (int)Marshal.OffsetOf(typeof(NMCUSTOMDRAW), "uItemState") - (int)Marshal.OffsetOf(typeof(NMCUSTOMDRAW), "dwItemSpec"));
 		}
 	}
 }

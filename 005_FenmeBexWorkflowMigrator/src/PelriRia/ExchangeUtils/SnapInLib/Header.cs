@@ -43,8 +43,8 @@ namespace PelriRia.ExchangeUtils.SnapInLib {
         /// <summary>
         /// The fields are read and written in this declared order.
         /// </summary>
-        public long x;
-        public long y;
+        public int x;
+        public int y;
         public uint flags;
         public int iItem;
     }
@@ -192,7 +192,7 @@ namespace PelriRia.ExchangeUtils.SnapInLib {
     //    DWORD dwDrawStage;
     //    HDC hdc;
     //    RECT rc;
-    //    DWORD dwItemSpec;
+    //    DWORD_PTR dwItemSpec;
     //    UINT uItemState;
     //    LPARAM lItemlParam;
     //} NMCUSTOMDRAW, *LPNMCUSTOMDRAW;
@@ -202,7 +202,7 @@ namespace PelriRia.ExchangeUtils.SnapInLib {
         public int dwDrawStage;
         public IntPtr hdc;
         public RECT rc;
-        public int dwItemSpec;
+        public IntPtr dwItemSpec;
         public int uItemState;
         public IntPtr lItemlParam;
     }
