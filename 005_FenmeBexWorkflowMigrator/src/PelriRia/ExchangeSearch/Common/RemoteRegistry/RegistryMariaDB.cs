@@ -91,8 +91,15 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             try
             {
                 // OpenRemoteBaseKey needs the remote registry service on the target. Its
-                // exceptions are what trigger the WMI fallback in RegKey.OpenKey.
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(hive, machineName).OpenSubKey(path);
+                // exceptions, and a key that does not exist, are what trigger the WMI fallback
+                // in RegKey.OpenKey.
+                Microsoft.Win32.RegistryView win32View = view == RegistryView.v32 ? Microsoft.Win32.RegistryView.Registry32
+                    : view == RegistryView.v64 ? Microsoft.Win32.RegistryView.Registry64 : Microsoft.Win32.RegistryView.Default;
+                Microsoft.Win32.RegistryKey key;
+                using (Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(hive, machineName, win32View))
+                {
+                    key = baseKey.OpenSubKey(path);
+                }
                 return new RegKeyRR(hive, path, key);
             }
             catch
@@ -104,7 +111,8 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
         private RegKeyRR(Microsoft.Win32.RegistryHive hive, string path, Microsoft.Win32.RegistryKey key)
             : base(hive, path)
         {
-            this._key = key;
+            this._key = key ?? throw new Exception(String.Format(
+                "The key '{0}' ({1}) does not exist", path, hive));
         }
 
         public override string[] GetSubkeyNames()
