@@ -508,14 +508,20 @@ namespace DevExpress.XtraTreeList.Nodes
 namespace DevExpress.XtraTreeList.Nodes.Operations
 {
     /// <summary>
-    /// CanContinueIteration false skips the node and its children. Children are visited below
-    /// expanded nodes only, or below all nodes when NeedsFullIteration.
+    /// CanContinueIteration false ends the whole traversal; NeedsVisitChildren false skips the
+    /// node's children. Children are visited below expanded nodes only, or below all nodes when
+    /// NeedsFullIteration.
     /// </summary>
     public abstract class TreeListOperation
     {
         public abstract void Execute(TreeListNode node);
 
         public virtual bool CanContinueIteration(TreeListNode node)
+        {
+            return true;
+        }
+
+        public virtual bool NeedsVisitChildren(TreeListNode node)
         {
             return true;
         }
@@ -542,14 +548,23 @@ namespace DevExpress.XtraTreeList.Nodes.Operations
 
         public void DoLocalOperation(TreeListOperation operation, TreeListNodes nodes)
         {
+            Iterate(operation, nodes);
+        }
+
+        /// <summary>
+        /// False once CanContinueIteration has ended the traversal.
+        /// </summary>
+        private static bool Iterate(TreeListOperation operation, TreeListNodes nodes)
+        {
             foreach (var node in nodes)
             {
                 if (!operation.CanContinueIteration(node))
-                    continue;
+                    return false;
                 operation.Execute(node);
-                if (operation.NeedsFullIteration || node.Expanded)
-                    DoLocalOperation(operation, node.Nodes);
+                if (operation.NeedsVisitChildren(node) && (operation.NeedsFullIteration || node.Expanded) && !Iterate(operation, node.Nodes))
+                    return false;
             }
+            return true;
         }
 
         /// <summary>

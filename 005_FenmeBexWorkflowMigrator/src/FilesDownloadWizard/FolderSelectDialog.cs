@@ -218,15 +218,15 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
                 get { return true; }
             }
 
-            public override bool CanContinueIteration(TreeListNode node)
+            public override bool NeedsVisitChildren(TreeListNode node)
             {
                 // do not go deeper for checked parents
-                if (node.ParentNode != null && node.ParentNode.Checked)
+                if (node.Checked)
                 {
                     return false;
                 }
 
-                return base.CanContinueIteration(node);
+                return base.NeedsVisitChildren(node);
             }
 
             public override void Execute(TreeListNode node)

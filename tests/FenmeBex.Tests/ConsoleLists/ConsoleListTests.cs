@@ -188,16 +188,18 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
-		public void LibraryFilesDownloadedWithTheirVersionsAndAFolderChosenInTheDialog()
+		public void LibraryFilesDownloadedWithTheirVersionsAndFoldersChosenInTheDialog()
 		{
 			var documents = ListsOfA.Where(l => l.Title == "Documents").ToArray();
 			var root = a.Web.Lists.GetById(documents[0].Id).RootFolder;
+			// A chosen folder with a subfolder, and one after it.
+			Directory.CreateDirectory(Path.Combine(farm.DataFolder, "sites", "a", "_files", "Shared Documents", "Archive", "2024"));
 			using (var dialog = new WorkflowMigrator.FilesDownloadWizard.FolderSelectDialog(a, new[] { root }))
 			{
 				dialog.Show();
-				dialog.SelectedFolders = new[] { "Reports" };
+				dialog.SelectedFolders = new[] { "Archive", "Reports" };
 				Pump(() => !dialog.Controls.Find("panelLoading", true).Single().Visible);
-				Assert.Equal(new[] { "Reports" }, dialog.SelectedFolders);
+				Assert.Equal(new[] { "Archive", "Reports" }, dialog.SelectedFolders);
 			}
 
 			string folder = Path.Combine(farm.DataFolder, "saved");
