@@ -173,7 +173,9 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
 
                     foreach (var rf in rootFolders)
                     {
-                        if (r.StartsWith(rf.ServerRelativeUrl))
+                        // The root itself or a folder below it, so "/sites/a/Docs2/X" is not taken
+                        // for a folder of "/sites/a/Docs".
+                        if (r.Equals(rf.ServerRelativeUrl, StringComparison.OrdinalIgnoreCase) || r.StartsWith(rf.ServerRelativeUrl + "/", StringComparison.OrdinalIgnoreCase))
                         {
                             // E.g. root "/sites/a/Docs" and folder "/sites/a/Docs/X/Y" give "X/Y";
                             // with several roots the root name is prefixed, giving "Docs/X/Y".
