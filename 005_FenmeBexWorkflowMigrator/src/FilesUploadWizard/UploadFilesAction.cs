@@ -106,6 +106,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             // versions.
             uploadOptions.IsCopyFileVersions = UploadHistory != UploadDocumentHistoryOption.CurrentVersionOnly;
 
+            bool isUploaded = false;
             try
             {
                 SubscribeRetryLimitExceeded(_context.RetryHandler);
@@ -142,27 +143,30 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
                 // Forces progress to 100 even when the upload stopped early at the trial cap.
                 uploadOptions.OnUpdateProgress(100, null);
+                isUploaded = true;
             }
             finally
             {
-                // Any collected message turns the run into a failure after the messages are
-                // written, even if the upload itself returned normally; the exception tagged with
-                // ExceptionType carries an empty text unless fields were not created.
+                // Unsubscribed first, since the throws below leave the finally block.
+                uploadOptions.UpdateProgress -= updateProgress;
+
+                uploadOptions.ItemProcessed -= itemProcessed;
+                UnsubscribeRetryLimitExceeded(_context.RetryHandler);
+
+                // Any collected message is written; after an upload that returned normally it
+                // turns the run into a warning, with an exception tagged with ExceptionType that
+                // carries an empty text unless fields were not created. An error of the upload
+                // itself goes on unchanged.
                 if (uploadOptions.Messages.Count() > 0)
                 {
                     foreach (string msg in uploadOptions.Messages)
                     { WriteDetailedMessage(msg); }
 
-                    if (uploadOptions.FieldsNotCreated.Count > 0)
+                    if (isUploaded && uploadOptions.FieldsNotCreated.Count > 0)
                     { throw new Exception(Resources.StrErrorFieldsNotCreated) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } }; }
-                    throw new Exception(string.Empty) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } };
+                    if (isUploaded)
+                    { throw new Exception(string.Empty) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } }; }
                 }
-                // These unsubscribes run only when no message was collected, since the throws
-                // above leave the finally block first.
-                uploadOptions.UpdateProgress -= updateProgress;
-
-                uploadOptions.ItemProcessed -= itemProcessed;
-                UnsubscribeRetryLimitExceeded(_context.RetryHandler);
             }
         }
 

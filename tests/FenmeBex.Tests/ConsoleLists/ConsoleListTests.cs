@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,9 +8,11 @@ using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
 using FenmeBex.SharePoint.Common;
 using FenmeBex.Tests.SharePoint;
+using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowManagement.ZipPackage;
 using FenmeBex.WorkflowMigrator;
+using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using FenmeBex.WorkflowMigrator.Config;
 using FenmeBex.WorkflowMigrator.MigrateWizard;
@@ -243,6 +246,28 @@ namespace FenmeBex.Tests.ConsoleLists
 			var files = Path.Combine(farm.DataFolder, "sites", "a", "_files", "Shared Documents", "Reports");
 			Assert.Equal("two", File.ReadAllText(Path.Combine(files, "sub", "two.txt")));
 			Assert.True(File.Exists(Path.Combine(files, "one.txt")));
+		}
+
+		[Fact]
+		public void FolderUploadCancelledAtAFileAfterOneWasSkippedFailsWithTheFilesError()
+		{
+			string folder = Path.Combine(farm.DataFolder, "upload");
+			Directory.CreateDirectory(folder);
+			// Links to a drive that is gone: listed, but they cannot be read.
+			foreach (var name in new[] { "a.txt", "b.txt" })
+				System.Diagnostics.Process.Start("ln", $"-s /missing/{name} \"{Path.Combine(folder, name)}\"").WaitForExit();
+			var source = new WorkflowMigrator.FilesUploadWizard.LocalFilesSource();
+			source.SetFolder(folder, WorkflowMigrator.FilesUploadWizard.EnumSubfolders.AllFoldersAndFiles);
+			var action = new WorkflowMigrator.FilesUploadWizard.UploadFilesAction(a, source, false, new LogFile(farm.DataFolder, "test.log")) { IsUseExising = true, DocumentLibraryName = "Documents" };
+			var answers = new Queue<FileCopyFailedDialogResult>(new[] { FileCopyFailedDialogResult.Skip, FileCopyFailedDialogResult.Cancel });
+			action.UserDialogRequested += (s, e) =>
+			{
+				((IFileCopyFailedDialog)e.Dialog).Result = answers.Dequeue();
+				e.HasDialogResult = true;
+			};
+			action.Run();
+			Assert.Equal(PageActionState.Failed, action.RunResult);
+			Assert.IsType<FileNotFoundException>(action.Error);
 		}
 
 		private NodeSite Site(string web)
