@@ -241,10 +241,14 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         {
             panel.Enabled = true;
             panelRefreshStatus.Visible = false;
-            // On error the page is re-enabled and the combo keeps its old items. If it was empty,
-            // the next activation tries again.
+            // On error the page is re-enabled, the error is logged and shown, and the combo keeps
+            // its old items. If it was empty, the next activation tries again.
             if (e.Error != null)
+            {
+                Wizard.LogFile?.Write(LogLevel.Info, e.Error.ToString());
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
+            }
 
             var result = (WorkerResult)e.Result;
 

@@ -249,6 +249,24 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
+		public void FolderUploadTellsWhyTheLibrariesOfTheSiteCannotBeListed()
+		{
+			var lists = ConnectedLists();
+			string web = Path.Combine(farm.DataFolder, "sites", "a", "web.json");
+			File.Move(web, web + ".gone");
+			string log = Path.Combine(farm.DataFolder, WorkflowMigrator.Config.Globals.MigratorWizardLogFileName);
+			string texts;
+			using (var wizard = new WorkflowMigrator.FilesUploadWizard.Wizard(Console, lists.Parent, null))
+				texts = Answered(() =>
+				{
+					wizard.Show();
+					Pump(() => File.ReadAllText(log).Contains("(404) Not Found"));
+				});
+			// The message box of the failure was shown and closed.
+			Assert.Equal("|", texts);
+		}
+
+		[Fact]
 		public void FolderUploadCancelledAtAFileAfterOneWasSkippedFailsWithTheFilesError()
 		{
 			string folder = Path.Combine(farm.DataFolder, "upload");
