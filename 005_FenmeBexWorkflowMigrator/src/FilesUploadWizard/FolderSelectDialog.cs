@@ -105,7 +105,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
         protected string Decode(string url)
         {
-            return System.Web.HttpUtility.UrlDecode(url);
+            return Uri.UnescapeDataString(url);
         }
 
         private void folderListControl1_FocusedNodeChanged(object sender, FocusedNodeChangedEventArgs e)

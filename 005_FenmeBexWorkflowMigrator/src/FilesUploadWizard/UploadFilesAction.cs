@@ -63,7 +63,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             }
             // Normalizes the subfolder to a relative path: backslashes become slashes, outer
             // slashes are trimmed and escapes decoded, so "\a\%20b\" becomes "a/ b".
-            SubfolderName = System.Web.HttpUtility.UrlDecode(SubfolderName.Replace(@"\", @"/").Trim(new char[] {'/'}));
+            SubfolderName = Uri.UnescapeDataString(SubfolderName.Replace(@"\", @"/").Trim(new char[] {'/'}));
             // Collapses repeated slashes left after decoding or joining, e.g. "a///b" becomes
             // "a/b", so the destination URL has no empty segments.
             while (SubfolderName.Contains("//"))
