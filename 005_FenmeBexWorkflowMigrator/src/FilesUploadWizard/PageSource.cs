@@ -421,17 +421,16 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         }
 
         /// <summary>
-        /// Draws the icon into a bitmap of the requested size; the drawing rectangle uses the
-        /// system small icon size, not width and height.
+        /// Draws the icon into a bitmap of the requested size, scaled to width and height.
         /// </summary>
         private Bitmap ResizeIcon(Icon icon, int width, int height)
         {
-            Size smallIconSize = SystemInformation.SmallIconSize;
             Bitmap result = new Bitmap(width, height);
             using (Graphics graphics = Graphics.FromImage(result))
+            using (Bitmap iconBitmap = icon.ToBitmap())
             {
                 graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                graphics.DrawImage(icon.ToBitmap(), new Rectangle(Point.Empty, smallIconSize));
+                graphics.DrawImage(iconBitmap, new Rectangle(0, 0, width, height));
             }
             return result;
         }
