@@ -206,7 +206,10 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             // which is why completion compares against _taskFilesCount.
             if (this._taskFilesCount != null)
             {
-                this._tokenSource.Cancel();
+                // Under the lock the old count either has written its totals or will not, so
+                // none land after the reset below.
+                lock (this._countSyncRoot)
+                    this._tokenSource.Cancel();
             }
 
             this.IsCountingFiles = true;
@@ -301,10 +304,14 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                     }
                 }
 
-                // Written from the worker thread; the completion handler reads these values on the
-                // UI thread after the task ends.
-                Wizard.FilesCount = filesCount;
-                Wizard.FilesSize = filesSize;
+                // Written from the worker thread, only while this count has not been superseded;
+                // the completion handler reads these values on the UI thread after the task ends.
+                lock (this._countSyncRoot)
+                {
+                    args.Token.ThrowIfCancellationRequested();
+                    Wizard.FilesCount = filesCount;
+                    Wizard.FilesSize = filesSize;
+                }
                 return true;
             }
             catch (Exception)
@@ -474,6 +481,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         private Task<bool> _taskFilesCount;
         private CancellationTokenSource _tokenSource;
         private bool _isPathValid;
+        private readonly object _countSyncRoot = new object();
 
         protected override void Dispose(bool disposing)
         {
