@@ -203,9 +203,11 @@ namespace FenmeBex.WorkflowMigrator
             if (View.SelectedLists.Any())
                 list = View.SelectedLists.First();
 
-            var dlg = new FilesUploadWizard.Wizard(Console, Parent, list);
-            if (dlg.ShowDialog() == DialogResult.OK)
-                RefreshData();
+            using (var dlg = new FilesUploadWizard.Wizard(Console, Parent, list))
+            {
+                if (dlg.ShowDialog() == DialogResult.OK)
+                    RefreshData();
+            }
         }
 
         public void SaveItemsToFolder()
