@@ -264,9 +264,9 @@ namespace FenmeBex.WorkflowMigrator
                     var listProgress = (list.ItemCount != 0 ? ((itemsSaved * 100) / (list.ItemCount)) : 100);
                     if (listProgress > 100)
                         listProgress = 100;
-                    // Adds the share of fully saved lists to the current list's percent, e.g. 1 of
-                    // 4 lists done and 50% of the second gives 25 + 50 = 75.
-                    var overallProgress = listProgress + ((listsSaved * 100) / listsCount);
+                    // The fully saved lists and the current list's percent, shared among all
+                    // lists, e.g. 1 of 4 lists done and 50% of the second gives (100 + 50) / 4 = 37.
+                    var overallProgress = (listProgress + listsSaved * 100) / listsCount;
                     startTime = DateTime.UtcNow;
                     View.BeginInvoke(new Action(() =>
                         View.UpdateProgress(overallProgress, list.Title + ": " + string.Format(Resources.StrItemsSaved, itemsSaved, list.ItemCount))));
