@@ -111,7 +111,8 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         private void folderListControl1_FocusedNodeChanged(object sender, FocusedNodeChangedEventArgs e)
         {
             var node = folderListControl1.FocusedNode;
-            buttonOK.Enabled = folderListControl1.Selection.Count > 0;
+            // A message node (loading, or a folder that could not be read) is no target folder.
+            buttonOK.Enabled = folderListControl1.Selection.Count > 0 && !(node?.Tag is FolderListControl.MessageNodeModel);
             // New folders can only be added under a real folder or another new folder, never under
             // a message node.
             buttonAddFolder.Enabled = node != null && (node.Tag is FolderListControl.NewFolderNodeModel || node.Tag is FolderListControl.FolderNodeModel); 

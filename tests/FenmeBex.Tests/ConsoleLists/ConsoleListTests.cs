@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraTreeList;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
 using FenmeBex.SharePoint.Common;
@@ -246,6 +247,24 @@ namespace FenmeBex.Tests.ConsoleLists
 			var files = Path.Combine(farm.DataFolder, "sites", "a", "_files", "Shared Documents", "Reports");
 			Assert.Equal("two", File.ReadAllText(Path.Combine(files, "sub", "two.txt")));
 			Assert.True(File.Exists(Path.Combine(files, "one.txt")));
+		}
+
+		[Fact]
+		public void UploadFolderDialogOffersNoOKOnTheErrorOfAFolderThatCouldNotBeRead()
+		{
+			var root = a.Web.Lists.GetById(ListsOfA.Single(l => l.Title == "Documents").Id).RootFolder;
+			using (var dialog = new WorkflowMigrator.FilesUploadWizard.FolderSelectDialog(a, root, "/"))
+			{
+				dialog.Show();
+				Pump(() => !dialog.Controls.Find("panelLoading", true).Single().Visible);
+				var tree = (TreeList)dialog.Controls.Find("folderListControl1", true).Single();
+				string web = Path.Combine(farm.DataFolder, "sites", "a", "web.json");
+				File.Move(web, web + ".gone");
+				tree.Nodes.Single().Expanded = true;
+				Pump(() => tree.Nodes.Single().Nodes.Single().GetDisplayText(0)?.Contains("(404) Not Found") == true);
+				tree.FocusedNode = tree.Nodes.Single().Nodes.Single();
+				Assert.False(dialog.Controls.Find("buttonOK", true).Single().Enabled);
+			}
 		}
 
 		[Fact]
