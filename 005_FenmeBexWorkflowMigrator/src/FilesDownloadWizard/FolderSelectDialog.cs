@@ -173,7 +173,9 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
 
                     foreach (var rf in rootFolders)
                     {
-                        if (r.StartsWith(rf.ServerRelativeUrl))
+                        // The root itself or a folder below it, so "/sites/a/Docs2/X" is not taken
+                        // for a folder of "/sites/a/Docs".
+                        if (r.Equals(rf.ServerRelativeUrl, StringComparison.OrdinalIgnoreCase) || r.StartsWith(rf.ServerRelativeUrl + "/", StringComparison.OrdinalIgnoreCase))
                         {
                             // E.g. root "/sites/a/Docs" and folder "/sites/a/Docs/X/Y" give "X/Y";
                             // with several roots the root name is prefixed, giving "Docs/X/Y".
@@ -218,15 +220,15 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
                 get { return true; }
             }
 
-            public override bool CanContinueIteration(TreeListNode node)
+            public override bool NeedsVisitChildren(TreeListNode node)
             {
                 // do not go deeper for checked parents
-                if (node.ParentNode != null && node.ParentNode.Checked)
+                if (node.Checked)
                 {
                     return false;
                 }
 
-                return base.CanContinueIteration(node);
+                return base.NeedsVisitChildren(node);
             }
 
             public override void Execute(TreeListNode node)

@@ -1,15 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraTreeList;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
 using FenmeBex.SharePoint.Common;
 using FenmeBex.Tests.SharePoint;
+using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.Lists;
 using FenmeBex.WorkflowManagement.ZipPackage;
 using FenmeBex.WorkflowMigrator;
+using FenmeBex.WorkflowMigrator.Common;
 using FenmeBex.WorkflowMigrator.Common.ClaimsAuth;
 using FenmeBex.WorkflowMigrator.Config;
 using FenmeBex.WorkflowMigrator.MigrateWizard;
@@ -188,16 +192,18 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
-		public void LibraryFilesDownloadedWithTheirVersionsAndAFolderChosenInTheDialog()
+		public void LibraryFilesDownloadedWithTheirVersionsAndFoldersChosenInTheDialog()
 		{
 			var documents = ListsOfA.Where(l => l.Title == "Documents").ToArray();
 			var root = a.Web.Lists.GetById(documents[0].Id).RootFolder;
+			// A chosen folder with a subfolder, and one after it.
+			Directory.CreateDirectory(Path.Combine(farm.DataFolder, "sites", "a", "_files", "Shared Documents", "Archive", "2024"));
 			using (var dialog = new WorkflowMigrator.FilesDownloadWizard.FolderSelectDialog(a, new[] { root }))
 			{
 				dialog.Show();
-				dialog.SelectedFolders = new[] { "Reports" };
+				dialog.SelectedFolders = new[] { "Archive", "Reports" };
 				Pump(() => !dialog.Controls.Find("panelLoading", true).Single().Visible);
-				Assert.Equal(new[] { "Reports" }, dialog.SelectedFolders);
+				Assert.Equal(new[] { "Archive", "Reports" }, dialog.SelectedFolders);
 			}
 
 			string folder = Path.Combine(farm.DataFolder, "saved");
@@ -241,6 +247,64 @@ namespace FenmeBex.Tests.ConsoleLists
 			var files = Path.Combine(farm.DataFolder, "sites", "a", "_files", "Shared Documents", "Reports");
 			Assert.Equal("two", File.ReadAllText(Path.Combine(files, "sub", "two.txt")));
 			Assert.True(File.Exists(Path.Combine(files, "one.txt")));
+		}
+
+		[Fact]
+		public void UploadFolderDialogOffersNoOKOnTheErrorOfAFolderThatCouldNotBeRead()
+		{
+			var root = a.Web.Lists.GetById(ListsOfA.Single(l => l.Title == "Documents").Id).RootFolder;
+			using (var dialog = new WorkflowMigrator.FilesUploadWizard.FolderSelectDialog(a, root, "/"))
+			{
+				dialog.Show();
+				Pump(() => !dialog.Controls.Find("panelLoading", true).Single().Visible);
+				var tree = (TreeList)dialog.Controls.Find("folderListControl1", true).Single();
+				string web = Path.Combine(farm.DataFolder, "sites", "a", "web.json");
+				File.Move(web, web + ".gone");
+				tree.Nodes.Single().Expanded = true;
+				Pump(() => tree.Nodes.Single().Nodes.Single().GetDisplayText(0)?.Contains("(404) Not Found") == true);
+				tree.FocusedNode = tree.Nodes.Single().Nodes.Single();
+				Assert.False(dialog.Controls.Find("buttonOK", true).Single().Enabled);
+			}
+		}
+
+		[Fact]
+		public void FolderUploadTellsWhyTheLibrariesOfTheSiteCannotBeListed()
+		{
+			var lists = ConnectedLists();
+			string web = Path.Combine(farm.DataFolder, "sites", "a", "web.json");
+			File.Move(web, web + ".gone");
+			string log = Path.Combine(farm.DataFolder, WorkflowMigrator.Config.Globals.MigratorWizardLogFileName);
+			string texts;
+			using (var wizard = new WorkflowMigrator.FilesUploadWizard.Wizard(Console, lists.Parent, null))
+				texts = Answered(() =>
+				{
+					wizard.Show();
+					Pump(() => File.ReadAllText(log).Contains("(404) Not Found"));
+				});
+			// The message box of the failure was shown and closed.
+			Assert.Equal("|", texts);
+		}
+
+		[Fact]
+		public void FolderUploadCancelledAtAFileAfterOneWasSkippedFailsWithTheFilesError()
+		{
+			string folder = Path.Combine(farm.DataFolder, "upload");
+			Directory.CreateDirectory(folder);
+			// Links to a drive that is gone: listed, but they cannot be read.
+			foreach (var name in new[] { "a.txt", "b.txt" })
+				System.Diagnostics.Process.Start("ln", $"-s /missing/{name} \"{Path.Combine(folder, name)}\"").WaitForExit();
+			var source = new WorkflowMigrator.FilesUploadWizard.LocalFilesSource();
+			source.SetFolder(folder, WorkflowMigrator.FilesUploadWizard.EnumSubfolders.AllFoldersAndFiles);
+			var action = new WorkflowMigrator.FilesUploadWizard.UploadFilesAction(a, source, false, new LogFile(farm.DataFolder, "test.log")) { IsUseExising = true, DocumentLibraryName = "Documents" };
+			var answers = new Queue<FileCopyFailedDialogResult>(new[] { FileCopyFailedDialogResult.Skip, FileCopyFailedDialogResult.Cancel });
+			action.UserDialogRequested += (s, e) =>
+			{
+				((IFileCopyFailedDialog)e.Dialog).Result = answers.Dequeue();
+				e.HasDialogResult = true;
+			};
+			action.Run();
+			Assert.Equal(PageActionState.Failed, action.RunResult);
+			Assert.IsType<FileNotFoundException>(action.Error);
 		}
 
 		private NodeSite Site(string web)
