@@ -147,9 +147,9 @@ namespace FenmeBex.WorkflowMigrator {
         }
 
         private void timerOnSelectionChanged_Tick(object sender, EventArgs e) {
-            // This returns only when the control is disposed and also has no handle. A disposed
-            // control that still reports a handle goes on to BeginInvoke.
-            if (this.IsDisposed && !this.IsHandleCreated) {
+            // This returns when the control is disposed or has no handle, as BeginInvoke needs
+            // a live handle.
+            if (this.IsDisposed || !this.IsHandleCreated) {
                 return;
             }
 

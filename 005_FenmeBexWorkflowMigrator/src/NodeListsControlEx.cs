@@ -201,7 +201,7 @@ namespace FenmeBex.WorkflowMigrator
 
             if (this.Node.Console.ButtonListDownloadFiles.Enabled != ((this.listView.SelectedItems.Count > 0) & allListAreSelected))
             {
-                this.Node.Console.ButtonListDownloadFiles.Enabled = (this.listView.SelectedItems.Count == 1) & allListAreSelected;
+                this.Node.Console.ButtonListDownloadFiles.Enabled = (this.listView.SelectedItems.Count > 0) & allListAreSelected;
             }
 
             if (this.Node.Console.ButtonListOpenInBrowser.Enabled != this.listView.SelectedItems.Count > 0)
@@ -323,7 +323,7 @@ namespace FenmeBex.WorkflowMigrator
 
         private void timerOnSelectionChanged_Tick(object sender, EventArgs e)
         {
-            if (!this.IsDisposed || this.IsHandleCreated)
+            if (!this.IsDisposed && this.IsHandleCreated)
             {
                 this.BeginInvoke(
                 (MethodInvoker)delegate ()

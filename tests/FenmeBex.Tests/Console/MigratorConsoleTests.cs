@@ -197,6 +197,19 @@ namespace FenmeBex.Tests.Console
 			console.Close();
 		}
 
+		[Fact]
+		public void ASelectionChangeInAViewWithoutAWindowIsLeftAlone()
+		{
+			foreach (var node in new NodeSiteChild[] { new NodeLists(), new NodeContentTypes() })
+				using (var view = node.View.Control)
+				{
+					((ListView)view.Controls.Find("listView", true).Single()).Items.Add("Tasks").Selected = true;
+					for (var end = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < end; Thread.Sleep(20))
+						Application.DoEvents();
+					Assert.False(view.IsHandleCreated);
+				}
+		}
+
 		/// <summary>
 		/// Through the handler that Program registers for errors of the window's thread.
 		/// </summary>

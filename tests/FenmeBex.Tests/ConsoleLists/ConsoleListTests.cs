@@ -162,6 +162,10 @@ namespace FenmeBex.Tests.ConsoleLists
 		[Fact]
 		public void ListsViewExportedFilesSavedOnlyFromLibrariesAndSelectionDeleted()
 		{
+			var web = Path.Combine(farm.DataFolder, "sites", "a", "web.json");
+			var json = JObject.Parse(File.ReadAllText(web));
+			((JArray)json["lists"]).Add(new JObject { ["id"] = Guid.NewGuid(), ["title"] = "Archive", ["url"] = "Archive", ["baseTemplate"] = 101 });
+			File.WriteAllText(web, json.ToString());
 			var lists = ConnectedLists();
 			string file = Path.Combine(farm.DataFolder, "lists.xml");
 			using (var wizard = new WorkflowMigrator.UI.Wizards.ExportListViewWizard.Wizard(Console, new SourceSite(lists.Parent.Title, lists.Parent.Url), lists.NodeType, ((IExportListView)lists.View).ExportData))
@@ -178,8 +182,10 @@ namespace FenmeBex.Tests.ConsoleLists
 			var listView = Find<ListViewEx>(lists.View.Control);
 			Func<string, ListViewItem> item = title => listView.Items.Cast<ListViewItem>().Single(i => i.Text == title);
 			item("Documents").Selected = true;
+			item("Archive").Selected = true;
 			Pump(() => Console.ButtonListDownloadFiles.Enabled);
 			item("Documents").Selected = false;
+			item("Archive").Selected = false;
 			item("Projects").Selected = true;
 			Pump(() => !Console.ButtonListDownloadFiles.Enabled && Console.ButtonListDelete.Enabled);
 			lists.DeleteSelectedLists();
