@@ -84,7 +84,7 @@ namespace FenmeBex.WorkflowMigrator
             }
             finally
             {
-                while (!View.Control.IsHandleCreated) Thread.Sleep(500);
+                while (!View.Control.IsHandleCreated && !View.Control.IsDisposed) Thread.Sleep(500);
                 // Runs on the UI thread so the list, progress bar and ribbon panel change there
                 // only. IsRefreshInProgress is cleared here in every outcome, including when the
                 // fetch failed, so the next RefreshData call is not ignored.

@@ -94,7 +94,7 @@ namespace FenmeBex.WorkflowMigrator
             finally
             {
                 //Wait for control to reach beginvoke if it's not reached yet
-                while (View.Control.IsHandleCreated == false)
+                while (View.Control.IsHandleCreated == false && !View.Control.IsDisposed)
                 {
                     Thread.Sleep(500);
                 }

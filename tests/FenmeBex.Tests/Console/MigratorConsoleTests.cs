@@ -210,6 +210,40 @@ namespace FenmeBex.Tests.Console
 				}
 		}
 
+		[Fact]
+		public void ASubsitesRefreshEndsWhenItsViewIsDisposed()
+		{
+			var console = Start();
+			var site = AddSite(console, StandInFarm.Password);
+			Pump(() => site.GetFirstChild<NodeSubsites>() is NodeSubsites n && !n.IsRefreshInProgress);
+			var subsites = site.GetFirstChild<NodeSubsites>();
+			var view = new SubsitesViewProbe(console.RetryHandlerFactory, subsites);
+			subsites.View = view;
+			subsites.RefreshData();
+			view.Dispose();
+			Pump(() => view.Posts == 2);
+			console.Close();
+		}
+
+		/// <summary>
+		/// Counts what the node's worker posts to its view: the site header, then the result once the view is
+		/// shown or gone.
+		/// </summary>
+		private sealed class SubsitesViewProbe : NodeSubsitesControl, INodeSubsitesView
+		{
+			public int Posts;
+
+			public SubsitesViewProbe(IRetryHandlerFactory factory, NodeSubsites node) : base(factory, node)
+			{
+			}
+
+			public new IAsyncResult BeginInvoke(Action method)
+			{
+				Interlocked.Increment(ref Posts);
+				return base.BeginInvoke(method);
+			}
+		}
+
 		/// <summary>
 		/// Through the handler that Program registers for errors of the window's thread.
 		/// </summary>
