@@ -15,6 +15,8 @@ namespace FenmeBex.WorkflowMigrator {
     /// migrated Content Types at Site scope.
     /// </summary>
     public partial class NodeContentTypesControlEx : NodeSiteChildControl, INodeContentTypesView {
+        private ContextMenuStrip contextMenu;
+
         /// <summary>
         /// Initializes a new instance of the <b>NodeContentTypesControlEx</b> class.
         /// </summary>
@@ -199,7 +201,9 @@ namespace FenmeBex.WorkflowMigrator {
                 // the context menu is built from the ribbon panel and takes on its enabled
                 // buttons.
                 this.OnSelectionChanged();
-                FenmeBexDesktopConsole.CreateContextMenuFromRibbonPanel(this.Node.Console.PanelContentType).Show(this.listView,
+                // The menu of the previous right-click is closed by now, so it is released here.
+                this.contextMenu?.Dispose();
+                (this.contextMenu = FenmeBexDesktopConsole.CreateContextMenuFromRibbonPanel(this.Node.Console.PanelContentType)).Show(this.listView,
                     e.Location);
             }
         }

@@ -27,6 +27,7 @@ namespace FenmeBex.WorkflowMigrator
         private ColumnHeader columnDescription;
         private ImageList imageListType;
         private Timer timerOnSelectionChanged;
+        private ContextMenuStrip contextMenu;
 
         public NodeListsControlEx(NodeLists node)
             : base(node)
@@ -293,7 +294,9 @@ namespace FenmeBex.WorkflowMigrator
                 // because the debounce timer may not have fired yet and the menu copies the
                 // current states.
                 this.OnSelectionChanged();
-                ContextMenuStrip menuStrip = FenmeBexDesktopConsole.CreateContextMenuFromRibbonPanel(this.Node.Console.PanelList);
+                // The menu of the previous right-click is closed by now, so it is released here.
+                this.contextMenu?.Dispose();
+                ContextMenuStrip menuStrip = this.contextMenu = FenmeBexDesktopConsole.CreateContextMenuFromRibbonPanel(this.Node.Console.PanelList);
                 for (int index = 0; index < menuStrip.Items.Count; index++)
                 {
                     // The Upload Files entry is placed right after Download Files. It exists only

@@ -353,6 +353,7 @@ namespace FenmeBex.WorkflowMigrator
                     if (_clientContext.Url.TrimEnd('/') != url)
                     {
                         auth.Url = new Uri(url);
+                        _clientContext.Dispose();
                         _clientContext = auth.CreateClientContext();
                         _clientContext.Execute(() =>
                         {

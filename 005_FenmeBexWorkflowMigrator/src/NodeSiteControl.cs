@@ -67,6 +67,7 @@ namespace FenmeBex.WorkflowMigrator
                 if(ctrl is CredentialsControlCookies || ctrl is CredentialsControlUsername)
                 {
                     this.Controls.Remove(ctrl);
+                    ctrl.Dispose();
                 } 
                 else
                 {
@@ -162,6 +163,7 @@ namespace FenmeBex.WorkflowMigrator
                         }
                         this.Controls.Remove(ctrl);
                         Node.Cookies = cred.Cookies;
+                        ctrl.Dispose();
                         Node.Connect();
                     }));
                 };
@@ -202,6 +204,7 @@ namespace FenmeBex.WorkflowMigrator
                         {
                             Node.Connect();
                         }
+                        ctrl.Dispose();
                     }));
                 };
             }

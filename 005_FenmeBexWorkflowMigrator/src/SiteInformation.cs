@@ -169,7 +169,8 @@ namespace FenmeBex.WorkflowMigrator
                 // from them; a failure with no response is rethrown.
                 if (ex.Response != null && ex.Response.Headers != null)
                 {
-                    return ex.Response.Headers.Get("Server");
+                    using (ex.Response)
+                        return ex.Response.Headers.Get("Server");
                 }
                 throw;
             }

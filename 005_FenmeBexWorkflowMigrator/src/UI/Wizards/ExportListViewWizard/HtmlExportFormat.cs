@@ -56,7 +56,8 @@ namespace FenmeBex.WorkflowMigrator.UI.Wizards.ExportListViewWizard
             }
 
             var doc = new HtmlDocument();
-            doc.Load(template());
+            using (var templateStream = template())
+                doc.Load(templateStream);
             CreateHeader(doc, dataToExport);
 
             var tbody = doc.DocumentNode.Descendants("tbody").First();
