@@ -15,6 +15,8 @@ namespace FenmeBex.WorkflowMigrator {
     /// migrated Content Types at Site scope.
     /// </summary>
     public partial class NodeContentTypesControlEx : NodeSiteChildControl, INodeContentTypesView {
+        private ContextMenuStrip contextMenu;
+
         /// <summary>
         /// Initializes a new instance of the <b>NodeContentTypesControlEx</b> class.
         /// </summary>
@@ -147,9 +149,9 @@ namespace FenmeBex.WorkflowMigrator {
         }
 
         private void timerOnSelectionChanged_Tick(object sender, EventArgs e) {
-            // This returns only when the control is disposed and also has no handle. A disposed
-            // control that still reports a handle goes on to BeginInvoke.
-            if (this.IsDisposed && !this.IsHandleCreated) {
+            // This returns when the control is disposed or has no handle, as BeginInvoke needs
+            // a live handle.
+            if (this.IsDisposed || !this.IsHandleCreated) {
                 return;
             }
 
@@ -199,7 +201,9 @@ namespace FenmeBex.WorkflowMigrator {
                 // the context menu is built from the ribbon panel and takes on its enabled
                 // buttons.
                 this.OnSelectionChanged();
-                FenmeBexDesktopConsole.CreateContextMenuFromRibbonPanel(this.Node.Console.PanelContentType).Show(this.listView,
+                // The menu of the previous right-click is closed by now, so it is released here.
+                this.contextMenu?.Dispose();
+                (this.contextMenu = FenmeBexDesktopConsole.CreateContextMenuFromRibbonPanel(this.Node.Console.PanelContentType)).Show(this.listView,
                     e.Location);
             }
         }
