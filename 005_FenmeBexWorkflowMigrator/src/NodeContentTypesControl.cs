@@ -157,7 +157,7 @@ namespace FenmeBex.WorkflowMigrator
 
         private void timerOnSelectionChanged_Tick(object sender, EventArgs e)
         {
-            if (IsDisposed && !IsHandleCreated)
+            if (IsDisposed || !IsHandleCreated)
             {
                 return;
             }

@@ -335,8 +335,9 @@ namespace FenmeBex.WorkflowMigrator
             finally
             {
                 // BeginInvoke needs a window handle; the worker waits for it so the result is
-                // never posted to a control that has not been created yet.
-                while (!View.Control.IsHandleCreated)
+                // never posted to a control that has not been created yet, nor waits for one that
+                // is disposed.
+                while (!View.Control.IsHandleCreated && !View.Control.IsDisposed)
                     Thread.Sleep(500);
 
                 View.BeginInvoke(new Action(() =>

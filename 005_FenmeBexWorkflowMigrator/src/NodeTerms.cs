@@ -100,9 +100,9 @@ namespace FenmeBex.WorkflowMigrator
             }
             finally
             {
-                // BeginInvoke needs a window handle, so this polls every 500 ms until one exists.
-                // It waits indefinitely if no handle is ever created.
-                while (!View.Control.IsHandleCreated)
+                // BeginInvoke needs a window handle, so this polls every 500 ms until one exists,
+                // or until the view is disposed.
+                while (!View.Control.IsHandleCreated && !View.Control.IsDisposed)
                 {
                     Thread.Sleep(500);
                 }

@@ -129,8 +129,9 @@ namespace FenmeBex.WorkflowMigrator
             finally
             {
                 // BeginInvoke needs a window handle; when the view has never been shown, the
-                // refresh result would be lost, so this polls until the handle exists.
-                while (!View.Control.IsHandleCreated)
+                // refresh result would be lost, so this polls until the handle exists or the view
+                // is disposed.
+                while (!View.Control.IsHandleCreated && !View.Control.IsDisposed)
                     Thread.Sleep(500);
 
                 View.BeginInvoke(() => 

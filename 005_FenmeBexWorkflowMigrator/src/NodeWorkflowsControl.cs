@@ -256,9 +256,9 @@ namespace FenmeBex.WorkflowMigrator
 
         private void timerOnSelectionChanged_Tick(object sender, EventArgs e)
         {
-            // Only bails out when the control is both disposed and without a handle; BeginInvoke
-            // needs a window handle.
-            if (IsDisposed && !IsHandleCreated)
+            // Bails out when the control is disposed or without a handle; BeginInvoke needs a
+            // window handle.
+            if (IsDisposed || !IsHandleCreated)
             {
                 return;
             }
