@@ -203,17 +203,19 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         }
 
         /// <summary>
-        /// Downloads the term groups from source server.
+        /// Downloads the term sets from source server.
         /// </summary>
-        /// <returns>Always null.</returns>
+        /// <returns>The term sets, or null when the download failed.</returns>
         private IEnumerable<TermSet> DownloadTermSets()
         {
             try
             {
                 // Uses a clone of the first list's context rather than the context the pages use.
-                TermManager
+                return TermManager
                     .GetTermStores(this.ListItems.First().Context.Clone(), null)
                     .SelectMany(s => s.Children) // term store -> groups
+                    .SelectMany(g => g.Children) // group -> term sets
+                    .OfType<TermSet>()
                     .ToArray();
             }
             catch (Exception ex)

@@ -127,6 +127,16 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
+		public void TheCopyWizardReadsTheTermSetsOfTheSourceSite()
+		{
+			using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, ListsOfA.Take(1).ToArray(), ListsOfA, null, farm.SiteUrl("sites/a")))
+			{
+				Pump(() => wizard.IsTermSetsDownloadComplete);
+				Assert.Equal(new[] { "Departments" }, wizard.AllTermSets.Select(s => s.Title));
+			}
+		}
+
+		[Fact]
 		public void PackageUploadedToAnUnknownSiteWithItsCredentialsAndRenamedWhereTheListsExist()
 		{
 			string file = Path.Combine(farm.DataFolder, "tasks.fbl");
