@@ -138,7 +138,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
         {
             // RunWorkerCompleted runs on the UI thread, so the text box is filled before the panel
             // is re-enabled.
-            UpdateControls();
+            if (e.Error != null)
+            {
+                WriteLogFull(e.Error.ToString());
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                UpdateControls();
+            }
             panelControls.Enabled = true;
             panelRefreshStatus.Visible = false;
             Wizard.ValidatePage(this);

@@ -153,7 +153,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
     private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      UpdateControls();
+      if (e.Error != null)
+      {
+        WriteLogFull(e.Error.ToString());
+        MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+      }
+      else
+      {
+        UpdateControls();
+      }
 
       panelControls.Enabled = true;
       panelRefreshStatus.Visible = false;
@@ -305,12 +313,17 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
     private void bwListDependencies_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      // The rethrow is on the UI thread after logging; panels stay disabled and the Back button
-      // stays off.
+      // The error is logged and shown, and the page is enabled again without moving the wizard
+      // forward, so Next tries again.
       if (e.Error != null)
       {
         logger.Error(e.Error, "Error getting list dependencies.");
-        throw new Exception("Error getting list dependencies. " + e.Error.Message, e.Error);
+        MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        panelControls.Enabled = true;
+        panelRefreshStatus.Visible = false;
+        Wizard.ValidatePage(this);
+        Wizard.EnableBackButton(true);
+        return;
       }
 
       UpdateControls();

@@ -186,6 +186,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
         private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // Options left half built are dropped, so the next visit builds them again.
+            if (e.Error != null)
+            {
+                WriteLogFull(e.Error.ToString());
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                _options = null;
+            }
+
             // Row 0 is the apply-to-all row; the rows for the items follow from index 1.
             dataGrid.Rows.Clear();
 
@@ -241,7 +249,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         }
         void UpdateOptions()
         {
-            if (_options == null) return;
+            // While the refresh runs, the rows are cleared and the options keep the values saved.
+            if (_options == null || this.backgroundWorkerRefresh.IsBusy) return;
                         
             for (int i=0; i<_options.Length; i++)
             {
@@ -384,12 +393,17 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 return;
             }
 
-            // The error is logged and rethrown on the UI thread, so a failed pass does not move
-            // the wizard forward.
+            // The error is logged and shown, and the page is enabled again without moving the
+            // wizard forward, so Next tries again.
             if (e.Error != null)
             {
                 logger.Error(e.Error, "Could not arrange list dependencies");
-                throw new Exception("Could not arrange list dependencies", e.Error);
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.panelControls.Enabled = true;
+                this.panelRefreshStatus.Visible = false;
+                Wizard.ValidatePage(this);
+                Wizard.EnableBackButton(true);
+                return;
             }
 
             UpdateControlsVisibility();

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Windows.Forms;
 using FenmeBex.WorkflowMigrator.MigrateWorkflowWizard;
 using PageBase=FenmeBex.WorkflowMigrator.MigrateTermWizard.PageBase;
 using FenmeBex.WorkflowManagement;
@@ -138,7 +139,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		{
 			// This runs on the UI thread after the worker is no longer busy, so this validation
 			// can succeed.
-			UpdateControls();
+			if (e.Error != null)
+			{
+				WriteLogFull(e.Error.ToString());
+				MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			else
+			{
+				UpdateControls();
+			}
 			panelControls.Enabled = true;
 			panelRefreshStatus.Visible = false;
 			Wizard.ValidatePage(this);

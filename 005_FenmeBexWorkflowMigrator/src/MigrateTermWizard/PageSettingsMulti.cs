@@ -148,6 +148,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 
 		private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			// Options left half built are dropped, so the next visit builds them again.
+			if (e.Error != null)
+			{
+				WriteLogFull(e.Error.ToString());
+				MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				_options = null;
+			}
+
 			dataGrid.Rows.Clear();
 			// This adds one row per item in Items order, so row i shows _options[i].
 			dataGrid.Rows.Add(Items.Length);
@@ -170,7 +178,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 
 		private void UpdateOptions()
 		{
-			if (_options == null) return;
+			// While the refresh runs, the rows are cleared and the options keep the values saved.
+			if (_options == null || backgroundWorkerRefresh.IsBusy) return;
 			for (int i = 0; i < _options.Length; i++)
 			{
 				var options = _options[i];

@@ -150,7 +150,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
         {
 
             // populate controls
-            UpdateControls();
+            if (e.Error != null)
+            {
+                WriteLogFull(e.Error.ToString());
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                UpdateControls();
+            }
 
             // hide refreshing panel
             panelControls.Enabled = true;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
 using FenmeBex.SharePoint.Common;
+using FenmeBex.Tests.ConsoleLists;
 using FenmeBex.Tests.SharePoint;
 using FenmeBex.WorkflowManagement;
 using FenmeBex.WorkflowManagement.ContentTypes;
@@ -137,6 +138,23 @@ namespace FenmeBex.Tests.ConsoleItems
 		}
 
 		private TermItem GroupB() => TaxonomyService.Create(b).GetTermStores()[0].Children.Single(g => g.Title == "Site B");
+
+		[Fact]
+		public void AnUnreachableTargetIsReportedByTheContentTypeAndTermPages()
+		{
+			using (var wizard = new WorkflowMigrator.MigrateContentTypeWizard.Wizard(Console, ContentTypeManager.GetContentTypes(a, null).Take(1).ToArray(), null, farm.SiteUrl("sites/a")))
+				Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, wizard.PageSettings));
+			var sets = new[] { a, b }.Select(c => TermManager.GetTermStores(c, null)[0].Children.Single().Children.Single()).ToArray();
+			using (var wizard = new WorkflowMigrator.MigrateTermWizard.Wizard(Console, sets.Take(1), null, farm.SiteUrl("sites/a")))
+				Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, wizard.PageTargetTerm));
+			// The settings pages themselves, as when the target goes away after its term page.
+			foreach (int count in new[] { 1, 2 })
+				using (var wizard = new WorkflowMigrator.MigrateTermWizard.Wizard(Console, sets.Take(count), null, farm.SiteUrl("sites/a")))
+				{
+					wizard.SkipPage(wizard.PageTargetTerm);
+					Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, count == 1 ? wizard.PageSettings : wizard.PageSettingsMulti));
+				}
+		}
 
 		/// <summary>
 		/// As the content type settings page sets it up.

@@ -137,6 +137,62 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
+		public void AnUnreachableTargetIsReportedOnTheSettingsPages()
+		{
+			foreach (int count in new[] { 1, 2 })
+				using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, ListsOfA.Take(count).ToArray(), ListsOfA, null, farm.SiteUrl("sites/a")))
+				{
+					WizardPage page = count == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+					Assert.NotEqual("", Unreachable(farm, wizard, page));
+					Assert.False(page.IsDataValid);
+				}
+		}
+
+		/// <summary>
+		/// Back while the settings page reads the target again, then Next while the target is gone:
+		/// the page keeps its settings, reports the failure and goes on once the target is back.
+		/// </summary>
+		[Fact]
+		public void TheSettingsPagesSurviveBackDuringTheirRefreshAndReportAFailedBuild()
+		{
+			var target = Site("sites/b");
+			Console.Nodes.Single().AddChildNode(target);
+			string web = Path.Combine(farm.DataFolder, "sites", "b", "web.json");
+			foreach (int count in new[] { 1, 2 })
+				using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, ListsOfA.Where(l => l.Title == "Tasks" || l.Title == "Projects").Take(count).ToArray(), ListsOfA, target, farm.SiteUrl("sites/a")))
+				{
+					WizardPage page = count == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+					var panel = page.Controls.Find("panelControls", true).Single();
+					wizard.Show();
+					Next(wizard, wizard.PageWelcome);
+					Next(wizard, wizard.PageTargetSite);
+					Pump(() => page.IsDataValid);
+					var text = page.Controls.Find("textListTitle", true).SingleOrDefault();
+					var grid = Find<DataGridView>(page);
+					if (count == 1)
+						text.Text = "Renamed";
+					else
+						grid.Rows[1].Cells[0].Value = "Renamed";
+					wizard.MoveBackwardPage();
+					wizard.MoveForwardPage();
+					wizard.MoveBackwardPage();
+					Next(wizard, wizard.PageTargetSite);
+					Pump(() => page.IsDataValid);
+					Assert.Equal("Renamed", count == 1 ? text.Text : grid.Rows[1].Cells[0].Value);
+
+					File.Move(web, web + ".off");
+					Assert.NotEqual("", Answered(() =>
+					{
+						wizard.MoveForwardPage();
+						Pump(() => panel.Enabled);
+					}));
+					File.Move(web + ".off", web);
+					Next(wizard, page);
+					Pump(() => wizard.PageSummary.Parent != null);
+				}
+		}
+
+		[Fact]
 		public void PackageUploadedToAnUnknownSiteWithItsCredentialsAndRenamedWhereTheListsExist()
 		{
 			string file = Path.Combine(farm.DataFolder, "tasks.fbl");
@@ -285,6 +341,23 @@ namespace FenmeBex.Tests.ConsoleLists
 			foreach (var action in actions.Actions)
 				Assert.True(action.RunResult == PageActionState.Success, action.Name + ": " + action.Error + action.DetailedMessage + texts);
 			return texts;
+		}
+
+		/// <summary>
+		/// Shows the wizard with the context of a site that is not there as its target, past its target
+		/// site page, until the page is enabled; gives the texts of the dialogs that came up.
+		/// </summary>
+		internal static string Unreachable(StandInFarm farm, WorkflowMigrator.MigrateWizard.Wizard wizard, WizardPage page)
+		{
+			wizard.TargetClientContext = new ClientContextEx(farm.SiteUrl("sites/gone"), farm.Retry.Create());
+			wizard.SkipPage(wizard.PageTargetSite);
+			wizard.Show();
+			var panel = page.Controls.Find("panelControls", true).Single();
+			return Answered(() =>
+			{
+				Next(wizard, wizard.PageWelcome);
+				Pump(() => page.Parent != null && panel.Enabled);
+			});
 		}
 
 		/// <summary>
