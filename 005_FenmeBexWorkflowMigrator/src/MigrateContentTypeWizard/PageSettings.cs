@@ -22,6 +22,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
         private Label labelRefreshingLists;
         private BackgroundWorker backgroundWorkerRefresh;
         private Panel panelControls;
+        private ContentTypeItem _item;
 
         public PageSettings()
             : base()
@@ -124,13 +125,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
         private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
         {
             // This runs on the worker thread. Options survive going back and forward to the same
-            // target URL; a new target resets the title to the source item's title.
-            if (Options == null || (Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url))
+            // target URL and item; a new target or item resets the title to the source item's
+            // title.
+            if (Options == null || (Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url) || _item != Item)
             {
                 Options = new ContentTypeUploadOptions(Wizard.TargetClientContext.Clone(), Wizard.LogFile);
                 Options.NewContentTypeTitle = Item.Title;
                 Options.AlreadyExistsAction = MigrationItemAlreadyExists.Overwrite;
                 Options.IsOverwriteExistingId = true;
+                _item = Item;
             }
         }
 

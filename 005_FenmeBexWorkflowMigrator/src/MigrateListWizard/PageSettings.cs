@@ -24,6 +24,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
     private bool _wasWorkflowWarningDisplayed;
 
+    private FenmeBex.WorkflowManagement.Lists.ListItem _item;
+
     ///<summary>
     /// Constructor for Winform Designer support. Not for use
     ///</summary>
@@ -145,10 +147,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
     // Gets new list title and sets upload options
     private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
     {
-      // Options are rebuilt only when missing or when the target site URL has changed since they
-      // were made, so user edits survive a return to this page with the same target.
-      if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+      // Options are rebuilt only when missing or when the target site URL or the list has changed
+      // since they were made, so user edits survive a return to this page with the same list and
+      // target.
+      if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url || _item != Item)
+      {
         Options = new ListItemUploadOptions(Wizard.TargetClientContext.Clone(), Item.Title, Wizard.LogFile);
+        _item = Item;
+      }
     }
 
     private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

@@ -27,6 +27,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         /// held back.
         /// </summary>
         ListItemUploadOptions[] _options;
+        ListItem[] _items;
         bool _needListDependencies = true;
 
         public PageSettingsMulti()
@@ -133,9 +134,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
         private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
         {
-            // Options are rebuilt only on first use or when the target site changes, so choices
-            // survive a round trip through other pages. _options[0] assumes at least one item.
-            if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+            // Options are rebuilt only on first use or when the target site or the lists change, so
+            // choices survive a round trip through other pages. _options[0] assumes at least one
+            // item.
+            if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url || !_items.SequenceEqual(Items))
             {
                 _options = new ListItemUploadOptions[Items.Length];
                 for (int i = 0; i < Items.Count(); i++)
@@ -145,6 +147,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 }
 
                 Wizard.DownloadListTitles();
+                _items = Items;
             }
         }
 

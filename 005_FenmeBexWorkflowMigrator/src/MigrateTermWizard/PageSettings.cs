@@ -13,6 +13,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 	/// </summary>
 	public partial class PageSettings : PageBase
 	{
+		private TermItem _item;
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PageSettings"/> class.
 		/// </summary>
@@ -129,10 +131,13 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		private void bwRefreshData_DoWork(object sender, DoWorkEventArgs e)
 		{
 			// This runs on the worker thread. Options are rebuilt only on the first load or after
-			// the target site URL changes, so a title edited earlier survives reactivation for the
-			// same site.
-			if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+			// the target site URL, the target term or the item changes, so a title edited earlier
+			// survives reactivation for the same site, target and item.
+			if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url || Options.TargetTerm.Id != Wizard.TargetTerm.Id || _item != Item)
+			{
 				Options = new TermItemUploadOptions(Wizard.TargetClientContext.Clone(), Item.Title, Wizard.TargetTerm, Wizard.LogFile);
+				_item = Item;
+			}
 		}
 
 		private void bwRefreshData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

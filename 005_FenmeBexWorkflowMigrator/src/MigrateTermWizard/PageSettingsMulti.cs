@@ -15,6 +15,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 	public partial class PageSettingsMulti : PageBase
 	{
 		private TermItemUploadOptions[] _options;
+		private TermItem[] _items;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PageSettingsMulti"/> class.
@@ -115,14 +116,16 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
 		{
 			// Only the first entry is compared because all entries are built from the same target
-			// context. Titles edited for the same site survive reactivation.
-			if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+			// context and term. Titles edited for the same site, target and items survive
+			// reactivation.
+			if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url || _options[0].TargetTerm.Id != Wizard.TargetTerm.Id || !_items.SequenceEqual(Items))
 			{
 				_options = new TermItemUploadOptions[Items.Length];
 				for (int i = 0; i < Items.Count(); i++)
 				{
 					_options[i] = new TermItemUploadOptions(Wizard.TargetClientContext.Clone(), Items[i].Title, Wizard.TargetTerm, Wizard.LogFile);
 				}
+				_items = Items;
 			}
 		}
 

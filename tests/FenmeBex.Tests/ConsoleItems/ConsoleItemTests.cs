@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraTreeList;
 using FenmeBex.Migrator.UI.AppConfig;
 using FenmeBex.Migrator.UI.Config;
 using FenmeBex.SharePoint.Common;
@@ -24,6 +25,8 @@ using FenmeBex.WorkflowMigrator.MigrateWizard;
 using FenmeBex.WorkflowMigrator.MigrateWorkflowWizard;
 using FenmeBex.WorkflowMigrator.SaveContentTypeWizard;
 using FenmeBex.WorkflowMigrator.SaveTermWizard;
+using Newtonsoft.Json.Linq;
+using PelriRia.ExchangeSearch.Controls;
 using Xunit;
 using Resources = FenmeBex.WorkflowMigrator.Properties.Resources;
 
@@ -155,6 +158,96 @@ namespace FenmeBex.Tests.ConsoleItems
 					Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, count == 1 ? wizard.PageSettings : wizard.PageSettingsMulti));
 				}
 		}
+
+		[Fact]
+		public void TheTermSettingsFollowTheTermSetAndTheTargetChosenAgain()
+		{
+			using (var wizard = TermUpload())
+			{
+				var page = (WorkflowMigrator.MigrateTermWizard.PageSettings)ToTermSettings(wizard, "Site B", "Departments");
+				wizard.MoveBackwardPage();
+				Pick(wizard, "Shared");
+				Next(wizard, wizard.PageTargetTerm);
+				Pump(() => page.IsDataValid);
+				Assert.Equal(("Departments", "Shared"), (page.Options.NewTermTitle, page.Options.TargetTerm.Title));
+				for (int i = 0; i < 3; i++)
+					wizard.MoveBackwardPage();
+				ToTermSettings(wizard, "Shared", "Regions");
+				Assert.Equal(("Regions", "Shared"), (page.Options.NewTermTitle, page.Options.TargetTerm.Title));
+			}
+		}
+
+		[Fact]
+		public void TheSettingsOfSeveralTermSetsSurviveBackDuringTheirRefreshAndFollowOtherSets()
+		{
+			using (var wizard = TermUpload())
+			{
+				var page = ToTermSettings(wizard, "Site B", "Departments", "Regions");
+				wizard.MoveBackwardPage();
+				wizard.MoveForwardPage();
+				wizard.MoveBackwardPage();
+				for (int i = 0; i < 2; i++)
+					wizard.MoveBackwardPage();
+				ToTermSettings(wizard, "Site B", "Departments", "Regions", "Teams");
+				Assert.Equal(new[] { "Departments", "Regions", "Teams" }, ConsoleListTests.Find<DataGridView>(page).Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+			}
+		}
+
+		/// <summary>
+		/// The upload wizard to /sites/b, past its welcome page, with a group Shared that every site
+		/// sees, holding the term set Teams.
+		/// </summary>
+		private WorkflowMigrator.MigrateTermWizard.Wizard TermUpload()
+		{
+			string store = Path.Combine(farm.DataFolder, "termstore.json");
+			var json = JObject.Parse(File.ReadAllText(store));
+			((JArray)json["groups"]).Add(new JObject { ["id"] = Guid.NewGuid(), ["name"] = "Shared", ["termSets"] = new JArray(new JObject { ["id"] = Guid.NewGuid(), ["name"] = "Teams", ["terms"] = new JArray() }) });
+			File.WriteAllText(store, json.ToString());
+			var target = new NodeSite(farm.Retry, "B", farm.SiteUrl("sites/b"), SiteAuthenticationMethod.LoginPassword, StandInFarm.User, StandInFarm.Password);
+			((Form)Console.Window).Show();
+			Console.Nodes.Single().AddChildNode(target);
+			var wizard = new WorkflowMigrator.MigrateTermWizard.Wizard(Console, null, target, null);
+			wizard.Show();
+			Next(wizard, wizard.PageWelcome);
+			return wizard;
+		}
+
+		/// <summary>
+		/// From the open-file page, with a package of the term sets, to the settings page shown with
+		/// the group as target.
+		/// </summary>
+		private WizardPage ToTermSettings(WorkflowMigrator.MigrateTermWizard.Wizard wizard, string group, params string[] titles)
+		{
+			var sets = new[] { a, b }.SelectMany(c => TermManager.GetTermStores(c, null)[0].Children.SelectMany(g => g.Children)).ToArray();
+			string file = Path.Combine(farm.DataFolder, string.Join("+", titles) + ".fbt");
+			using (var package = new Package())
+			{
+				package.Terms.AddRange(titles.Select(t => sets.First(s => s.Title == t)));
+				package.Save(file);
+			}
+			wizard.PageOpenFile.SelectedFile = file;
+			Next(wizard, wizard.PageOpenFile);
+			Next(wizard, wizard.PageTargetSite);
+			Pick(wizard, group);
+			Next(wizard, wizard.PageTargetTerm);
+			WizardPage page = titles.Length == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+			Pump(() => page.IsDataValid);
+			return page;
+		}
+
+		private static void Pick(WorkflowMigrator.MigrateTermWizard.Wizard wizard, string group)
+		{
+			var tree = (TreeList)wizard.PageTargetTerm.Controls.Find("treeList", true).Single();
+			Pump(() => tree.Nodes.Any(n => n.Tag is TermStore));
+			var store = tree.Nodes.Single();
+			store.Expanded = true;
+			Pump(() => store.Nodes.Any(n => n.Tag is TermGroup));
+			tree.FocusedNode = store.Nodes.Single(n => ((TermItem)n.Tag).Title == group);
+		}
+
+		private static void Next(WizardForm wizard, WizardPage page) => ConsoleListTests.Next(wizard, page);
+
+		private static void Pump(Func<bool> done) => ConsoleListTests.Pump(done);
 
 		/// <summary>
 		/// As the content type settings page sets it up.

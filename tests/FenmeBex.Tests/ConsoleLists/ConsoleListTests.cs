@@ -193,6 +193,37 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
+		public void TheSettingsPagesFollowTheListsOfAnotherPackage()
+		{
+			var target = Site("sites/b");
+			Console.Nodes.Single().AddChildNode(target);
+			foreach (var packages in new[] { new[] { new[] { "Projects" }, new[] { "Documents" } }, new[] { new[] { "Tasks", "Projects" }, new[] { "Documents", "Tasks", "Projects" } } })
+				using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, null, null, target, null))
+				{
+					wizard.Show();
+					Next(wizard, wizard.PageWelcome);
+					foreach (var titles in packages)
+					{
+						string file = Path.Combine(farm.DataFolder, string.Join("+", titles) + ".fbl");
+						using (var package = new Package())
+						{
+							package.Lists.AddRange(titles.Select(t => ListsOfA.Single(l => l.Title == t)));
+							package.Save(file);
+						}
+						wizard.PageOpenFile.SelectedFile = file;
+						Next(wizard, wizard.PageOpenFile);
+						Next(wizard, wizard.PageTargetSite);
+						WizardPage page = titles.Length == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+						Pump(() => page.IsDataValid);
+						Assert.Equal(titles, titles.Length == 1 ? new[] { page.Controls.Find("textListTitle", true).Single().Text }
+							: Find<DataGridView>(page).Rows.Cast<DataGridViewRow>().Skip(1).Select(r => (string)r.Cells[0].Value));
+						wizard.MoveBackwardPage();
+						wizard.MoveBackwardPage();
+					}
+				}
+		}
+
+		[Fact]
 		public void PackageUploadedToAnUnknownSiteWithItsCredentialsAndRenamedWhereTheListsExist()
 		{
 			string file = Path.Combine(farm.DataFolder, "tasks.fbl");
@@ -364,7 +395,7 @@ namespace FenmeBex.Tests.ConsoleLists
 		/// Closes the dialogs that come up meanwhile (message boxes, the trial warning) and gives
 		/// their labels' texts.
 		/// </summary>
-		private static string Answered(Action act)
+		internal static string Answered(Action act)
 		{
 			string texts = "";
 			using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
@@ -383,18 +414,18 @@ namespace FenmeBex.Tests.ConsoleLists
 			return texts;
 		}
 
-		private static T Find<T>(Control parent) where T : Control
+		internal static T Find<T>(Control parent) where T : Control
 		{
 			return parent as T ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
 		}
 
-		private static void Next(WizardForm wizard, WizardPage page)
+		internal static void Next(WizardForm wizard, WizardPage page)
 		{
 			Pump(() => page.Parent != null && page.IsDataValid);
 			wizard.MoveForwardPage();
 		}
 
-		private static void Pump(Func<bool> done)
+		internal static void Pump(Func<bool> done)
 		{
 			for (var end = DateTime.UtcNow.AddSeconds(30); !done() && DateTime.UtcNow < end; Thread.Sleep(20))
 				Application.DoEvents();
