@@ -155,6 +155,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 			// set columns visibility
 			HeaderContentType.Visible = false;
 			HeaderSubscriptionLists.Visible = false;
+			HeaderAssociationList.Visible = false;
+			HeaderIsStartOnChange.Visible = HeaderIsStartOnCreate.Visible = true;
 			switch (type)
 			{
 				case WorkflowTemplateType.List:
@@ -360,7 +362,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 			Guid id = GetOldestRowId(_tableHistoryList);
 			if (id != Guid.Empty)
 			{
-				var historyRow = HeaderHistoryList.Items.Cast<DataRowView>().Select(v => new { v, id = (Guid)v.Row[ColumnNames.ID] }).Where(a => a.id == id).Select(a => a.v);
+				var historyRow = ((DataView)HeaderHistoryList.DataSource).Cast<DataRowView>().Select(v => new { v, id = (Guid)v.Row[ColumnNames.ID] }).Where(a => a.id == id).Select(a => a.v);
 				// Every row, the apply row included, defaults to the oldest list's display text
 				// (column 1 of the data row).
 				foreach (DataGridViewRow row in dataGridView.Rows) { row.Cells[HeaderHistoryList.Index].Value = historyRow.FirstOrDefault().Row[1] as string; }
@@ -373,7 +375,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 			id = GetOldestRowId(_tableTaskList);
 			if (id != Guid.Empty)
 			{
-				var taskRow = HeaderTasksList.Items.Cast<DataRowView>().Select(v => new { v, id = (Guid)v.Row[ColumnNames.ID] }).Where(a => a.id == id).Select(a => a.v);
+				var taskRow = ((DataView)HeaderTasksList.DataSource).Cast<DataRowView>().Select(v => new { v, id = (Guid)v.Row[ColumnNames.ID] }).Where(a => a.id == id).Select(a => a.v);
 				foreach (DataGridViewRow row in dataGridView.Rows) { row.Cells[HeaderTasksList.Index].Value = taskRow.FirstOrDefault().Row[1] as string; }
 			}
 

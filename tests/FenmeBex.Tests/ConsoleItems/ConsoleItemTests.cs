@@ -245,6 +245,26 @@ namespace FenmeBex.Tests.ConsoleItems
 			tree.FocusedNode = store.Nodes.Single(n => ((TermItem)n.Tag).Title == group);
 		}
 
+		[Fact]
+		public void TheWorkflowSettingsShowTheColumnsOfTheWorkflowsChosenAgain()
+		{
+			var workflows = WorkflowManager.GetWorkflows(a);
+			using (var wizard = new WorkflowMigrator.MigrateWorkflowWizard.Wizard(Console, workflows.Where(w => w.WorkflowType == WorkflowTemplateType.Site).Take(1), null, farm.SiteUrl("sites/a")) { TargetClientContext = b })
+			{
+				var grid = ConsoleListTests.Find<DataGridView>(wizard.PageSettings);
+				Func<WorkflowTemplateType, string> columns = type =>
+				{
+					wizard.Packages = workflows.Where(w => w.WorkflowType == type).Take(1).ToArray();
+					wizard.PageSettings.Activated();
+					Pump(() => grid.Enabled);
+					return string.Join(", ", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText));
+				};
+				Assert.Equal("Workflow Name, History List, Task List, Start Manually", columns(WorkflowTemplateType.Site));
+				Assert.Equal("Workflow Name, Association List, History List, Task List, Start Manually, Start on Create, Start on Change", columns(WorkflowTemplateType.List));
+				Assert.Equal("Workflow Name, History List, Task List, Start Manually, Start on Create, Start on Change", columns(WorkflowTemplateType.Reusable).Replace("Content Type, ", ""));
+			}
+		}
+
 		private static void Next(WizardForm wizard, WizardPage page) => ConsoleListTests.Next(wizard, page);
 
 		private static void Pump(Func<bool> done) => ConsoleListTests.Pump(done);
