@@ -191,9 +191,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
                 var val = value as ContentTypeCellItem;
 
                 object newSelectedItem = null;
-                // Values not in the fixed list are picked content types, shown by selecting the
-                // Replace entry while Item keeps the real value.
-                if (Items.Contains(value))
+                // A null value selects nothing. Other values not in the fixed list are picked
+                // content types, shown by selecting the Replace entry while Item keeps the real
+                // value.
+                if (val == null || Items.Contains(value))
                 {
                     newSelectedItem = value;
                     Item = null;
@@ -352,6 +353,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
                         Item = null;
                     }
                 }
+                dialog.Dispose();
             }
             else
             {
