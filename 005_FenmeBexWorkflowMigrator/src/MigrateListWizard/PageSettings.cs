@@ -24,6 +24,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
     private bool _wasWorkflowWarningDisplayed;
 
+    private FenmeBex.WorkflowManagement.Lists.ListItem _item;
+
     ///<summary>
     /// Constructor for Winform Designer support. Not for use
     ///</summary>
@@ -145,15 +147,27 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
     // Gets new list title and sets upload options
     private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
     {
-      // Options are rebuilt only when missing or when the target site URL has changed since they
-      // were made, so user edits survive a return to this page with the same target.
-      if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+      // Options are rebuilt only when missing or when the target site URL or the list has changed
+      // since they were made, so user edits survive a return to this page with the same list and
+      // target.
+      if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url || _item != Item)
+      {
         Options = new ListItemUploadOptions(Wizard.TargetClientContext.Clone(), Item.Title, Wizard.LogFile);
+        _item = Item;
+      }
     }
 
     private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      UpdateControls();
+      if (e.Error != null)
+      {
+        WriteLogFull(e.Error.ToString());
+        MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+      }
+      else
+      {
+        UpdateControls();
+      }
 
       panelControls.Enabled = true;
       panelRefreshStatus.Visible = false;
@@ -305,12 +319,17 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
     private void bwListDependencies_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      // The rethrow is on the UI thread after logging; panels stay disabled and the Back button
-      // stays off.
+      // The error is logged and shown, and the page is enabled again without moving the wizard
+      // forward, so Next tries again.
       if (e.Error != null)
       {
         logger.Error(e.Error, "Error getting list dependencies.");
-        throw new Exception("Error getting list dependencies. " + e.Error.Message, e.Error);
+        MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        panelControls.Enabled = true;
+        panelRefreshStatus.Visible = false;
+        Wizard.ValidatePage(this);
+        Wizard.EnableBackButton(true);
+        return;
       }
 
       UpdateControls();

@@ -27,6 +27,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         /// held back.
         /// </summary>
         ListItemUploadOptions[] _options;
+        ListItem[] _items;
         bool _needListDependencies = true;
 
         public PageSettingsMulti()
@@ -133,9 +134,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
         private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
         {
-            // Options are rebuilt only on first use or when the target site changes, so choices
-            // survive a round trip through other pages. _options[0] assumes at least one item.
-            if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+            // Options are rebuilt only on first use or when the target site or the lists change, so
+            // choices survive a round trip through other pages. _options[0] assumes at least one
+            // item.
+            if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url || !_items.SequenceEqual(Items))
             {
                 _options = new ListItemUploadOptions[Items.Length];
                 for (int i = 0; i < Items.Count(); i++)
@@ -145,6 +147,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 }
 
                 Wizard.DownloadListTitles();
+                _items = Items;
             }
         }
 
@@ -186,6 +189,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
         private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // Options left half built are dropped, so the next visit builds them again.
+            if (e.Error != null)
+            {
+                WriteLogFull(e.Error.ToString());
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                _options = null;
+            }
+
             // Row 0 is the apply-to-all row; the rows for the items follow from index 1.
             dataGrid.Rows.Clear();
 
@@ -241,7 +252,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         }
         void UpdateOptions()
         {
-            if (_options == null) return;
+            // While the refresh runs, the rows are cleared and the options keep the values saved.
+            if (_options == null || this.backgroundWorkerRefresh.IsBusy) return;
                         
             for (int i=0; i<_options.Length; i++)
             {
@@ -384,12 +396,17 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 return;
             }
 
-            // The error is logged and rethrown on the UI thread, so a failed pass does not move
-            // the wizard forward.
+            // The error is logged and shown, and the page is enabled again without moving the
+            // wizard forward, so Next tries again.
             if (e.Error != null)
             {
                 logger.Error(e.Error, "Could not arrange list dependencies");
-                throw new Exception("Could not arrange list dependencies", e.Error);
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.panelControls.Enabled = true;
+                this.panelRefreshStatus.Visible = false;
+                Wizard.ValidatePage(this);
+                Wizard.EnableBackButton(true);
+                return;
             }
 
             UpdateControlsVisibility();

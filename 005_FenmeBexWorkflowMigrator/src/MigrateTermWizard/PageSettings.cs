@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Windows.Forms;
 using FenmeBex.WorkflowMigrator.MigrateWorkflowWizard;
 using PageBase=FenmeBex.WorkflowMigrator.MigrateTermWizard.PageBase;
 using FenmeBex.WorkflowManagement;
@@ -12,6 +13,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 	/// </summary>
 	public partial class PageSettings : PageBase
 	{
+		private TermItem _item;
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PageSettings"/> class.
 		/// </summary>
@@ -128,17 +131,28 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		private void bwRefreshData_DoWork(object sender, DoWorkEventArgs e)
 		{
 			// This runs on the worker thread. Options are rebuilt only on the first load or after
-			// the target site URL changes, so a title edited earlier survives reactivation for the
-			// same site.
-			if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+			// the target site URL, the target term or the item changes, so a title edited earlier
+			// survives reactivation for the same site, target and item.
+			if (Options == null || Options.TargetSiteContext.Url != Wizard.TargetClientContext.Url || Options.TargetTerm.Id != Wizard.TargetTerm.Id || _item != Item)
+			{
 				Options = new TermItemUploadOptions(Wizard.TargetClientContext.Clone(), Item.Title, Wizard.TargetTerm, Wizard.LogFile);
+				_item = Item;
+			}
 		}
 
 		private void bwRefreshData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			// This runs on the UI thread after the worker is no longer busy, so this validation
 			// can succeed.
-			UpdateControls();
+			if (e.Error != null)
+			{
+				WriteLogFull(e.Error.ToString());
+				MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			else
+			{
+				UpdateControls();
+			}
 			panelControls.Enabled = true;
 			panelRefreshStatus.Visible = false;
 			Wizard.ValidatePage(this);

@@ -131,6 +131,103 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		[Fact]
+		public void TheCopyWizardReadsTheTermSetsOfTheSourceSite()
+		{
+			using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, ListsOfA.Take(1).ToArray(), ListsOfA, null, farm.SiteUrl("sites/a")))
+			{
+				Pump(() => wizard.IsTermSetsDownloadComplete);
+				Assert.Equal(new[] { "Departments" }, wizard.AllTermSets.Select(s => s.Title));
+			}
+		}
+
+		[Fact]
+		public void AnUnreachableTargetIsReportedOnTheSettingsPages()
+		{
+			foreach (int count in new[] { 1, 2 })
+				using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, ListsOfA.Take(count).ToArray(), ListsOfA, null, farm.SiteUrl("sites/a")))
+				{
+					WizardPage page = count == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+					Assert.NotEqual("", Unreachable(farm, wizard, page));
+					Assert.False(page.IsDataValid);
+				}
+		}
+
+		/// <summary>
+		/// Back while the settings page reads the target again, then Next while the target is gone:
+		/// the page keeps its settings, reports the failure and goes on once the target is back.
+		/// </summary>
+		[Fact]
+		public void TheSettingsPagesSurviveBackDuringTheirRefreshAndReportAFailedBuild()
+		{
+			var target = Site("sites/b");
+			Console.Nodes.Single().AddChildNode(target);
+			string web = Path.Combine(farm.DataFolder, "sites", "b", "web.json");
+			foreach (int count in new[] { 1, 2 })
+				using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, ListsOfA.Where(l => l.Title == "Tasks" || l.Title == "Projects").Take(count).ToArray(), ListsOfA, target, farm.SiteUrl("sites/a")))
+				{
+					WizardPage page = count == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+					var panel = page.Controls.Find("panelControls", true).Single();
+					wizard.Show();
+					Next(wizard, wizard.PageWelcome);
+					Next(wizard, wizard.PageTargetSite);
+					Pump(() => page.IsDataValid);
+					var text = page.Controls.Find("textListTitle", true).SingleOrDefault();
+					var grid = Find<DataGridView>(page);
+					if (count == 1)
+						text.Text = "Renamed";
+					else
+						grid.Rows[1].Cells[0].Value = "Renamed";
+					wizard.MoveBackwardPage();
+					wizard.MoveForwardPage();
+					wizard.MoveBackwardPage();
+					Next(wizard, wizard.PageTargetSite);
+					Pump(() => page.IsDataValid);
+					Assert.Equal("Renamed", count == 1 ? text.Text : grid.Rows[1].Cells[0].Value);
+
+					File.Move(web, web + ".off");
+					Assert.NotEqual("", Answered(() =>
+					{
+						wizard.MoveForwardPage();
+						Pump(() => panel.Enabled);
+					}));
+					File.Move(web + ".off", web);
+					Next(wizard, page);
+					Pump(() => wizard.PageSummary.Parent != null);
+				}
+		}
+
+		[Fact]
+		public void TheSettingsPagesFollowTheListsOfAnotherPackage()
+		{
+			var target = Site("sites/b");
+			Console.Nodes.Single().AddChildNode(target);
+			foreach (var packages in new[] { new[] { new[] { "Projects" }, new[] { "Documents" } }, new[] { new[] { "Tasks", "Projects" }, new[] { "Documents", "Tasks", "Projects" } } })
+				using (var wizard = new WorkflowMigrator.MigrateListWizard.Wizard(Console, null, null, target, null))
+				{
+					wizard.Show();
+					Next(wizard, wizard.PageWelcome);
+					foreach (var titles in packages)
+					{
+						string file = Path.Combine(farm.DataFolder, string.Join("+", titles) + ".fbl");
+						using (var package = new Package())
+						{
+							package.Lists.AddRange(titles.Select(t => ListsOfA.Single(l => l.Title == t)));
+							package.Save(file);
+						}
+						wizard.PageOpenFile.SelectedFile = file;
+						Next(wizard, wizard.PageOpenFile);
+						Next(wizard, wizard.PageTargetSite);
+						WizardPage page = titles.Length == 1 ? wizard.PageSettings : wizard.PageSettingsMulti;
+						Pump(() => page.IsDataValid);
+						Assert.Equal(titles, titles.Length == 1 ? new[] { page.Controls.Find("textListTitle", true).Single().Text }
+							: Find<DataGridView>(page).Rows.Cast<DataGridViewRow>().Skip(1).Select(r => (string)r.Cells[0].Value));
+						wizard.MoveBackwardPage();
+						wizard.MoveBackwardPage();
+					}
+				}
+		}
+
+		[Fact]
 		public void PackageUploadedToAnUnknownSiteWithItsCredentialsAndRenamedWhereTheListsExist()
 		{
 			string file = Path.Combine(farm.DataFolder, "tasks.fbl");
@@ -348,10 +445,27 @@ namespace FenmeBex.Tests.ConsoleLists
 		}
 
 		/// <summary>
+		/// Shows the wizard with the context of a site that is not there as its target, past its target
+		/// site page, until the page is enabled; gives the texts of the dialogs that came up.
+		/// </summary>
+		internal static string Unreachable(StandInFarm farm, WorkflowMigrator.MigrateWizard.Wizard wizard, WizardPage page)
+		{
+			wizard.TargetClientContext = new ClientContextEx(farm.SiteUrl("sites/gone"), farm.Retry.Create());
+			wizard.SkipPage(wizard.PageTargetSite);
+			wizard.Show();
+			var panel = page.Controls.Find("panelControls", true).Single();
+			return Answered(() =>
+			{
+				Next(wizard, wizard.PageWelcome);
+				Pump(() => page.Parent != null && panel.Enabled);
+			});
+		}
+
+		/// <summary>
 		/// Closes the dialogs that come up meanwhile (message boxes, the trial warning) and gives
 		/// their labels' texts.
 		/// </summary>
-		private static string Answered(Action act)
+		internal static string Answered(Action act)
 		{
 			string texts = "";
 			using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
@@ -370,18 +484,18 @@ namespace FenmeBex.Tests.ConsoleLists
 			return texts;
 		}
 
-		private static T Find<T>(Control parent) where T : Control
+		internal static T Find<T>(Control parent) where T : Control
 		{
 			return parent as T ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
 		}
 
-		private static void Next(WizardForm wizard, WizardPage page)
+		internal static void Next(WizardForm wizard, WizardPage page)
 		{
 			Pump(() => page.Parent != null && page.IsDataValid);
 			wizard.MoveForwardPage();
 		}
 
-		private static void Pump(Func<bool> done)
+		internal static void Pump(Func<bool> done)
 		{
 			for (var end = DateTime.UtcNow.AddSeconds(30); !done() && DateTime.UtcNow < end; Thread.Sleep(20))
 				Application.DoEvents();
