@@ -18,6 +18,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
     public class PageSettingsMulti : PageBase
     {
         private ContentTypeUploadOptions[] _options;
+        private ContentTypeItem[] _items;
 
         private IContainer components;
         private Panel panelRefreshStatus;
@@ -118,7 +119,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
 
         private void UpdateOptions()
         {
-            if (_options == null) return;
+            // While the refresh runs, the rows may not match the options, which keep the values saved.
+            if (_options == null || backgroundWorkerRefresh.IsBusy) return;
             for (int i = 0; i < _options.Length; i++)
             {
                 ContentTypeUploadOptions options = _options[i];
@@ -141,8 +143,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
         private void backgroundWorkerRefresh_DoWork(object sender, DoWorkEventArgs e)
         {
             // All entries are created together from the same target, so checking the first entry's
-            // URL covers the whole array.
-            if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url)
+            // URL covers the whole array; other items get new entries too.
+            if (_options == null || _options[0].TargetSiteContext.Url != Wizard.TargetClientContext.Url || !_items.SequenceEqual(Items))
             {
                 _options = new ContentTypeUploadOptions[Items.Length];
                 for (int i = 0; i < Items.Length; i++)
@@ -153,11 +155,20 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
                     _options[i].AlreadyExistsAction = MigrationItemAlreadyExists.Overwrite;
                     _options[i].IsOverwriteExistingId = true;
                 }
+                _items = Items;
             }
         }
 
         private void backgroundWorkerRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // Options left half built are dropped, so the next visit builds them again.
+            if (e.Error != null)
+            {
+                WriteLogFull(e.Error.ToString());
+                MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                _options = null;
+            }
+
             // Rows are rebuilt on every activation so their count always equals Items.Length.
             dataGrid.Rows.Clear();
             dataGrid.Rows.Add(Items.Length); // so that perfomance is good

@@ -145,8 +145,9 @@ namespace FenmeBex.Tests.ConsoleItems
 		[Fact]
 		public void AnUnreachableTargetIsReportedByTheContentTypeAndTermPages()
 		{
-			using (var wizard = new WorkflowMigrator.MigrateContentTypeWizard.Wizard(Console, ContentTypeManager.GetContentTypes(a, null).Take(1).ToArray(), null, farm.SiteUrl("sites/a")))
-				Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, wizard.PageSettings));
+			foreach (int count in new[] { 1, 2 })
+				using (var wizard = new WorkflowMigrator.MigrateContentTypeWizard.Wizard(Console, ContentTypeManager.GetContentTypes(a, null).Take(count).ToArray(), null, farm.SiteUrl("sites/a")))
+					Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, count == 1 ? (WizardPage)wizard.PageSettings : wizard.PageSettingsMulti));
 			var sets = new[] { a, b }.Select(c => TermManager.GetTermStores(c, null)[0].Children.Single().Children.Single()).ToArray();
 			using (var wizard = new WorkflowMigrator.MigrateTermWizard.Wizard(Console, sets.Take(1), null, farm.SiteUrl("sites/a")))
 				Assert.NotEqual("", ConsoleListTests.Unreachable(farm, wizard, wizard.PageTargetTerm));
