@@ -162,10 +162,12 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                     foreach (string msg in uploadOptions.Messages)
                     { WriteDetailedMessage(msg); }
 
-                    if (isUploaded && uploadOptions.FieldsNotCreated.Count > 0)
-                    { throw new Exception(Resources.StrErrorFieldsNotCreated) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } }; }
                     if (isUploaded)
-                    { throw new Exception(string.Empty) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } }; }
+                    {
+                        if (uploadOptions.FieldsNotCreated.Count > 0)
+                        { throw new Exception(Resources.StrErrorFieldsNotCreated) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } }; }
+                        throw new Exception(string.Empty) { Data = { { PageActionBase.ExceptionType, PageActionBase.ExceptionTypeValue } } };
+                    }
                 }
             }
         }
