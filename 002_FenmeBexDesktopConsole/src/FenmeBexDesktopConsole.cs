@@ -25,9 +25,9 @@ namespace FenmeBex.DesktopConsole
     {
       get
       {
-        var activeNode = TreeView.SelectedNode;
-        if (activeNode != null)
-          return GetNode(activeNode);
+        var selectedTreeNode = TreeView.SelectedNode;
+        if (selectedTreeNode != null)
+          return GetNode(selectedTreeNode);
         return null;
       }
     }
@@ -136,7 +136,7 @@ namespace FenmeBex.DesktopConsole
           {
             var menuItem = new ToolStripMenuItem(item.Text);
             menuItem.Tag = item;
-            menuItem.Click += (e, a) => button.PerformClick();
+            menuItem.Click += (sender, e) => button.PerformClick();
             menuItem.Image = button.SmallImage;
             menuItem.CheckOnClick = button.CheckOnClick;
             menuItem.Checked = button.Checked;
@@ -230,8 +230,7 @@ namespace FenmeBex.DesktopConsole
     /// </summary>
     public Node GetNode(TreeNode treeNode)
     {
-      var nodeId = new Guid(treeNode.Name);
-      return GetNode(nodeId);
+      return GetNode(new Guid(treeNode.Name));
     }
 
     public Node GetNode(Guid id)
@@ -315,14 +314,14 @@ namespace FenmeBex.DesktopConsole
       if (_nodes.ContainsKey(node.Id))
         throw new ApplicationException(Resources.StrErrorNodeAlreadyExist);
 
-      TreeNode parenTreeNode = null;
+      TreeNode treeNode = null;
       if (parent != null)
       {
         node.Parent = parent;
-        parenTreeNode = GetTreeNode(parent.Id).Nodes.Add(node.Id.ToString(), node.Title);
+        treeNode = GetTreeNode(parent.Id).Nodes.Add(node.Id.ToString(), node.Title);
       }
       else
-        parenTreeNode = TreeView.Nodes.Add(node.Id.ToString(), node.Title);
+        treeNode = TreeView.Nodes.Add(node.Id.ToString(), node.Title);
 
       Ribbon.SuspendUpdating();
       TreeView.BeginUpdate();
@@ -331,7 +330,7 @@ namespace FenmeBex.DesktopConsole
       {
         // The maps must be filled before AddToConsole and before the recursion, since both look up
         // this node's TreeNode by Id.
-        _treeNodes.Add(node.Id, parenTreeNode);
+        _treeNodes.Add(node.Id, treeNode);
         _nodes.Add(node.Id, node);
         node.Console = this;
         node.AddToConsole(this);

@@ -12,7 +12,7 @@ namespace FenmeBex.DesktopConsole
     private static readonly System.Drawing.Color HighlightColor = System.Drawing.SystemColors.Highlight;
 
     private int _iconIndex;
-    private bool _isHightlighted;
+    private bool _isHighlighted;
     private string _title;
 
     private INodeView view;
@@ -85,11 +85,11 @@ namespace FenmeBex.DesktopConsole
       }
     }
 
-    public bool IsHightlighted
+    public bool IsHighlighted
     {
       get
       {
-        return _isHightlighted;
+        return _isHighlighted;
       }
 
       // Requires the node to be in the console; the colour is set on the tree node directly.
@@ -97,7 +97,7 @@ namespace FenmeBex.DesktopConsole
       {
         ThrowIfConsoleIsNull();
         var treeNode = Console.GetTreeNode(this.Id);
-        _isHightlighted = value;
+        _isHighlighted = value;
         if (value)
           treeNode.BackColor = HighlightColor;
         else

@@ -316,10 +316,10 @@ namespace FenmeBex.WorkflowMigrator
             if (highlightedNode == node)
                 return;
             if (highlightedNode != null && GetNode(highlightedNode.Id) != null)
-                highlightedNode.IsHightlighted = false;
+                highlightedNode.IsHighlighted = false;
             highlightedNode = node;
             if (node != null)
-                node.IsHightlighted = true;
+                node.IsHighlighted = true;
         }
 
         private static IEnumerable<Node> AllNodes(IEnumerable<Node> nodes)

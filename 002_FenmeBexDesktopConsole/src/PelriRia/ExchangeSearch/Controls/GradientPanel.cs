@@ -39,8 +39,7 @@ namespace PelriRia.ExchangeSearch.Controls
             brush = null;
             if (this.ClientRectangle.Width == 0 || this.ClientRectangle.Height == 0)
                 return;
-            Rectangle rect = new Rectangle(this.ClientRectangle.X, this.ClientRectangle.Y, this.ClientRectangle.Width, this.ClientRectangle.Height);
-            brush = new LinearGradientBrush(rect, gradient.ColorA, gradient.ColorB, gradient.GradientFillStyle);
+            brush = new LinearGradientBrush(this.ClientRectangle, gradient.ColorA, gradient.ColorB, gradient.GradientFillStyle);
         }
         private void GradientChanged(object sender, EventArgs e)
         {
@@ -87,8 +86,8 @@ namespace PelriRia.ExchangeSearch.Controls
 
         public override void PaintValue(System.Drawing.Design.PaintValueEventArgs e)
         {
-            GradientFill g = (GradientFill)e.Value;
-            using (LinearGradientBrush brush = new LinearGradientBrush(e.Bounds, g.ColorA, g.ColorB, g.GradientFillStyle))
+            GradientFill gradientFill = (GradientFill)e.Value;
+            using (LinearGradientBrush brush = new LinearGradientBrush(e.Bounds, gradientFill.ColorA, gradientFill.ColorB, gradientFill.GradientFillStyle))
                 e.Graphics.FillRectangle(brush, e.Bounds);
         }
     }
