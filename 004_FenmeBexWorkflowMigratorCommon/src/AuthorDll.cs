@@ -106,8 +106,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.AppendFormat("method=get document:{0}.0.0.{1}", serverMajor, serverBuild);
 			requestHeader.Append("&service_name=" + containerSiteUrl);
 			requestHeader.Append("&document_name=");
-			string longRelativeUrlEncoded = UrlEncode(siteRelativeUrl.TrimStart('/'));
-			requestHeader.Append(longRelativeUrlEncoded);
+			requestHeader.Append(UrlEncode(siteRelativeUrl.TrimStart('/')));
 			requestHeader.Append("&old_theme_html=false&force=false&get_option=none&timeout=0");
 			if (!string.IsNullOrEmpty(fileVersion))
 			{
@@ -193,18 +192,15 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.AppendFormat("method=put document:{0}.0.0.{1}", clientContext.ServerVersion.Major, clientContext.ServerVersion.Build);
 			requestHeader.Append("&service_name=" + containerSiteUrl);
 			requestHeader.Append("&document=[document_name=");
-			string longRelativeUrlEncoded = UrlEncode(targetFileServerRelativeUrl.TrimStart('/'));
-			requestHeader.Append(longRelativeUrlEncoded);
+			requestHeader.Append(UrlEncode(targetFileServerRelativeUrl.TrimStart('/')));
 			requestHeader.AppendFormat(";meta_info=[{0}]", GetMetaInfo(clientContext, metaInfo));
 			requestHeader.Append("]");
 			requestHeader.AppendFormat("&put_option={0}&comment={1}&keep_checked_out=false", isOverwrite ? "overwrite" : "edit",
 				UrlEncode(comments));
-			ClientResult<string> formattedDateTime = null;
 			lock (clientContext)
 			{
-				formattedDateTime = Utility.FormatDateTime(clientContext, clientContext.Web, DateTime.Now, DateTimeFormat.ISO8601);
+				Utility.FormatDateTime(clientContext, clientContext.Web, DateTime.Now, DateTimeFormat.ISO8601);
 			}
-			string ignored = formattedDateTime.Value;
 
 			HttpWebRequest request = null;
 			using (MemoryStream requestBodyAndHeaderStream = new MemoryStream())
@@ -287,8 +283,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.AppendFormat("method=create url-directories:{0}", DefaultServerVersion);
 			requestHeader.Append("&service_name=" + containerSiteUrl);
 			requestHeader.Append("&urldirs=[[url=");
-			string longRelativeUrlEncoded = UrlEncode(targetFolderSiteRelativeUrl.TrimStart('/'));
-			requestHeader.Append(longRelativeUrlEncoded);
+			requestHeader.Append(UrlEncode(targetFolderSiteRelativeUrl.TrimStart('/')));
 			requestHeader.Append(";meta_info=[]]]");
 
 			HttpWebRequest request = null;
@@ -324,8 +319,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.AppendFormat("method=checkout document:{0}", DefaultServerVersion);
 			requestHeader.Append("&service_name=" + containerSiteUrl);
 			requestHeader.Append("&document_name=");
-			string longRelativeUrlEncoded = UrlEncode(targetFileSiteRelativeUrl.TrimStart('/'));
-			requestHeader.Append(longRelativeUrlEncoded);
+			requestHeader.Append(UrlEncode(targetFileSiteRelativeUrl.TrimStart('/')));
 			requestHeader.Append("&force=0&timeout=0");
 
 			HttpWebRequest request = null;
@@ -359,13 +353,11 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.AppendFormat("method=setDocsMetaInfo:{0}.0.0.{1}", clientContext.ServerVersion.Major, clientContext.ServerVersion.Build);
 			requestHeader.Append("&service_name=" + containerSiteUrl);
 			requestHeader.Append("&url_list=[");
-			string longRelativeUrlEncoded = UrlEncode(fileServerRelativeUrl.TrimStart('/'));
-			requestHeader.Append(longRelativeUrlEncoded);
+			requestHeader.Append(UrlEncode(fileServerRelativeUrl.TrimStart('/')));
 			requestHeader.Append("]&metaInfoList=[[");
 
 			// Default properties are not added, so only the caller's entries are sent.
-			string metaInfoStr = GetMetaInfo(clientContext, metaInfo, false);
-			requestHeader.Append(metaInfoStr);
+			requestHeader.Append(GetMetaInfo(clientContext, metaInfo, false));
 			requestHeader.Append("]]");
 			requestHeader.Append("&listLinkInfo=false&errorFlags=StopOnFirst&listFiles=false&validateWelcomeNames=false");
 
@@ -394,8 +386,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 			requestHeader.AppendFormat("method=getDocsMetaInfo:{0}.0.0.{1}", clientContext.ServerVersion.Major, clientContext.ServerVersion.Build);
 			requestHeader.Append("&service_name=" + containerSiteUrl);
 			requestHeader.Append("&url_list=[");
-			string longRelativeUrlEncoded = UrlEncode(fileServerRelativeUrl.TrimStart('/'));
-			requestHeader.Append(longRelativeUrlEncoded);
+			requestHeader.Append(UrlEncode(fileServerRelativeUrl.TrimStart('/')));
 			requestHeader.Append("]&listHiddenDocs=true&listLinkInfo=false");
 
 			HttpWebRequest request = null;
@@ -542,7 +533,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 					{
 						// Percent counts header bytes too. Example: header 200, content 1000,
 						// copied 500 gives (700 / 1200) * 100 = 58.
-						int percent = contentLength != 0 ? (int)((float)(copied + header.Length) / (float)contentLength * 100) : 0;
+						int percent = contentLength != 0 ? (int)((float)(copied + header.Length) / contentLength * 100) : 0;
 						reportProgress(percent);
 					}
 				};
@@ -568,15 +559,14 @@ namespace FenmeBex.WorkflowMigrator.Common
 
 			// Checked after the body is written. Bodies over 10485760 bytes (10 MiB) get the
 			// 35-minute timeout.
-			if (request.ContentLength > 10 * 1024 * 1024)
+			if (request.ContentLength > LongRequestSize)
 				request.Timeout = LongRequestTimeout;
 			return request;
 		}
 
 		private static Stream GetResponse(HttpWebRequest request, string url)
 		{
-			string html;
-			return GetResponse(request, url, out html);
+			return GetResponse(request, url, out _);
 		}
 
 		/// <summary>
@@ -624,11 +614,11 @@ namespace FenmeBex.WorkflowMigrator.Common
 				// stops exactly at the end of the header, so binary document bytes after it are
 				// not consumed. The reader does not close the stream, so the content stays
 				// readable.
-				using (NoCloseBinaryReader binStream = new NoCloseBinaryReader(stream, enc))
+				using (NoCloseBinaryReader reader = new NoCloseBinaryReader(stream, enc))
 				{
 					while (!html.ToString().EndsWith("</html>", StringComparison.OrdinalIgnoreCase))
 					{
-						html.Append(binStream.ReadChar());
+						html.Append(reader.ReadChar());
 					}
 
 					using (StringReader strReader = new StringReader(html.ToString()))
@@ -668,8 +658,8 @@ namespace FenmeBex.WorkflowMigrator.Common
 							}
 							else if (line.StartsWith("<li>status=", StringComparison.CurrentCultureIgnoreCase) && !wasSuccessful)
 							{
-								var status_str = line.Length > "<li>status=".Length ? line.Substring("<li>status=".Length) : line;
-								if (int.TryParse(status_str, out var result))
+								var statusText = line.Length > "<li>status=".Length ? line.Substring("<li>status=".Length) : line;
+								if (int.TryParse(statusText, out var result))
 									status = result;
 							}
 						}
@@ -712,8 +702,7 @@ namespace FenmeBex.WorkflowMigrator.Common
 		/// <returns>Encoded url.</returns>
 		public static string UrlEncode(string url)
 		{
-			url = UrlEncoder.UrlEncode(url);
-			return url;
+			return UrlEncoder.UrlEncode(url);
 		}
 	}
 }

@@ -11,10 +11,10 @@ namespace FenmeBex.WorkflowMigrator.Common
         public AuthorDllServerException(string message, int code, string sourceUrl) : base(message)
         {
             ErrorCode = code;
-            SoureceUrl = sourceUrl;
+            SourceUrl = sourceUrl;
         }
 
         public int ErrorCode { get; private set; }
-        public string SoureceUrl { get; private set; }
+        public string SourceUrl { get; private set; }
     }
 }

@@ -73,8 +73,7 @@ namespace FenmeBex.WorkflowMigrator.Common
                 // Age comes from the timestamp in the name, not from file system dates; a file
                 // named 20240101000000.err counts as created at midnight local time on that day.
                 var diff = DateTime.Now - GetReportDateCreated(filename);
-                var retainThreshold = RetainReportsThreshold;
-                return (diff > retainThreshold);
+                return (diff > RetainReportsThreshold);
             }
             return false;
         }

@@ -14,8 +14,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
     {
         public static string GetCompatibleNetFramework(this ClientContextEx context)
         {
-            int v = context.ServerVersion.Major;
-            switch (v)
+            switch (context.ServerVersion.Major)
             {
                 case 14:
                     return "2.0.0.0";
@@ -59,15 +58,13 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
 
         public static string GetLocalizedString(this ClientContextEx context, string source)
         {
-            string retVal;
             // Up to five attempts, with no delay between them; errors before the fifth are
             // swallowed.
             for (int i = 1; i <= 5; i++)
             {
                 try
                 {
-                    retVal = GetLocalizedStringInternal(context, source);
-                    return retVal;
+                    return GetLocalizedStringInternal(context, source);
                 }
                 catch (TooManyResourcesException)
                 {

@@ -4,7 +4,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
     using System.Net;
 
     /// <summary>
-    /// Stand-in for the Office 365 (WS-Trust) sign-in, which is not rebuilt and never goes online:
+    /// Stand-in for the Office 365 (WS-Trust) sign-in, which never goes online:
     /// creating it fails, which its caller logs as a failed WIF login.
     /// </summary>
     public class MsOnlineClaimsHelper

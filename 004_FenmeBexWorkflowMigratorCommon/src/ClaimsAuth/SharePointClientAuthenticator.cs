@@ -165,10 +165,10 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                 // full url under d.GetContextWebInformation.WebFullUrl.
                 var response = client.UploadString($"{this.Url}/_api/contextinfo", string.Empty);
                 var responseObj = JObject.Parse(response);
-                var subItem = responseObj.SelectToken(".d.GetContextWebInformation.WebFullUrl");
-                if (subItem != null)
+                var webFullUrlToken = responseObj.SelectToken(".d.GetContextWebInformation.WebFullUrl");
+                if (webFullUrlToken != null)
                 {
-                    return new Uri(subItem.Value<string>());
+                    return new Uri(webFullUrlToken.Value<string>());
                 }
             }
             catch (Exception ex)
@@ -283,7 +283,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
             // This assignment is process-wide: it applies to every later HTTPS request in the
             // process, not only to this authenticator.
             System.Net.ServicePointManager.ServerCertificateValidationCallback =
-                new System.Net.Security.RemoteCertificateValidationCallback(CertificateValidators.CertificateValidationCallBack);
+                CertificateValidators.CertificateValidationCallBack;
             // redirect to ssl if needed
             Redirect();
             // is the site fba/mbi or classic
@@ -299,7 +299,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                     RetrieveCookiesO365(credentials);
                     if (_cookies == null || _cookies.Count == 0 )
                     {
-                        RetrieveCookiesFormBased(this.Url.ToString(), credentials);
+                        RetrieveCookiesAuthenticationService(this.Url.ToString(), credentials);
                     }
                     if (_cookies == null || _cookies.Count == 0)
                     {
@@ -348,7 +348,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
             // every other case the caller's Ntlm value stays, even when all three probes fail.
             if (!TestCredential(_credentials))
             {
-                var cred = new CredentialCache
+                var ntlmCredentials = new CredentialCache
                     {
                         {
                             Url,
@@ -356,9 +356,9 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                             _credentials
                         }
                     };
-                if (!TestCredential(cred))
+                if (!TestCredential(ntlmCredentials))
                 {
-                    var unknown = new CredentialCache
+                    var negotiateCredentials = new CredentialCache
                     {
                         {
                             this.Url,
@@ -366,7 +366,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                             _credentials
                         }
                     };
-                    if (TestCredential(unknown))
+                    if (TestCredential(negotiateCredentials))
                     {
                         AuthenticationMethod = Authentication.Negotiate;
                         return;
@@ -400,10 +400,10 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
         protected bool IsFormsMode()
         {
             string loginUrl;
-            Uri spNidrUrl;
+            Uri navigationEndUrl;
             // A non-empty login url means the site uses a claims sign-in page, so the SOAP probe
             // is skipped.
-            ClaimsWebAuth.GetClaimParams(this.Url.ToString(), out loginUrl, out spNidrUrl);
+            ClaimsWebAuth.GetClaimParams(this.Url.ToString(), out loginUrl, out navigationEndUrl);
             if (!string.IsNullOrEmpty(loginUrl))
             {
                 logger.Info("IsFormsMode=true, loginUrl is not empty.");
@@ -464,7 +464,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                     {
                         context.Load(context.Web);
                         context.Load(context.Web.CurrentUser);
-                    }); ;
+                    });
                     // The extra test runs before the context is disposed. Its exceptions go
                     // through the same 401/403 mapping below.
                     additionalTest?.Invoke(context);
@@ -507,14 +507,14 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                 logger.Error(uae);
                 throw new ClientContextUnauthorizedException(AuthenticationMethod == Authentication.CookieInteractive);
             }
-            catch (WebException uae)
+            catch (WebException webException)
             {
-                if (uae.Response is HttpWebResponse)
+                if (webException.Response is HttpWebResponse)
                 {
-                    code = ((uae.Response as HttpWebResponse).StatusCode);
+                    code = ((webException.Response as HttpWebResponse).StatusCode);
                     if ((code == HttpStatusCode.Unauthorized) || (code == HttpStatusCode.Forbidden))
                     {
-                        logger.Error(uae);
+                        logger.Error(webException);
                         throw new ClientContextUnauthorizedException(AuthenticationMethod == Authentication.CookieInteractive);
                     }
                     else
@@ -530,7 +530,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
         }
 
 
-        private void RetrieveCookiesFormBased(string url, NetworkCredential credentials)
+        private void RetrieveCookiesAuthenticationService(string url, NetworkCredential credentials)
         {
             logger.Info("Requesting cookies from authentication.asmx");
             using (var authentication = new Common.AuthenticationService.Authentication())
@@ -541,8 +541,8 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                 authentication.UseDefaultCredentials = true;
                 try
                 {
-                    var strinlogan = (string.IsNullOrEmpty(credentials.Domain) ? string.Empty : (credentials.Domain + "\\")) + credentials.UserName;
-                    var login = authentication.Login(strinlogan, credentials.Password);
+                    var username = (string.IsNullOrEmpty(credentials.Domain) ? string.Empty : (credentials.Domain + "\\")) + credentials.UserName;
+                    var login = authentication.Login(username, credentials.Password);
                     if (login.ErrorCode == Common.AuthenticationService.LoginErrorCode.NoError)
                     {
                         logger.Info("Login succeeded, cookies were retrieved.");
@@ -605,8 +605,8 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
                 (string.IsNullOrEmpty(credentials.Domain) ? string.Empty : (credentials.Domain + "\\")) +
                 credentials.UserName;
 
-            var scredentials = new SharePointOnlineCredentials(username, ToSecureString(credentials.Password));
-            var cookieString = scredentials.GetAuthenticationCookie(Url);
+            var onlineCredentials = new SharePointOnlineCredentials(username, ToSecureString(credentials.Password));
+            var cookieString = onlineCredentials.GetAuthenticationCookie(Url);
             // The exception is caught and logged by RetrieveCookiesO365, so a missing cookie
             // simply hands over to the next source.
             if (cookieString == null)
@@ -616,11 +616,11 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
 
             string name = string.Empty;
             // Split at the first '=': "A=b=c" gives name "A" and value "b=c".
-            int p = cookieString.IndexOf('=');
-            if (p > 0 && p != cookieString.Length - 1)
+            int separatorIndex = cookieString.IndexOf('=');
+            if (separatorIndex > 0 && separatorIndex != cookieString.Length - 1)
             {
-                name = cookieString.Substring(0, p);
-                cookieString = cookieString.Substring(p + 1);
+                name = cookieString.Substring(0, separatorIndex);
+                cookieString = cookieString.Substring(separatorIndex + 1);
             }
             var cookie = new Cookie(name, cookieString);
             // The host alone: a cookie's domain has no port, even for a site such as "site:8443".
@@ -717,13 +717,12 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
             {
                 logger.Error(ex);
                 var webResponse = ex.Response as System.Net.HttpWebResponse;
-                var response = webResponse;
                 // The scheme is switched only when the request failed and the failing response
                 // came from an https address. Every other outcome returns url unchanged.
-                if (webResponse != null && response.ResponseUri != null)
+                if (webResponse != null && webResponse.ResponseUri != null)
                 {
-                    logger.Info("ResponseUri=" + response.ResponseUri.ToString());
-                    if (response.ResponseUri.Scheme.Equals("https", StringComparison.OrdinalIgnoreCase))
+                    logger.Info("ResponseUri=" + webResponse.ResponseUri.ToString());
+                    if (webResponse.ResponseUri.Scheme.Equals("https", StringComparison.OrdinalIgnoreCase))
                     {
                         url = new Uri("https:" + url.ToString().Substring(5));
                         logger.Info("Url has been changed to " + url);
