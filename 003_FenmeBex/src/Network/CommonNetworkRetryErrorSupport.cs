@@ -22,7 +22,7 @@ namespace FenmeBex.Network
 					{
 						// Any missing, non-numeric or date-form header throws here and the catch
 						// falls back to 0.
-						int result = int.Parse(response.Headers["Retry-After"].ToString());
+						int result = int.Parse(response.Headers["Retry-After"]);
 						// Values up to 300 are taken as seconds, e.g. "120" becomes 120000 ms;
 						// larger values are kept as milliseconds.
 						if (result <= 300) { result *= 1000; }
@@ -39,7 +39,7 @@ namespace FenmeBex.Network
 			return 0;
 		}
 
-		public virtual bool IsRetrySuported(Exception error)
+		public virtual bool IsRetrySupported(Exception error)
 		{
 			if (error is WebException ex)
 			{
@@ -93,7 +93,7 @@ namespace FenmeBex.Network
 		public virtual bool WrapException(Exception error, out Exception customError)
 		{
 			// Only retriable errors are wrapped; others keep their original type when rethrown.
-			if (this.IsRetrySuported(error))
+			if (this.IsRetrySupported(error))
 			{
 				customError = new RetriableNetworkException(error.Message, error);
 				return true;

@@ -21,9 +21,9 @@ namespace FenmeBex.Network
 			return this.supports.Select(s => s.GetMinimalWaitInterval(error)).DefaultIfEmpty(0).Max();
 		}
 
-		public bool IsRetrySuported(Exception error)
+		public bool IsRetrySupported(Exception error)
 		{
-			return this.supports.Any(s => s.IsRetrySuported(error));
+			return this.supports.Any(s => s.IsRetrySupported(error));
 		}
 
 		public bool WrapException(Exception error, out Exception customError)

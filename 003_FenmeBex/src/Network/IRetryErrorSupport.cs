@@ -12,7 +12,7 @@ namespace FenmeBex.Network
 		/// </summary>
 		int GetMinimalWaitInterval(Exception error);
 
-		bool IsRetrySuported(Exception error);
+		bool IsRetrySupported(Exception error);
 
 		/// <summary>
 		/// Gives the exception to throw instead of <paramref name="error"/>; false when it is thrown as it is.

@@ -134,7 +134,7 @@ namespace FenmeBex.Network
 							}
 						}
 
-						if (!this.retryErrorSupport.IsRetrySuported(error))
+						if (!this.retryErrorSupport.IsRetrySupported(error))
 						{
 							this.LogExecuteQueryException(error);
 							if (this.retryErrorSupport.WrapException(error, out Exception customError))
@@ -173,10 +173,10 @@ namespace FenmeBex.Network
 						{
 							// The wait is the larger of server-requested and formula delay, e.g.
 							// Retry-After 10 at attempt 2 gives max(10000, 1500) = 10000 ms.
-							int reIntervalFromError = this.retryErrorSupport.GetMinimalWaitInterval(error);
-							int reIntervalFromFormula = this.delayIntervalFormula(attempt);
+							int retryIntervalFromError = this.retryErrorSupport.GetMinimalWaitInterval(error);
+							int retryIntervalFromFormula = this.delayIntervalFormula(attempt);
 							// Blocks the calling thread for the whole delay.
-							Thread.Sleep(Math.Max(reIntervalFromError, reIntervalFromFormula));
+							Thread.Sleep(Math.Max(retryIntervalFromError, retryIntervalFromFormula));
 						}
 					}
 				}
@@ -232,7 +232,7 @@ namespace FenmeBex.Network
 							}
 						}
 
-						if (!this.retryErrorSupport.IsRetrySuported(error))
+						if (!this.retryErrorSupport.IsRetrySupported(error))
 						{
 							this.LogExecuteQueryException(error);
 							if (this.retryErrorSupport.WrapException(error, out Exception customError))
@@ -267,10 +267,10 @@ namespace FenmeBex.Network
 						}
 						else
 						{
-							int reIntervalFromError = this.retryErrorSupport.GetMinimalWaitInterval(error);
-							int reIntervalFromFormula = this.delayIntervalFormula(attempt);
+							int retryIntervalFromError = this.retryErrorSupport.GetMinimalWaitInterval(error);
+							int retryIntervalFromFormula = this.delayIntervalFormula(attempt);
 							// Asynchronous wait, so no thread is held during the delay.
-							await Task.Delay(Math.Max(reIntervalFromError, reIntervalFromFormula));
+							await Task.Delay(Math.Max(retryIntervalFromError, retryIntervalFromFormula));
 						}
 					}
 				}

@@ -18,16 +18,16 @@ namespace FenmeBex.Network
 
 		#region Ctor
 
-		public RetryHandlerFactory(IRetryErrorSupportFactory retryErrorSupport)
+		public RetryHandlerFactory(IRetryErrorSupportFactory retryErrorSupportFactory)
 		{
-			this.retryErrorSupport = retryErrorSupport ?? throw new ArgumentNullException("retryErrorSupport");
+			this.retryErrorSupportFactory = retryErrorSupportFactory ?? throw new ArgumentNullException("retryErrorSupportFactory");
 		}
 
 		#endregion
 
 		#region Private Fields
 
-		private readonly IRetryErrorSupportFactory retryErrorSupport;
+		private readonly IRetryErrorSupportFactory retryErrorSupportFactory;
 
 		#endregion
 
@@ -40,7 +40,7 @@ namespace FenmeBex.Network
 		{
 			// Each handler gets a fresh error support instance and the tripling delay, not
 			// LinearDelay.
-			return new RetryHandler(retryErrorSupport.Create(), MaxAttempts, LogarithmicDelay);
+			return new RetryHandler(retryErrorSupportFactory.Create(), MaxAttempts, ExponentialDelay);
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace FenmeBex.Network
 		/// The calculation depends of the current attempt.
 		/// </summary>
 		/// <param name="attempt">The current attempt. Note: The value must be more then 0.</param>
-		protected static int LogarithmicDelay(int attempt)
+		protected static int ExponentialDelay(int attempt)
 		{
 			// Attempt 5 gives 500 * 3^4 = 40500 ms; growth is tripling per attempt, so large
 			// attempts can overflow int.

@@ -14,26 +14,26 @@ namespace FenmeBex.Network
 		/// <summary>
 		/// The decorator reports the inner handler's Id so both identify as one handler.
 		/// </summary>
-		public Guid Id => this.innerHanlder.Id;
+		public Guid Id => this.innerHandler.Id;
 
 		#endregion
 
 		#region Private Fields
 
 		private readonly ICircuitBreaker circuitBreaker;
-		private readonly IRetryHandler innerHanlder;
+		private readonly IRetryHandler innerHandler;
 
 		#endregion
 
 		#region Ctor
 
-		public RetryHandlerWithCircuitBreakerDecorator(IRetryHandler innerHanlder, ICircuitBreaker circuitBreaker)
+		public RetryHandlerWithCircuitBreakerDecorator(IRetryHandler innerHandler, ICircuitBreaker circuitBreaker)
 		{
-			this.innerHanlder = innerHanlder ?? throw new ArgumentNullException(nameof(innerHanlder));
+			this.innerHandler = innerHandler ?? throw new ArgumentNullException(nameof(innerHandler));
 			// Inner events are forwarded so subscribers on the decorator can still veto or restart
 			// retries.
-			this.innerHanlder.AttemptFailed += this.RaiseAttemptFailed;
-			this.innerHanlder.RetryLimitExceeded += this.RaiseRetryLimitExceeded;
+			this.innerHandler.AttemptFailed += this.RaiseAttemptFailed;
+			this.innerHandler.RetryLimitExceeded += this.RaiseRetryLimitExceeded;
 
 			this.circuitBreaker = circuitBreaker ?? throw new ArgumentNullException(nameof(circuitBreaker));
 		}
@@ -51,7 +51,7 @@ namespace FenmeBex.Network
 		public IRetryHandler DisableAutoRetry()
 		{
 			// Returns the decorator, so chained calls after this still pass through the circuit breaker.
-			this.innerHanlder.DisableAutoRetry();
+			this.innerHandler.DisableAutoRetry();
 			return this;
 		}
 
@@ -59,13 +59,13 @@ namespace FenmeBex.Network
 		{
 			// Each retry attempt passes through the breaker, updating LastException per attempt.
 			Action actionWithCircuitBreaker = () => this.circuitBreaker.ExecuteQuery(action);
-			this.innerHanlder.ExecuteQuery(actionWithCircuitBreaker);
+			this.innerHandler.ExecuteQuery(actionWithCircuitBreaker);
 		}
 
 		public async Task ExecuteQueryAsync(Func<Task> action)
 		{
 			Func<Task> actionWithCircuitBreaker = async () => await this.circuitBreaker.ExecuteQueryAsync(action);
-			await this.innerHanlder.ExecuteQueryAsync(actionWithCircuitBreaker);
+			await this.innerHandler.ExecuteQueryAsync(actionWithCircuitBreaker);
 		}
 		#endregion
 

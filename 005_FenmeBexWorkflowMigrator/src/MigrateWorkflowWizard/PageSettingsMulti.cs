@@ -131,7 +131,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 					row.Cells[HeaderContentType.Index].Style.ForeColor = System.Drawing.SystemColors.GrayText;
 					// Unnamed subscriptions are dropped so the joined text has no empty entries,
 					// e.g. "A", "", "B" gives "A; B".
-					row.Cells[HeaderSubscriptionLists.Index].Value = String.Join("; ", (item as WorkflowItem13).SubscriptionIds.Select(p => p.Name).Where(s => !String.IsNullOrEmpty(s)));
+					row.Cells[HeaderSubscriptionLists.Index].Value = String.Join("; ", (item as WorkflowItem13).SubscriptionLists.Select(p => p.Name).Where(s => !String.IsNullOrEmpty(s)));
 					row.Cells[HeaderIsStartOnCreate.Index].Value = false;
 					row.Cells[HeaderIsStartOnChange.Index].Value = false;
 				}

@@ -70,8 +70,8 @@ namespace FenmeBex.WorkflowMigrator.UI
         {
             switch (kind)
             {
-                case WorkflowEngineKind.Sfenmebex2007: return WorkflowEngine.Sfenmebex2007;
-                case WorkflowEngineKind.Sfenmebex2010: return WorkflowEngine.Sfenmebex2010;
+                case WorkflowEngineKind.SharePoint2007: return WorkflowEngine.Sfenmebex2007;
+                case WorkflowEngineKind.SharePoint2010: return WorkflowEngine.Sfenmebex2010;
                 // A new WorkflowEngineKind value needs a case here, otherwise mapping any workflow
                 // of that kind throws.
                 default: throw new ArgumentOutOfRangeException("kind");

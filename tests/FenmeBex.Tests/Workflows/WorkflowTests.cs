@@ -37,7 +37,7 @@ namespace FenmeBex.Tests.Workflows
 				Assert.Equal((WorkflowTemplateType.Site, WorkflowEngineKind.SP2010, null), Kind(workflows["Weekly Cleanup"]));
 				Assert.True(workflows["Review Document"].IsStartOnCreate && workflows["Review Document"].IsReusable);
 				Assert.Equal("Stand-in Admin", workflows["Approve Task"].ModifiedBy.DisplayName);
-				Assert.Equal("Tasks", ((WorkflowItem13)workflows["Escalate Task"]).SubscriptionIds.Single().Name);
+				Assert.Equal("Tasks", ((WorkflowItem13)workflows["Escalate Task"]).SubscriptionLists.Single().Name);
 				Assert.NotEqual(Guid.Empty, new WorkflowListService(context, new TraceLogWriter()).GetDefaultWorkflowHistoryList());
 			}
 		}

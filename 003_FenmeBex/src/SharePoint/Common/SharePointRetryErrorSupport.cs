@@ -17,7 +17,7 @@ namespace FenmeBex.SharePoint.Common
 			return 0;
 		}
 
-		public bool IsRetrySuported(Exception error)
+		public bool IsRetrySupported(Exception error)
 		{
 			if (error is ServerException serverException)
 			{
@@ -27,9 +27,9 @@ namespace FenmeBex.SharePoint.Common
 			return false;
 		}
 
-		private bool IsRetriableServerException(ServerException se)
+		private bool IsRetriableServerException(ServerException serverException)
 		{
-			switch (se.ServerErrorCode)
+			switch (serverException.ServerErrorCode)
 			{
 				// Only these server error codes are retried; any other ServerException fails at
 				// once.
@@ -70,7 +70,7 @@ namespace FenmeBex.SharePoint.Common
 
 			// A retriable ServerException ends up as RetriableNetworkException, replacing
 			// RetriableContextException set above.
-			if (this.IsRetrySuported(error))
+			if (this.IsRetrySupported(error))
 			{
 				customError = new RetriableNetworkException(error.Message, error);
 			}

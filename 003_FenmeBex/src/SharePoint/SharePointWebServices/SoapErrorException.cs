@@ -8,7 +8,7 @@ namespace FenmeBex.SharePoint.SharePointWebServices
 		/// The message is replaced by the text from the SOAP detail; the original is kept as inner
 		/// exception.
 		/// </summary>
-		public SoapErrorException(SoapException e): base(e.GetErrorText(), e.Code, e.Actor, e)
+		public SoapErrorException(SoapException exception): base(exception.GetErrorText(), exception.Code, exception.Actor, exception)
 		{ }
 	}
 }

@@ -16,7 +16,7 @@ namespace FenmeBex.SharePoint.SharePointWebServices
 			return 0;
 		}
 
-		public bool IsRetrySuported(Exception error)
+		public bool IsRetrySupported(Exception error)
 		{
 			// Every SoapException is treated as retriable.
 			if (error is SoapException)

@@ -29,7 +29,7 @@ namespace FenmeBex.WorkflowManagement.Workflows
 		/// <summary>
 		/// The lists the workflow is subscribed to.
 		/// </summary>
-		public IEnumerable<WorkflowSubscriptionInfo> SubscriptionIds => this.Info.Subscriptions;
+		public IEnumerable<WorkflowSubscriptionInfo> SubscriptionLists => this.Info.Subscriptions;
 
 		public override void Upload(WorkflowItemUploadOptions options)
 		{

@@ -29,10 +29,10 @@ namespace FenmeBex.WorkflowManagement.Workflows
 	/// </summary>
 	public enum WorkflowEngineKind
 	{
-		Sfenmebex2007 = 0,
-		SP2010 = Sfenmebex2007,
-		Sfenmebex2010 = 1,
-		SP2013 = Sfenmebex2010
+		SharePoint2007 = 0,
+		SP2010 = SharePoint2007,
+		SharePoint2010 = 1,
+		SP2013 = SharePoint2010
 	}
 
 	/// <summary>

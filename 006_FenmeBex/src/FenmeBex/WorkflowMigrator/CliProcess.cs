@@ -224,7 +224,7 @@ namespace FenmeBex.WorkflowMigrator
         if (workflow.WorkflowType == WorkflowTemplateType.List)
           options.AssociatedListId = associated != Guid.Empty ? associated : listId(workflow.AssociatedListTitle);
         if (is13 && workflow.WorkflowType == WorkflowTemplateType.Reusable)
-          options.SubscriptionListIds.AddRange(((WorkflowItem13)workflow).SubscriptionIds
+          options.SubscriptionListIds.AddRange(((WorkflowItem13)workflow).SubscriptionLists
             .Select(s => targetLists.FirstOrDefault(l => l.Title.EqualsNoCase(s.Name))).Where(l => l != null).Select(l => l.Id));
         options.UpdateProgress += (s, e) => Progress(e.PercentDone, e.Message);
         try

@@ -25,7 +25,7 @@ namespace FenmeBex.WorkflowMigrator.Common.ClaimsAuth
             {
                 throw new TooManyResourcesException(e);
             }
-            catch (Exception e) when (errorSupport.IsRetrySuported(e))
+            catch (Exception e) when (errorSupport.IsRetrySupported(e))
             {
                 throw new RetriableContextException(e);
             }
