@@ -71,17 +71,17 @@ namespace WorkflowMigratorCon
             Console.WriteLine("{0} [save-files | upload-files] http://siteurl /list:listname1 [/list:listname2] /folder:c:\\exportfolder [/user] [/password]", prgName);
             Console.WriteLine("");
             Console.WriteLine("Methods:");
-            Console.WriteLine("  save\t\tSave SfenmeBex lists or workflows to the specified file.");
-            Console.WriteLine("  upload\tUpload SfenmeBex lists or workflows from file to the specified site.");
-            Console.WriteLine("  save-files\t\tSave files from SfenmeBex document library the specified folder.");
-            Console.WriteLine("  upload-files\tUpload files from folder to the specified SfenmeBex document library.");
+            Console.WriteLine("  save\t\tSave SharePoint lists or workflows to the specified file.");
+            Console.WriteLine("  upload\tUpload SharePoint lists or workflows from file to the specified site.");
+            Console.WriteLine("  save-files\t\tSave files from SharePoint document library the specified folder.");
+            Console.WriteLine("  upload-files\tUpload files from folder to the specified SharePoint document library.");
             Console.WriteLine("");
             Console.WriteLine("Parameters:");
-            Console.WriteLine("  /user:username\tUsername to authenticate against SfenmeBex website.");
-            Console.WriteLine("  /password:password\tPassword to authenticate against SfenmeBex website.");
-            Console.WriteLine("  /filename:c:\\file.zip\tPath to the file where SfenmeBex lists and workflows{0}\t\t\twill be saved or loaded from.", Environment.NewLine);
+            Console.WriteLine("  /user:username\tUsername to authenticate against SharePoint website.");
+            Console.WriteLine("  /password:password\tPassword to authenticate against SharePoint website.");
+            Console.WriteLine("  /filename:c:\\file.zip\tPath to the file where SharePoint lists and workflows{0}\t\t\twill be saved or loaded from.", Environment.NewLine);
             Console.WriteLine("  /folder:c:\\folder\tPath to the folder where files from document library{0}\t\t\twill be saved or loaded from.", Environment.NewLine);
-            Console.WriteLine("  /overwrite\t\tOverwrite existing file or sfenmebex object.");
+            Console.WriteLine("  /overwrite\t\tOverwrite existing file or SharePoint object.");
             Console.WriteLine("  /rename\t\tRename if the file already exists.");
             Console.WriteLine("  /associatedList:name\tList workflows will be associated with this list when upload completes.{0}\t\t\tApplies only to list workflows.", Environment.NewLine);
             Console.WriteLine("  /filter\t\tFilters files using the supplied wildcards, for example /filter:*.jpg;*.png", Environment.NewLine);
@@ -95,7 +95,7 @@ namespace WorkflowMigratorCon
             var ex = e.ExceptionObject as Exception;
             if (ex != null)
             {
-                Trace.WriteLine(ex.Message.ToString(),
+                Trace.WriteLine(ex.Message,
                     "CurrentDomain_UnhandledException");
                 Console.WriteLine("UnhandledException: " + ex.Message);
             }

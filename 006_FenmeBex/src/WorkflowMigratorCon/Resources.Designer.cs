@@ -50,9 +50,9 @@ namespace WorkflowMigratorCon {
         /// <summary>
         ///   Looks up a localized string similar to The file already exists. Use &lt;/overwrite&gt; switch to overwrite..
         /// </summary>
-        internal static string StrClieErrorFileExists {
+        internal static string StrCliErrorFileExists {
             get {
-                return ResourceManager.GetString("StrClieErrorFileExists", resourceCulture);
+                return ResourceManager.GetString("StrCliErrorFileExists", resourceCulture);
             }
         }
         
@@ -84,7 +84,7 @@ namespace WorkflowMigratorCon {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid SfenmeBex target for upload. Only list or workflows are supported..
+        ///   Looks up a localized string similar to Invalid SharePoint target for upload. Only list or workflows are supported..
         /// </summary>
         internal static string StrCliErrorInvalidUploadTarget {
             get {
@@ -156,11 +156,11 @@ namespace WorkflowMigratorCon {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The SfenmeBex item already exists. Use &lt;/overwrite&gt; switch to overwrite..
+        ///   Looks up a localized string similar to The SharePoint item already exists. Use &lt;/overwrite&gt; switch to overwrite..
         /// </summary>
-        internal static string StrCliErrorSfenmeBexItemExists {
+        internal static string StrCliErrorSharePointItemExists {
             get {
-                return ResourceManager.GetString("StrCliErrorSfenmeBexItemExists", resourceCulture);
+                return ResourceManager.GetString("StrCliErrorSharePointItemExists", resourceCulture);
             }
         }
         
@@ -210,7 +210,7 @@ namespace WorkflowMigratorCon {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Only SfenmeBex lists or workflows of the same type can be saved to one file..
+        ///   Looks up a localized string similar to Only SharePoint lists or workflows of the same type can be saved to one file..
         /// </summary>
         internal static string StrErrorCliSaveSameType {
             get {

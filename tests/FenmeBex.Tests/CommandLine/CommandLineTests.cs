@@ -126,14 +126,14 @@ namespace FenmeBex.Tests.CommandLine
 
 			void Fails(string message, params string[] a) => Assert.Equal(message, Assert.ThrowsAny<Exception>(() => Args(a)).Message);
 			Fails("Parameter Method is missing.");
-			Fails("Invalid parameter 'SfenmeBex site folderUrl'", "save", "sites/a", "/list:A");
-			Fails("Parameter SfenmeBex list or workflow name is missing.", "save", url);
-			Fails("Only SfenmeBex lists or workflows of the same type can be saved to one file.", "save", url, "/list:A", "/workflow:B", "/filename:f");
+			Fails("Invalid parameter 'SharePoint site folderUrl'", "save", "sites/a", "/list:A");
+			Fails("Parameter SharePoint list or workflow name is missing.", "save", url);
+			Fails("Only SharePoint lists or workflows of the same type can be saved to one file.", "save", url, "/list:A", "/workflow:B", "/filename:f");
 			Fails("Both username and password must be provided.", "save", url, "/list:A", "/filename:f", "/user:u");
 			Fails("Cannot rename an existing file and overwrite one. Use either /overwrite or /rename switch when saving", "save", url, "/list:A", "/filename:f", "/rename", "/overwrite");
 			Fails("Parameter Filename is missing.", "upload", url, "/list:A");
 			Fails("Unknown parameter 'nope'", "save", url, "/list:A", "/nope");
-			Fails("Invalid SfenmeBex target for upload. Only list or workflows are supported.", "upload-files", url, "/list:A", "/list:B");
+			Fails("Invalid SharePoint target for upload. Only list or workflows are supported.", "upload-files", url, "/list:A", "/list:B");
 			Assert.ThrowsAny<Exception>(() => Args("save", url, "/list:A", "/filename:f", "/filename:g"));
 			Assert.ThrowsAny<Exception>(() => Args("copy", url, "/list:A"));
 		}

@@ -170,7 +170,7 @@ namespace FenmeBex.WorkflowMigrator
           }
           catch (MigrationItemAlreadyExistsException)
           {
-            throw new IOException(list.Title + ": " + Resources.StrCliErrorSfenmeBexItemExists);
+            throw new IOException(list.Title + ": " + Resources.StrCliErrorSharePointItemExists);
           }
           if (options.NewListTitle != list.Title)
             Console.WriteLine(Texts.StrItemHasBeenRenamed, Texts.StrList.ToLower(), options.NewListTitle);
@@ -233,7 +233,7 @@ namespace FenmeBex.WorkflowMigrator
         }
         catch (MigrationItemAlreadyExistsException)
         {
-          throw new IOException(workflow.Title + ": " + Resources.StrCliErrorSfenmeBexItemExists);
+          throw new IOException(workflow.Title + ": " + Resources.StrCliErrorSharePointItemExists);
         }
         if (options.WorkflowTitle != workflow.Title)
           Console.WriteLine(Texts.StrItemHasBeenRenamed, Texts.StrWorkflow.ToLower(), options.WorkflowTitle);
@@ -346,7 +346,7 @@ namespace FenmeBex.WorkflowMigrator
       if (File.Exists(file) && !cla.IsOverwrite)
       {
         if (!cla.IsRename)
-          throw new IOException(Resources.StrClieErrorFileExists);
+          throw new IOException(Resources.StrCliErrorFileExists);
         string name = Path.Combine(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file));
         for (int n = 1; File.Exists(file); n++)
           file = string.Format("{0} ({1}){2}", name, n, Path.GetExtension(cla.Filename));

@@ -36,20 +36,20 @@ namespace FenmeBex.WorkflowMigrator.CommandLine
       else
         throw new ArgumentException(string.Format(Resources.StrCliErrorParameterMissing, "Method"));
 
-      // SfenmeBex Site folderUrl
+      // SharePoint Site folderUrl
       if (args.Length > 2)
       {
         SiteUrl = args[2];
-        Uri sfenmeBexUri;
-        if (!Uri.TryCreate(SiteUrl, UriKind.Absolute, out sfenmeBexUri))
-          throw new ArgumentException(string.Format(Resources.StrCliInvalidParameter, "SfenmeBex site folderUrl"));
+        Uri siteUri;
+        if (!Uri.TryCreate(SiteUrl, UriKind.Absolute, out siteUri))
+          throw new ArgumentException(string.Format(Resources.StrCliInvalidParameter, "SharePoint site folderUrl"));
       }
       else
-        throw new ArgumentException(string.Format(Resources.StrCliErrorParameterMissing, "SfenmeBex site folderUrl"));
+        throw new ArgumentException(string.Format(Resources.StrCliErrorParameterMissing, "SharePoint site folderUrl"));
 
-      // SfenmeBex List or Workflow Name
+      // SharePoint List or Workflow Name
       if (args.Length == 3)
-        throw new ArgumentException(string.Format(Resources.StrCliErrorParameterMissing, "SfenmeBex list or workflow name"));
+        throw new ArgumentException(string.Format(Resources.StrCliErrorParameterMissing, "SharePoint list or workflow name"));
 
       // Switch names match enum names case-insensitively, so "/list" and "/LIST" both give
       // Target.List.
@@ -58,8 +58,8 @@ namespace FenmeBex.WorkflowMigrator.CommandLine
         targets.Add(Enum.GetName(typeof(Target), target), target);
 
       Dictionary<string, Parameter> parameters = new Dictionary<string, Parameter>(StringComparer.OrdinalIgnoreCase);
-      foreach (var x in Enum.GetValues(typeof(Parameter)).Cast<Parameter>())
-        parameters.Add(Enum.GetName(typeof(Parameter), x), x);
+      foreach (var parameter in Enum.GetValues(typeof(Parameter)).Cast<Parameter>())
+        parameters.Add(Enum.GetName(typeof(Parameter), parameter), parameter);
 
       // Group 2 always exists in the match, even when ":value" is absent, so a bare switch such as
       // "/Overwrite" gets an empty string as its value.
