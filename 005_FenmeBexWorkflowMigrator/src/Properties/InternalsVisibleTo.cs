@@ -1,3 +1,3 @@
-// The command line (006) runs the console's headless save actions and texts.
+// The command line (WorkflowMigratorCon) runs the console's headless save actions and texts.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WorkflowMigratorCon")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("FenmeBex.Tests")]
