@@ -57,7 +57,7 @@ namespace FenmeBex.WorkflowMigrator
         private void RefreshDataImpl()
         {
             IEnumerable<ContentTypeItem> contentTypes = null;
-            Exception getListsException = null;
+            Exception getContentTypesException = null;
             try
             {
                 CreateClientContext();
@@ -80,7 +80,7 @@ namespace FenmeBex.WorkflowMigrator
             }
             catch (Exception e)
             {
-                getListsException = e;
+                getContentTypesException = e;
             }
             finally
             {
@@ -101,7 +101,7 @@ namespace FenmeBex.WorkflowMigrator
                             // A failure while filling the view is caught here and reported through
                             // the same alert as a fetch failure, and it also keeps the workflow
                             // panel disabled.
-                            getListsException = e;
+                            getContentTypesException = e;
                         }
                         finally
                         {
@@ -109,10 +109,10 @@ namespace FenmeBex.WorkflowMigrator
                             // The content type panel is enabled only after a refresh that finished
                             // without any error; a failed refresh leaves it disabled until a later
                             // refresh succeeds.
-                            Console.PanelContentType.Enabled = IsConnected && !IsRefreshInProgress && getListsException == null;
+                            Console.PanelContentType.Enabled = IsConnected && !IsRefreshInProgress && getContentTypesException == null;
                             View.OnSelectionChanged();
-                            if (getListsException != null)
-                                View.ShowAlertMessage(Properties.Resources.StrCantGetItemsList, getListsException.Message);
+                            if (getContentTypesException != null)
+                                View.ShowAlertMessage(Properties.Resources.StrCantGetItemsList, getContentTypesException.Message);
                         }
                     }));
             }
@@ -126,10 +126,10 @@ namespace FenmeBex.WorkflowMigrator
 
         public void DeleteSelectedContentTypesImpl()
         {
-            String selectedContentType = String.Empty;
+            String selectedContentTypeTitle = String.Empty;
             try
             {
-                int i = 0;
+                int deletedCount = 0;
                 IEnumerable<ContentTypeItem> selectedContentTypes = null;
                 // The selection is copied to an array on the UI thread, so the loop below works on
                 // a fixed list even if the user changes the selection while deleting.
@@ -139,13 +139,13 @@ namespace FenmeBex.WorkflowMigrator
                 {
                     // The title is kept so an error message can name the content type that failed.
                     // A failure stops the loop, so content types after it are not deleted.
-                    selectedContentType = contentType.Title;
+                    selectedContentTypeTitle = contentType.Title;
                     ContentTypeManager.DeleteContentType(ClientContext, contentType.ContentTypeId);
                     // Progress is the count deleted so far as a percentage of the total, e.g. 3 of
                     // 4 gives 3 * 100 / 4 = 75. The loop only runs when there is at least one
                     // item, so the division never sees zero. With an empty selection nothing is
                     // deleted and the refresh still runs.
-                    View.BeginInvoke(new Action(() => View.UpdateProgress(++i * 100 / selectedContentTypes.Count())));
+                    View.BeginInvoke(new Action(() => View.UpdateProgress(++deletedCount * 100 / selectedContentTypes.Count())));
                 }
                 View.BeginInvoke(new Action(() => View.UpdateProgress(100)));
                 // Gives the 100% progress step a moment on screen before the refresh replaces the
@@ -154,7 +154,7 @@ namespace FenmeBex.WorkflowMigrator
             }
             catch (Exception e)
             {
-                String msg = String.Format(Properties.Resources.StrDeleteContentTypeError, selectedContentType);
+                String msg = String.Format(Properties.Resources.StrDeleteContentTypeError, selectedContentTypeTitle);
                 logger.Error(e, msg);
                 View.Invoke(new Action(() => MessageBox.Show(Console.Window, msg, Properties.Resources.StrDeleteList, MessageBoxButtons.OK, MessageBoxIcon.Error)));
             }

@@ -5,7 +5,7 @@ namespace FenmeBex.WorkflowMigrator
         private System.ComponentModel.IContainer components = null;
 
         private PelriRia.ExchangeUtils.SnapInLib.ListViewFilter listView;
-        private System.Windows.Forms.ColumnHeader columnListTitle;
+        private System.Windows.Forms.ColumnHeader columnTitle;
         private System.Windows.Forms.Timer timerOnSelectionChanged;
         private System.Windows.Forms.ColumnHeader columnGroup;
         private System.Windows.Forms.ColumnHeader columnParent;
@@ -30,7 +30,7 @@ namespace FenmeBex.WorkflowMigrator
             System.Windows.Forms.ListViewGroup listViewGroup1 = new System.Windows.Forms.ListViewGroup("List", System.Windows.Forms.HorizontalAlignment.Left);
             System.Windows.Forms.ListViewGroup listViewGroup2 = new System.Windows.Forms.ListViewGroup("Document Library", System.Windows.Forms.HorizontalAlignment.Left);
             this.listView = new PelriRia.ExchangeUtils.SnapInLib.ListViewFilter();
-            this.columnListTitle = new System.Windows.Forms.ColumnHeader();
+            this.columnTitle = new System.Windows.Forms.ColumnHeader();
             this.columnGroup = new System.Windows.Forms.ColumnHeader();
             this.columnParent = new System.Windows.Forms.ColumnHeader();
             this.columnSource = new System.Windows.Forms.ColumnHeader();
@@ -45,7 +45,7 @@ namespace FenmeBex.WorkflowMigrator
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.listView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.columnListTitle,
+            this.columnTitle,
             this.columnGroup,
             this.columnParent,
             this.columnSource,
@@ -74,10 +74,10 @@ namespace FenmeBex.WorkflowMigrator
             this.listView.ItemSelectionChanged += new System.Windows.Forms.ListViewItemSelectionChangedEventHandler(this.listView_ItemSelectionChanged);
             this.listView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.listView_MouseClick);
             // 
-            // columnListTitle
+            // columnTitle
             // 
-            this.columnListTitle.Text = "Name";
-            this.columnListTitle.Width = 200;
+            this.columnTitle.Text = "Name";
+            this.columnTitle.Width = 200;
             // 
             // columnGroup
             // 

@@ -27,7 +27,7 @@ namespace FenmeBex.WorkflowMigrator {
             System.Windows.Forms.ListViewGroup listViewGroup13 = new System.Windows.Forms.ListViewGroup("List", System.Windows.Forms.HorizontalAlignment.Left);
             System.Windows.Forms.ListViewGroup listViewGroup14 = new System.Windows.Forms.ListViewGroup("Document Library", System.Windows.Forms.HorizontalAlignment.Left);
             this.listView = new FenmeBex.WorkflowMigrator.UI.Controls.ListViewEx();
-            this.columnListTitle = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
+            this.columnTitle = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
             this.columnGroup = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
             this.columnParent = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
             this.columnSource = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
@@ -44,7 +44,7 @@ namespace FenmeBex.WorkflowMigrator {
             | System.Windows.Forms.AnchorStyles.Right)));
             this.listView.AutoSort = true;
             this.listView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.columnListTitle,
+            this.columnTitle,
             this.columnGroup,
             this.columnParent,
             this.columnSource,
@@ -72,10 +72,10 @@ namespace FenmeBex.WorkflowMigrator {
             this.listView.ItemSelectionChanged += new System.Windows.Forms.ListViewItemSelectionChangedEventHandler(this.listView_ItemSelectionChanged);
             this.listView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.listView_MouseClick);
             // 
-            // columnListTitle
+            // columnTitle
             // 
-            this.columnListTitle.Text = "Name";
-            this.columnListTitle.Width = 200;
+            this.columnTitle.Text = "Name";
+            this.columnTitle.Width = 200;
             // 
             // columnGroup
             // 
@@ -121,7 +121,7 @@ namespace FenmeBex.WorkflowMigrator {
         }
 
         #endregion
-        private System.Windows.Forms.ColumnHeader columnListTitle;
+        private System.Windows.Forms.ColumnHeader columnTitle;
         private FenmeBex.WorkflowMigrator.UI.Controls.ListViewEx listView;
         private System.Windows.Forms.Timer timerOnSelectionChanged;
         private bool selectionChangedInProgress;

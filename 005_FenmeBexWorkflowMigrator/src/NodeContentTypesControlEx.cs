@@ -32,14 +32,14 @@ namespace FenmeBex.WorkflowMigrator {
         void SetupListView()
         {
             this.listView.EnableHideColumns(this);
-            this.listView.ColumnVisibilityChanged += (e, a) => ColumnVisibilityChanged?.Invoke(e, a);
-            this.listView.SetupColumn(this.columnListTitle, "Title", "Title");
+            this.listView.ColumnVisibilityChanged += (s, a) => ColumnVisibilityChanged?.Invoke(s, a);
+            this.listView.SetupColumn(this.columnTitle, "Title", "Title");
             this.listView.SetupColumn(this.columnGroup, "Group", "Group");
             this.listView.SetupColumn(this.columnParent, "ParentContentTypeName", "ParentContentTypeName");
             this.listView.SetupColumn(this.columnSource, "Source", "Source");
             this.listView.SetupColumn(this.columnDescription, "Description", "Description");
             this.listView.ListItemFormat += this.ListViewItemFormat;
-            this.listView.Sort(this.columnListTitle, true);
+            this.listView.Sort(this.columnTitle, true);
         }
 
         public override ExportData ExportData {

@@ -18,7 +18,7 @@ namespace FenmeBex.WorkflowMigrator
             _html = GetHtmlText( "NodeFolderControl.html" );
 
             // Links starting with "http" open outside the embedded browser and never navigate it.
-            webBrowser.Navigating += ( e, a ) =>
+            webBrowser.Navigating += ( s, a ) =>
                 {
                     if( a.Url.ToString().StartsWith( "http" ) )
                     {

@@ -49,7 +49,7 @@ namespace FenmeBex.WorkflowMigrator
 
             // Re-applies the hidden-lists setting whenever it changes elsewhere, so every open
             // view follows the config without a reload.
-            MigratorConfig.Default.ConfigChanged += (e, a) =>
+            MigratorConfig.Default.ConfigChanged += (s, a) =>
             {
                 if (a.SettingId == Migrator.UI.AppConfig.DesktopConfigKeys.ShowHiddenLists)
                 {

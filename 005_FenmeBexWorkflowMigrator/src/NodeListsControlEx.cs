@@ -52,7 +52,7 @@ namespace FenmeBex.WorkflowMigrator
         private void SetupListView()
         {
             this.listView.EnableHideColumns(this);
-            this.listView.ColumnVisibilityChanged += (e, a) => this.ColumnVisibilityChanged?.Invoke(e, a);
+            this.listView.ColumnVisibilityChanged += (s, a) => this.ColumnVisibilityChanged?.Invoke(s, a);
 
             this.listView.SetupColumn(this.columnListTitle, "Title", "Title");
             this.listView.SetupColumn(this.columnItemsCount, "ItemCount", "ItemCount");
@@ -167,7 +167,7 @@ namespace FenmeBex.WorkflowMigrator
 
             // This is true when every selected item is a library (only libraries have files to
             // save). With nothing selected it is also true, because 0 == 0.
-            bool allListAreSelected = this.SelectedLists.Where(list => list.Type == ListItemType.Library).Count() == this.listView.SelectedItems.Count;
+            bool allSelectedAreLibraries = this.SelectedLists.Where(list => list.Type == ListItemType.Library).Count() == this.listView.SelectedItems.Count;
             // Each button is written only when its value differs, so repeated calls leave
             // unchanged ribbon state alone.
             if (this.Node.Console.ButtonListOpenInDesigner.Enabled != (this.listView.SelectedItems.Count == 1 && this.Node.Console.IsDesignerInstalled))
@@ -200,9 +200,9 @@ namespace FenmeBex.WorkflowMigrator
                 this.Node.Console.ButtonListDownload.Enabled = this.listView.SelectedItems.Count > 0;
             }
 
-            if (this.Node.Console.ButtonListDownloadFiles.Enabled != ((this.listView.SelectedItems.Count > 0) & allListAreSelected))
+            if (this.Node.Console.ButtonListDownloadFiles.Enabled != ((this.listView.SelectedItems.Count > 0) & allSelectedAreLibraries))
             {
-                this.Node.Console.ButtonListDownloadFiles.Enabled = (this.listView.SelectedItems.Count > 0) & allListAreSelected;
+                this.Node.Console.ButtonListDownloadFiles.Enabled = (this.listView.SelectedItems.Count > 0) & allSelectedAreLibraries;
             }
 
             if (this.Node.Console.ButtonListOpenInBrowser.Enabled != this.listView.SelectedItems.Count > 0)
@@ -307,7 +307,7 @@ namespace FenmeBex.WorkflowMigrator
                         var button = this.Node.Console.ButtonListUploadFiles;
                         ToolStripMenuItem item = new ToolStripMenuItem(button.Text);
                         item.Tag = button;
-                        item.Click += (sndr, a) => button.PerformClick();
+                        item.Click += (s, a) => button.PerformClick();
 
                         item.Image = button.SmallImage;
                         item.CheckOnClick = button.CheckOnClick;

@@ -84,7 +84,7 @@ namespace FenmeBex.WorkflowMigrator
         private void RefreshDataImpl()
         {
             // Stays null on failure, so the view keeps the terms it already shows.
-            TermStore[] termSets = null;
+            TermStore[] termStores = null;
             Exception getTermsException = null;
 
             try
@@ -92,7 +92,7 @@ namespace FenmeBex.WorkflowMigrator
                 CreateClientContext();
                 SiteInformation siteInfo = GetSiteInformation();
                 View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateHeader(Parent.Title, siteInfo));
-                termSets = TermManager.GetTermStores(ClientContext, progress => View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateProgress(progress)));                
+                termStores = TermManager.GetTermStores(ClientContext, progress => View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateProgress(progress)));                
             }
             catch (Exception exc)
             {
@@ -112,9 +112,9 @@ namespace FenmeBex.WorkflowMigrator
                     // Failures on the UI side are also logged and shown through the same alert.
                     try
                     {
-                        if (termSets != null)
+                        if (termStores != null)
                         {
-                            View.UpdateTerms(termSets);
+                            View.UpdateTerms(termStores);
                         }
                         
                         ((INodeSiteChildView)View).HideProgress();

@@ -75,40 +75,40 @@ namespace FenmeBex.WorkflowMigrator
                 SiteInformation siteInfo = GetSiteInformation();
                 View.BeginInvoke(() => View.UpdateHeader(Parent.Title, siteInfo));
 
-                var workflowManager2010 = new System.Threading.Tasks.Task<IEnumerable<WorkflowItemBase>>(() => WorkflowManager.GetWorkflows(ClientContext, progress => View.BeginInvoke(() => View.UpdateProgress(progress, Resources.StrRefreshing2010Workflows))));
+                var workflows2010Task = new System.Threading.Tasks.Task<IEnumerable<WorkflowItemBase>>(() => WorkflowManager.GetWorkflows(ClientContext, progress => View.BeginInvoke(() => View.UpdateProgress(progress, Resources.StrRefreshing2010Workflows))));
                 // Servers below major version 15 keep this placeholder, which yields an empty set
                 // so the union below still works.
-                var workflowManager2013 = new System.Threading.Tasks.Task<IEnumerable<WorkflowItemBase>>(() => new WorkflowItemBase[0]);
+                var workflows2013Task = new System.Threading.Tasks.Task<IEnumerable<WorkflowItemBase>>(() => new WorkflowItemBase[0]);
                 if (ClientContext.ServerVersion.Major >= 15)
                 {
                     // Runs on a cloned context because both tasks execute concurrently and must
                     // not share one ClientContext.
-                    workflowManager2013 = new System.Threading.Tasks.Task<IEnumerable<WorkflowItemBase>>(() => WorkflowManager13.GetWorkflows(ClientContext.Clone(), progress => View.BeginInvoke(() => { if (workflowManager2010.IsCompleted) View.UpdateProgress(progress); })));
+                    workflows2013Task = new System.Threading.Tasks.Task<IEnumerable<WorkflowItemBase>>(() => WorkflowManager13.GetWorkflows(ClientContext.Clone(), progress => View.BeginInvoke(() => { if (workflows2010Task.IsCompleted) View.UpdateProgress(progress); })));
                 }
 
-                workflowManager2010.Start();
-                workflowManager2013.Start();
+                workflows2010Task.Start();
+                workflows2013Task.Start();
 
                 // The 2013 task may still be running here; its progress callback only reports once
                 // this task is completed, so the two sources never fight over the bar.
-                workflowManager2010.Wait();
+                workflows2010Task.Wait();
 
                 if (ClientContext.ServerVersion.Major >= 15)
                 {
                     View.BeginInvoke(() => View.ShowProgress(Resources.StrRefreshing2013Workflows));
                 }
 
-                workflowManager2013.Wait();
+                workflows2013Task.Wait();
 
                 // check exceptions in tasks
-                if (workflowManager2010.IsFaulted)
-                    throw workflowManager2010.Exception;
-                if (workflowManager2013.IsFaulted)
-                    throw workflowManager2013.Exception;
+                if (workflows2010Task.IsFaulted)
+                    throw workflows2010Task.Exception;
+                if (workflows2013Task.IsFaulted)
+                    throw workflows2013Task.Exception;
 
                 // Union drops duplicates by equality, so an item reported by both APIs appears
                 // once.
-                workflows = workflowManager2010.Result.Union(workflowManager2013.Result);
+                workflows = workflows2010Task.Result.Union(workflows2013Task.Result);
 
                 // checking default list using 2010 API, because it can be not full result set
                 View.BeginInvoke(() =>

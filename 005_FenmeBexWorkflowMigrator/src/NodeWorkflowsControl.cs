@@ -145,10 +145,10 @@ namespace FenmeBex.WorkflowMigrator
 
                 if (e.IsSelected)
                 {
-                    var wi = e.Item.Tag as WorkflowItemBase;
+                    var selectedWorkflow = e.Item.Tag as WorkflowItemBase;
                     foreach (ListViewItem lvi in listView.SelectedItems)
                     {
-                        if ((lvi.Tag as WorkflowItemBase).WorkflowType != wi.WorkflowType)
+                        if ((lvi.Tag as WorkflowItemBase).WorkflowType != selectedWorkflow.WorkflowType)
                         {
                             lvi.Selected = false;
                         }

@@ -174,22 +174,22 @@ namespace FenmeBex.WorkflowMigrator
             catch (Exception ex)
             {
                 _error = ex;
-                string actionName = "";
+                string outcome = "";
                 // Warning is chosen only when the Data entry is present and its text equals
                 // exactly "Warning".
                 if (ex.Data.Contains(ExceptionType) && Convert.ToString(ex.Data[ExceptionType]) == ExceptionTypeValue)
                 {
-                    actionName = "warning";
+                    outcome = "warning";
                     RunResult = PageActionState.SuccessWithWarning;
                 }
                 else
                 {
-                    actionName = "failed";
+                    outcome = "failed";
                     RunResult = PageActionState.Failed;
                 }
 
                 WriteLog("[ERROR] Action {0}: {1}, {2}, {3}, {4}",
-                     actionName, GetType().FullName, ex.GetType().FullName, ex.Message, ex.StackTrace);
+                     outcome, GetType().FullName, ex.GetType().FullName, ex.Message, ex.StackTrace);
 
                 // Caps the chain at 20 levels, so a very long chain cannot flood the log.
                 int MaxInnerExceptions = 20;

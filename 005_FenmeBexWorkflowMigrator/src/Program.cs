@@ -48,8 +48,8 @@ namespace FenmeBex.WorkflowMigrator
                 ExceptionDialog dialog = new ExceptionDialog(e.Exception);
                 dialog.ShowDialog();
 
-                Logger l = LogManager.GetCurrentClassLogger();
-                l.Fatal(e.Exception);
+                Logger logger = LogManager.GetCurrentClassLogger();
+                logger.Fatal(e.Exception);
             }
 
             Application.Exit();
@@ -69,8 +69,8 @@ namespace FenmeBex.WorkflowMigrator
                 ExceptionDialog dialog = new ExceptionDialog(ex);
                 dialog.ShowDialog();
 
-                Logger l = LogManager.GetCurrentClassLogger();
-                l.Fatal(ex);
+                Logger logger = LogManager.GetCurrentClassLogger();
+                logger.Fatal(ex);
             }
 
            // The runtime may already be terminating the process after this event; Exit just closes

@@ -68,26 +68,26 @@ namespace FenmeBex.WorkflowMigrator
         /// Returns the lower-cased display name for an item's kind, with "item" for any other kind.
         /// A null item reaches that fallback, since every type test fails on null.
         /// </summary>
-        public static string GetMigrationItemTypeString(MigrationItem mi)
+        public static string GetMigrationItemTypeString(MigrationItem item)
         {
-            if (mi is WorkflowItemBase)
+            if (item is WorkflowItemBase)
             {
                 return Resources.StrWorkflow.ToLower();
             }
 
-            if (mi is ContentTypeItem)
+            if (item is ContentTypeItem)
             {
                 return Resources.StrContentType.ToLower();
             }
 
-            if (mi is ListItem)
+            if (item is ListItem)
             {
                 // A list is named as a document library only when its Type says so; every other
                 // list type reads as a plain list.
-                return (mi as ListItem).Type == ListItemType.DocumentLibrary ? Resources.StrDocumentLibrary.ToLower() : Resources.StrList.ToLower();
+                return (item as ListItem).Type == ListItemType.DocumentLibrary ? Resources.StrDocumentLibrary.ToLower() : Resources.StrList.ToLower();
             }
 
-            if (mi is TermItem)
+            if (item is TermItem)
             {
                 return Resources.StrTermSet.ToLower();
             }
@@ -101,21 +101,21 @@ namespace FenmeBex.WorkflowMigrator
         /// </summary>
         public static string GetBytesCount(long bytesCount)
         {
-            var bytesPerKilobyte = (decimal)bytesCount / 1024;
-            var kilobytesPerMegabyte = (decimal)bytesCount / 1024 / 1024;
-            var megabytesPerGigabyte = (decimal)bytesCount / 1024 / 1024 / 1024;
+            var kilobytes = (decimal)bytesCount / 1024;
+            var megabytes = (decimal)bytesCount / 1024 / 1024;
+            var gigabytes = (decimal)bytesCount / 1024 / 1024 / 1024;
 
-            if (bytesPerKilobyte < 500) // less than 500 kylobytes
+            if (kilobytes < 500) // less than 500 kylobytes
             {
-                return string.Format("{0:0.00} {1}", bytesPerKilobyte, Resources.StrKB);
+                return string.Format("{0:0.00} {1}", kilobytes, Resources.StrKB);
             }
 
-            if (kilobytesPerMegabyte < 1024)
+            if (megabytes < 1024)
             {
-                return string.Format("{0:0.00} {1}", kilobytesPerMegabyte, Resources.StrMB);
+                return string.Format("{0:0.00} {1}", megabytes, Resources.StrMB);
             }
 
-            return string.Format("{0:0.00} {1}", megabytesPerGigabyte, Resources.StrGB);
+            return string.Format("{0:0.00} {1}", gigabytes, Resources.StrGB);
         }
 
 #endregion

@@ -25,7 +25,7 @@ namespace FenmeBex.WorkflowMigrator
         /// <summary>
         /// Copies the given items into a new list; a null source throws from the List constructor.
         /// </summary>
-        public WorkflowItemBaseCollection(IEnumerable<WorkflowItemBase> coll) : base (coll)
+        public WorkflowItemBaseCollection(IEnumerable<WorkflowItemBase> items) : base (items)
         {
         }
     }
