@@ -192,7 +192,7 @@ namespace FenmeBex.WorkflowMigrator
                     Node.Console.ButtonContentTypeOpenInDesigner.Enabled = enabled;
                 }
 
-                string toolTip = Node.Console.IsDesignerInstalled ? "" : Resources.StrSfenmeBexDesignerNotAvailable;
+                string toolTip = Node.Console.IsDesignerInstalled ? "" : Resources.StrSharePointDesignerNotAvailable;
                 if (Node.Console.ButtonContentTypeOpenInDesigner.ToolTip != toolTip)
                 {
                     Node.Console.ButtonContentTypeOpenInDesigner.ToolTip = toolTip;

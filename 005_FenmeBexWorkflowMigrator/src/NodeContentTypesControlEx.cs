@@ -179,8 +179,8 @@ namespace FenmeBex.WorkflowMigrator {
 
             // The tooltip is empty when the designer is installed, and otherwise gives the reason
             // the button is unavailable.
-            if (this.Node.Console.ButtonContentTypeOpenInDesigner.ToolTip != (this.Node.Console.IsDesignerInstalled ? "" : Resources.StrSfenmeBexDesignerNotAvailable))
-                this.Node.Console.ButtonContentTypeOpenInDesigner.ToolTip = this.Node.Console.IsDesignerInstalled ? "" : Resources.StrSfenmeBexDesignerNotAvailable;
+            if (this.Node.Console.ButtonContentTypeOpenInDesigner.ToolTip != (this.Node.Console.IsDesignerInstalled ? "" : Resources.StrSharePointDesignerNotAvailable))
+                this.Node.Console.ButtonContentTypeOpenInDesigner.ToolTip = this.Node.Console.IsDesignerInstalled ? "" : Resources.StrSharePointDesignerNotAvailable;
 
             if (this.Node.Console.ButtonContentTypeMigrate.Enabled != this.listView.SelectedItems.Count > 0)
                 this.Node.Console.ButtonContentTypeMigrate.Enabled = this.listView.SelectedItems.Count > 0;

@@ -175,9 +175,9 @@ namespace FenmeBex.WorkflowMigrator
                 this.Node.Console.ButtonListOpenInDesigner.Enabled = this.listView.SelectedItems.Count == 1 && this.Node.Console.IsDesignerInstalled;
             }
 
-            if (this.Node.Console.ButtonListOpenInDesigner.ToolTip != (this.Node.Console.IsDesignerInstalled ? string.Empty : Resources.StrSfenmeBexDesignerNotAvailable))
+            if (this.Node.Console.ButtonListOpenInDesigner.ToolTip != (this.Node.Console.IsDesignerInstalled ? string.Empty : Resources.StrSharePointDesignerNotAvailable))
             {
-                this.Node.Console.ButtonListOpenInDesigner.ToolTip = this.Node.Console.IsDesignerInstalled ? string.Empty : Resources.StrSfenmeBexDesignerNotAvailable;
+                this.Node.Console.ButtonListOpenInDesigner.ToolTip = this.Node.Console.IsDesignerInstalled ? string.Empty : Resources.StrSharePointDesignerNotAvailable;
             }
 
             if (this.Node.Console.ButtonListMigrate.Enabled != this.listView.SelectedItems.Count > 0)

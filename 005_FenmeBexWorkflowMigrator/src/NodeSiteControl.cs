@@ -24,11 +24,11 @@ namespace FenmeBex.WorkflowMigrator
         private WebsiteHeaderControl header;
         private Panel panelSiteDetails;
         private TableLayoutPanel panelSiteDetailsTable;
-        private Label labelSfenmeBexVersionHeader;
+        private Label labelSharePointVersionHeader;
         private Label labelServerVersionHeader;
         private Label labelStorageUsedHeader;
         private Label labelStoragePercentageUsedHeader;
-        private Label labelSfenmeBexVersion;
+        private Label labelSharePointVersion;
         private Label labelServerVersion;
         private Label labelStorageUsed;
         private Label labelStoragePercentageUsed;
@@ -279,7 +279,7 @@ namespace FenmeBex.WorkflowMigrator
             {
                 siteInfo = new SiteInformation(string.Empty);
             }
-            this.labelSfenmeBexVersion.Text = string.IsNullOrEmpty(siteInfo.SharePointVersion) ? Resources.StrNA : siteInfo.SharePointVersion;
+            this.labelSharePointVersion.Text = string.IsNullOrEmpty(siteInfo.SharePointVersion) ? Resources.StrNA : siteInfo.SharePointVersion;
             this.labelServerVersion.Text = string.IsNullOrEmpty(siteInfo.ServerVersion) ? Resources.StrNA : siteInfo.ServerVersion;
             this.labelStorageUsed.Text = Utils.GetBytesCount(siteInfo.StorageUsed);
             // Zero is read as "no quota", so 37 shows as "37%" but 0 never shows as "0%".
@@ -318,12 +318,12 @@ namespace FenmeBex.WorkflowMigrator
             this.panelSiteDetails = new Panel();
             this.panelSiteDetailsTable = new TableLayoutPanel();
             this.labelCreatedHeader = new Label();
-            this.labelSfenmeBexVersionHeader = new Label();
+            this.labelSharePointVersionHeader = new Label();
             this.labelServerVersionHeader = new Label();
             this.labelStorageUsedHeader = new Label();
             this.labelStoragePercentageUsedHeader = new Label();
             this.labelCreated = new Label();
-            this.labelSfenmeBexVersion = new Label();
+            this.labelSharePointVersion = new Label();
             this.labelServerVersion = new Label();
             this.labelStorageUsed = new Label();
             this.labelStoragePercentageUsed = new Label();
@@ -391,12 +391,12 @@ namespace FenmeBex.WorkflowMigrator
             this.panelSiteDetailsTable.ColumnStyles.Add(new ColumnStyle());
             this.panelSiteDetailsTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             this.panelSiteDetailsTable.Controls.Add(this.labelCreatedHeader, 0, 0);
-            this.panelSiteDetailsTable.Controls.Add(this.labelSfenmeBexVersionHeader, 0, 1);
+            this.panelSiteDetailsTable.Controls.Add(this.labelSharePointVersionHeader, 0, 1);
             this.panelSiteDetailsTable.Controls.Add(this.labelServerVersionHeader, 0, 2);
             this.panelSiteDetailsTable.Controls.Add(this.labelStorageUsedHeader, 0, 3);
             this.panelSiteDetailsTable.Controls.Add(this.labelStoragePercentageUsedHeader, 0, 4);
             this.panelSiteDetailsTable.Controls.Add(this.labelCreated, 1, 0);
-            this.panelSiteDetailsTable.Controls.Add(this.labelSfenmeBexVersion, 1, 1);
+            this.panelSiteDetailsTable.Controls.Add(this.labelSharePointVersion, 1, 1);
             this.panelSiteDetailsTable.Controls.Add(this.labelServerVersion, 1, 2);
             this.panelSiteDetailsTable.Controls.Add(this.labelStorageUsed, 1, 3);
             this.panelSiteDetailsTable.Controls.Add(this.labelStoragePercentageUsed, 1, 4);
@@ -421,15 +421,15 @@ namespace FenmeBex.WorkflowMigrator
             this.labelCreatedHeader.TabIndex = 4;
             this.labelCreatedHeader.Text = "Created:";
             // 
-            // labelSfenmeBexVersionHeader
+            // labelSharePointVersionHeader
             // 
-            this.labelSfenmeBexVersionHeader.AutoSize = true;
-            this.labelSfenmeBexVersionHeader.Location = new Point(0, 16);
-            this.labelSfenmeBexVersionHeader.Margin = new Padding(0, 0, 5, 3);
-            this.labelSfenmeBexVersionHeader.Name = "labelSfenmeBexVersionHeader";
-            this.labelSfenmeBexVersionHeader.Size = new Size(100, 13);
-            this.labelSfenmeBexVersionHeader.TabIndex = 0;
-            this.labelSfenmeBexVersionHeader.Text = "SfenmeBex Version:";
+            this.labelSharePointVersionHeader.AutoSize = true;
+            this.labelSharePointVersionHeader.Location = new Point(0, 16);
+            this.labelSharePointVersionHeader.Margin = new Padding(0, 0, 5, 3);
+            this.labelSharePointVersionHeader.Name = "labelSharePointVersionHeader";
+            this.labelSharePointVersionHeader.Size = new Size(100, 13);
+            this.labelSharePointVersionHeader.TabIndex = 0;
+            this.labelSharePointVersionHeader.Text = "SharePoint Version:";
             // 
             // labelServerVersionHeader
             // 
@@ -470,14 +470,14 @@ namespace FenmeBex.WorkflowMigrator
             this.labelCreated.TabIndex = 4;
             this.labelCreated.Text = "labelCreated";
             // 
-            // labelSfenmeBexVersion
+            // labelSharePointVersion
             // 
-            this.labelSfenmeBexVersion.AutoSize = true;
-            this.labelSfenmeBexVersion.Location = new Point(152, 16);
-            this.labelSfenmeBexVersion.Name = "labelSfenmeBexVersion";
-            this.labelSfenmeBexVersion.Size = new Size(116, 13);
-            this.labelSfenmeBexVersion.TabIndex = 0;
-            this.labelSfenmeBexVersion.Text = "labelSfenmeBexVersion";
+            this.labelSharePointVersion.AutoSize = true;
+            this.labelSharePointVersion.Location = new Point(152, 16);
+            this.labelSharePointVersion.Name = "labelSharePointVersion";
+            this.labelSharePointVersion.Size = new Size(116, 13);
+            this.labelSharePointVersion.TabIndex = 0;
+            this.labelSharePointVersion.Text = "labelSharePointVersion";
             // 
             // labelServerVersion
             // 

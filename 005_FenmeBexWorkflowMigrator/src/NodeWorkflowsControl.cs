@@ -196,9 +196,9 @@ namespace FenmeBex.WorkflowMigrator
             {
                 Node.Console.ButtonWorkflowOpenInDesigner.Enabled = (listView.SelectedItems.Count == 1 && Node.Console.IsDesignerInstalled);
             }
-            if (Node.Console.ButtonWorkflowOpenInDesigner.ToolTip != (Node.Console.IsDesignerInstalled ? "" : Resources.StrSfenmeBexDesignerNotAvailable))
+            if (Node.Console.ButtonWorkflowOpenInDesigner.ToolTip != (Node.Console.IsDesignerInstalled ? "" : Resources.StrSharePointDesignerNotAvailable))
             {
-                Node.Console.ButtonWorkflowOpenInDesigner.ToolTip = Node.Console.IsDesignerInstalled ? "" : Resources.StrSfenmeBexDesignerNotAvailable;
+                Node.Console.ButtonWorkflowOpenInDesigner.ToolTip = Node.Console.IsDesignerInstalled ? "" : Resources.StrSharePointDesignerNotAvailable;
             }
             if (Node.Console.ButtonWorkflowDelete.Enabled != listView.SelectedItems.Count > 0)
             {

@@ -77,7 +77,7 @@ namespace FenmeBex.WorkflowMigrator
             console.ButtonWorkflowMigrate.Enabled = count > 0;
             console.ButtonWorkflowInformation.Enabled = count == 1;
             console.ButtonWorkflowOpenInDesigner.Enabled = count == 1 && console.IsDesignerInstalled;
-            console.ButtonWorkflowOpenInDesigner.ToolTip = console.IsDesignerInstalled ? string.Empty : Resources.StrSfenmeBexDesignerNotAvailable;
+            console.ButtonWorkflowOpenInDesigner.ToolTip = console.IsDesignerInstalled ? string.Empty : Resources.StrSharePointDesignerNotAvailable;
             console.ButtonWorkflowDelete.Enabled = count > 0;
         }
 

@@ -244,7 +244,7 @@ namespace FenmeBex.WorkflowMigrator.Properties
         internal static string StrSaving => S("StrSaving");
         internal static string StrSelectUploadFolder => S("StrSelectUploadFolder");
         internal static string StrSettingsButton => S("StrSettingsButton");
-        internal static string StrSfenmeBexDesignerNotAvailable => S("StrSfenmeBexDesignerNotAvailable");
+        internal static string StrSharePointDesignerNotAvailable => S("StrSharePointDesignerNotAvailable");
         internal static string StrSignOutButton => S("StrSignOutButton");
         internal static string StrSiteWorkflow => S("StrSiteWorkflow");
         internal static string StrSkip => S("StrSkip");
