@@ -288,15 +288,12 @@ namespace FenmeBex.WorkflowMigrator
 
         private SharePointClientAuthenticator.Authentication CreateClientContext()
         {
-            string alternate;
-
             // A non-empty cookie collection takes priority over the stored credentials, whatever
             // AuthenticationMethod is set to.
             if (Cookies != null && Cookies.Count > 0)
             {
                 logger.Info("Creating client context using cookies.");
-                alternate = SharePointClientAuthenticator.Redirect(this.Url);
-                _clientContext = new ClientContextEx(alternate, this.Cookies, this.retryFactory.Create());
+                _clientContext = new ClientContextEx(SharePointClientAuthenticator.Redirect(this.Url), this.Cookies, this.retryFactory.Create());
                 _clientContext.Execute(() =>
                 {
                     _clientContext.Load(_clientContext.Site);
@@ -529,8 +526,7 @@ namespace FenmeBex.WorkflowMigrator
                     IsConnectingInProgress = false;
                     View.Invoke(() =>
                     {
-                        string ds = ex.Message;
-                        Disconnect(ds);
+                        Disconnect(ex.Message);
                     });
                 }
                 finally
@@ -632,11 +628,11 @@ namespace FenmeBex.WorkflowMigrator
 
         private void RefreshChildren()
         {
-            View.Invoke((Action)(() => RefreshChildNode<NodeWorkflows>(() => new NodeWorkflows())));
-            View.Invoke((Action)(() => RefreshChildNode<NodeLists>(() => new NodeLists())));
-            View.Invoke((Action)(() => RefreshChildNode<NodeSubsites>(() => new NodeSubsites(this.retryFactory))));
-            View.Invoke((Action)(() => RefreshChildNode<NodeTerms>(() => new NodeTerms())));
-            View.Invoke((Action)(() => RefreshChildNode<NodeContentTypes>(() => new NodeContentTypes())));
+            View.Invoke(() => RefreshChildNode<NodeWorkflows>(() => new NodeWorkflows()));
+            View.Invoke(() => RefreshChildNode<NodeLists>(() => new NodeLists()));
+            View.Invoke(() => RefreshChildNode<NodeSubsites>(() => new NodeSubsites(this.retryFactory)));
+            View.Invoke(() => RefreshChildNode<NodeTerms>(() => new NodeTerms()));
+            View.Invoke(() => RefreshChildNode<NodeContentTypes>(() => new NodeContentTypes()));
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace FenmeBex.WorkflowMigrator
                 // The header is shown once with the parent's cached information and again here
                 // with freshly read site information.
                 View.BeginInvoke(new Action(() => View.UpdateHeader(Parent.Title, siteInfo)));
-                subsites = SubsiteManager.GetSubsites(ClientContext, ((Microsoft.SharePoint.Client.ClientContext)ClientContext).Web);
+                subsites = SubsiteManager.GetSubsites(ClientContext, ClientContext.Web);
             }
             catch (Exception e)
             {

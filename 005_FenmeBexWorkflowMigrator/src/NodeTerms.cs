@@ -51,7 +51,7 @@ namespace FenmeBex.WorkflowMigrator
                 Console.PanelTerm.Enabled = this.IsConnected;
                 this.Console.Ribbon.ResumeUpdating();
 
-                ((INodeSiteChildView)this.View).OnSelectionChanged();
+                this.View.OnSelectionChanged();
             }
         }
 
@@ -75,8 +75,8 @@ namespace FenmeBex.WorkflowMigrator
             }
 
             base.RefreshData();
-            ((INodeSiteChildView)View).UpdateHeader(Parent.Title, Parent.SiteInformation);
-            ((INodeSiteChildView)View).ShowProgress(Resources.StrRefreshing);
+            View.UpdateHeader(Parent.Title, Parent.SiteInformation);
+            View.ShowProgress(Resources.StrRefreshing);
 
             ThreadPool.QueueUserWorkItem(obj => RefreshDataImpl());
         }
@@ -91,8 +91,8 @@ namespace FenmeBex.WorkflowMigrator
             {
                 CreateClientContext();
                 SiteInformation siteInfo = GetSiteInformation();
-                View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateHeader(Parent.Title, siteInfo));
-                termStores = TermManager.GetTermStores(ClientContext, progress => View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateProgress(progress)));                
+                View.BeginInvoke(() => View.UpdateHeader(Parent.Title, siteInfo));
+                termStores = TermManager.GetTermStores(ClientContext, progress => View.BeginInvoke(() => View.UpdateProgress(progress)));                
             }
             catch (Exception exc)
             {
@@ -117,7 +117,7 @@ namespace FenmeBex.WorkflowMigrator
                             View.UpdateTerms(termStores);
                         }
                         
-                        ((INodeSiteChildView)View).HideProgress();
+                        View.HideProgress();
                     }
                     catch (Exception exc)
                     {
@@ -131,11 +131,11 @@ namespace FenmeBex.WorkflowMigrator
                         // The panel is enabled only when connected and neither thread reported an
                         // error.
                         this.Console.PanelTerm.Enabled = IsConnected && !IsRefreshInProgress && getTermsException == null;
-                        ((INodeSiteChildView)View).OnSelectionChanged();
+                        View.OnSelectionChanged();
 
                         if (getTermsException != null)
                         {
-                            ((INodeSiteChildView)View).ShowAlertMessage(Resources.StrCantGetTerms, getTermsException.Message);
+                            View.ShowAlertMessage(Resources.StrCantGetTerms, getTermsException.Message);
                         }
                     }
                 });
@@ -171,7 +171,7 @@ namespace FenmeBex.WorkflowMigrator
 
         public void DeleteSelectedTerms()
         {
-            ((INodeSiteChildView)View).ShowProgress(Resources.StrDeleting);
+            View.ShowProgress(Resources.StrDeleting);
             System.Threading.ThreadPool.QueueUserWorkItem(o => DeleteSelectedTermsImpl());
         }
 
@@ -193,9 +193,9 @@ namespace FenmeBex.WorkflowMigrator
                     term.DeleteItem();
                     // Integer percent: with 3 items it reports 33, 66, 100. With no items the loop
                     // never runs, so there is no division by zero.
-                    this.View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateProgress(++counter * 100 / itemsCount));
+                    this.View.BeginInvoke(() => View.UpdateProgress(++counter * 100 / itemsCount));
                 }
-                this.View.BeginInvoke(() => ((INodeSiteChildView)View).UpdateProgress(100));
+                this.View.BeginInvoke(() => View.UpdateProgress(100));
                 // Short pause so 100% stays visible before the refresh replaces the progress
                 // display.
                 System.Threading.Thread.Sleep(400);

@@ -320,9 +320,7 @@ namespace FenmeBex.WorkflowMigrator
             // The stored array is copied to a list; config is written only when
             // SaveColumnVisibility reports a change.
             List<string> hiddenColumns = MigratorConfig.Default.WorkflowsHiddenColumns.ToList();
-            bool isModified = SaveColumnVisibility(hiddenColumns, columnName, isVisible);
-
-            if (isModified)
+            if (SaveColumnVisibility(hiddenColumns, columnName, isVisible))
             {
                 MigratorConfig.Default.WorkflowsHiddenColumns = hiddenColumns.ToArray();
                 MigratorConfig.Default.Save();

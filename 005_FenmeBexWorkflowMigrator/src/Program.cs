@@ -64,7 +64,7 @@ namespace FenmeBex.WorkflowMigrator
             {
                 // Only the message is traced here, unlike the thread handler, which traces the
                 // full text with stack.
-                Trace.WriteLine(ex.Message.ToString(), "CurrentDomain_UnhandledException");
+                Trace.WriteLine(ex.Message, "CurrentDomain_UnhandledException");
 
                 ExceptionDialog dialog = new ExceptionDialog(ex);
                 dialog.ShowDialog();
