@@ -20,7 +20,7 @@ namespace FenmeBex.WorkflowMigrator
             : base(Properties.Resources.StrNodeContentTypes) 
         {
             View = new NodeContentTypesControlEx(this); 
-            IconIndex = 4;
+            IconIndex = (int)TreeIconIndex.NodeContentTypes;
         }
 
         private INodeContentTypesView View

@@ -14,7 +14,7 @@ namespace FenmeBex.WorkflowMigrator
         public NodeFolder(string title, bool isRootFolder = false)
             : base(title)
         {
-            IconIndex = 0;
+            IconIndex = (int)TreeIconIndex.NodeFolder;
 
             // The root folder gets a static page; other folders list their sites.
             if (isRootFolder)

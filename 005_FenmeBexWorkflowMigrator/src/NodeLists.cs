@@ -45,7 +45,7 @@ namespace FenmeBex.WorkflowMigrator
         public NodeLists() : base(Resources.StrNodeLists)
         {
             View = new NodeListsControlEx(this) { ShowHiddenLists = MigratorConfig.Default.ShowHiddenLists };
-            IconIndex = 3; // Lists
+            IconIndex = (int)TreeIconIndex.NodeLists; // Lists
 
             // Re-applies the hidden-lists setting whenever it changes elsewhere, so every open
             // view follows the config without a reload.

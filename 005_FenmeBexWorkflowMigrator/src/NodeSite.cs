@@ -40,7 +40,7 @@ namespace FenmeBex.WorkflowMigrator
             Username = username;
             Password = password;
             this.SiteInformation = new SiteInformation(url);
-            IconIndex = 1; //On-premise
+            IconIndex = (int)TreeIconIndex.NodeSite; //On-premise
         }
 
         protected INodeSiteView View
@@ -124,7 +124,7 @@ namespace FenmeBex.WorkflowMigrator
                 return;
             _isDisconnect = false;
             Console.AddToRecentItems(this);
-            IconIndex = 6; //Connecting...
+            IconIndex = (int)TreeIconIndex.NodeSiteActive; //Connecting...
 
             IsConnectingInProgress = true;
             View.SetConnectionState(NodeConnectionState.ConnectingInProgress);
@@ -183,7 +183,7 @@ namespace FenmeBex.WorkflowMigrator
         /// </summary>
         public void Disconnect(string details)
         {
-            IconIndex = 1;
+            IconIndex = (int)TreeIconIndex.NodeSite;
             if (_clientContext != null)
             {
                 _clientContext.Dispose();

@@ -21,7 +21,7 @@ namespace FenmeBex.WorkflowMigrator
             : base(WorkflowMigrator.Properties.Resources.StrNodeSubsites)
         {
             View = new NodeSubsitesControl(retryHandlerFactory, this);
-            IconIndex = 5;
+            IconIndex = (int)TreeIconIndex.NodeSubsites;
         }
 
         #endregion

@@ -22,7 +22,7 @@ namespace FenmeBex.WorkflowMigrator
             : base(Resources.StrNodeTerms)
         {
             this.View = new NodeTermsControl(this);
-            this.IconIndex = 7;
+            this.IconIndex = (int)TreeIconIndex.NodeTerms;
         }
 
         INodeTermsView View

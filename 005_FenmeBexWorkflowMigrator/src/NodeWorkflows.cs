@@ -24,7 +24,7 @@ namespace FenmeBex.WorkflowMigrator
             : base(Resources.StrNodeWorkflows)
         {
             View = new NodeWorkflowsControlEx(this);
-            IconIndex = 2;
+            IconIndex = (int)TreeIconIndex.NodeWorkflows;
         }
 
         private INodeWorkflowsView View
