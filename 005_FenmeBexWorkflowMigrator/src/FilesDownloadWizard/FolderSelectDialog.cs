@@ -167,30 +167,30 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
                     .OrderBy(f => f, StringComparer.OrdinalIgnoreCase);
 
                 var result = new List<string>();
-                foreach (var f in checkedFolders)
+                foreach (var folderUrl in checkedFolders)
                 {
-                    var r = f;
+                    var relativeUrl = folderUrl;
 
-                    foreach (var rf in rootFolders)
+                    foreach (var rootFolder in rootFolders)
                     {
                         // The root itself or a folder below it, so "/sites/a/Docs2/X" is not taken
                         // for a folder of "/sites/a/Docs".
-                        if (r.Equals(rf.ServerRelativeUrl, StringComparison.OrdinalIgnoreCase) || r.StartsWith(rf.ServerRelativeUrl + "/", StringComparison.OrdinalIgnoreCase))
+                        if (relativeUrl.Equals(rootFolder.ServerRelativeUrl, StringComparison.OrdinalIgnoreCase) || relativeUrl.StartsWith(rootFolder.ServerRelativeUrl + "/", StringComparison.OrdinalIgnoreCase))
                         {
                             // E.g. root "/sites/a/Docs" and folder "/sites/a/Docs/X/Y" give "X/Y";
                             // with several roots the root name is prefixed, giving "Docs/X/Y".
-                            r = r.Substring(rf.ServerRelativeUrl.Length).Trim('/');
+                            relativeUrl = relativeUrl.Substring(rootFolder.ServerRelativeUrl.Length).Trim('/');
                             if (rootFolders.Length > 1)
                             {
-                                r = rf.Name + "/" + r;
+                                relativeUrl = rootFolder.Name + "/" + relativeUrl;
                             }
                         }
                     }
 
                     // The root folder itself strips to an empty string and is reported as "/".
-                    if (string.IsNullOrEmpty(r)) r = "/";
+                    if (string.IsNullOrEmpty(relativeUrl)) relativeUrl = "/";
 
-                    result.Add(r);
+                    result.Add(relativeUrl);
                 }
 
                 return result;

@@ -63,17 +63,17 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 {
                     // Relies on every new-folder node having a real folder ancestor; a chain
                     // without one would reach a null parent and throw.
-                    var tempNode = selectedNode;  // New folders don't directly correspond to real SP Folders, so first go up from this node until a real SP Folder is found
-                    var str = new System.Text.StringBuilder();
-                    while (!(tempNode.Tag is FolderListControl.FolderNodeModel))
+                    var folderNode = selectedNode;  // New folders don't directly correspond to real SP Folders, so first go up from this node until a real SP Folder is found
+                    var pathBuilder = new System.Text.StringBuilder();
+                    while (!(folderNode.Tag is FolderListControl.FolderNodeModel))
                     {
-                        str.Insert(0, (tempNode.Tag as FolderListControl.NodeModel).Title);
-                        str.Insert(0, "/");
-                        tempNode = tempNode.ParentNode;
+                        pathBuilder.Insert(0, (folderNode.Tag as FolderListControl.NodeModel).Title);
+                        pathBuilder.Insert(0, "/");
+                        folderNode = folderNode.ParentNode;
                     }
 
-                    folder = (tempNode.Tag as FolderListControl.FolderNodeModel).Folder;
-                    pathBeneathFolder = str.ToString();
+                    folder = (folderNode.Tag as FolderListControl.FolderNodeModel).Folder;
+                    pathBeneathFolder = pathBuilder.ToString();
                 }
                 else if (selectedNodeModel is FolderListControl.FolderNodeModel)
                 {
@@ -159,19 +159,19 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
         private void folderListControl1_ValidateNode(object sender, ValidateNodeEventArgs e)
         {
-            string fileName = e.Node.GetDisplayText(0);
+            string folderName = e.Node.GetDisplayText(0);
             // Which names are valid depends on the server's major version.
-            if (!SharePointUtils.IsFolderPathValid(fileName, folderListControl1.RootFolders[0].Context.ServerLibraryVersion.Major))
+            if (!SharePointUtils.IsFolderPathValid(folderName, folderListControl1.RootFolders[0].Context.ServerLibraryVersion.Major))
             {
                 e.Valid = false;
                 folderListControl1.SetColumnError(folderListControl1.Columns[0], Properties.Resources.StrErrorInvalidFolderName);
             }
-            else if (e.Node.ParentNode.Nodes.Cast<TreeListNode>().Where(n => n.Tag is FolderListControl.FolderNodeModel).Any(n => n.GetDisplayText(0).Equals(fileName, StringComparison.OrdinalIgnoreCase))) 
+            else if (e.Node.ParentNode.Nodes.Cast<TreeListNode>().Where(n => n.Tag is FolderListControl.FolderNodeModel).Any(n => n.GetDisplayText(0).Equals(folderName, StringComparison.OrdinalIgnoreCase))) 
             {
                 // Only real server folders count as duplicates; two new folders with the same name
                 // are not rejected here.
                 e.Valid = false;
-                folderListControl1.SetColumnError(folderListControl1.Columns[0], string.Format(Properties.Resources.StrItemAlreadyExists, Properties.Resources.StrFolder, fileName));
+                folderListControl1.SetColumnError(folderListControl1.Columns[0], string.Format(Properties.Resources.StrItemAlreadyExists, Properties.Resources.StrFolder, folderName));
             }
         }
 
@@ -189,8 +189,8 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 // The menu only appears on a plain right click when no editor is open.
                 if ((e.Button == MouseButtons.Right) && ModifierKeys == Keys.None && list.State == TreeListState.Regular)
                 {
-                    Point p = list.PointToClient(MousePosition);
-                    TreeListHitInfo info = list.CalcHitInfo(p);
+                    Point clientPoint = list.PointToClient(MousePosition);
+                    TreeListHitInfo info = list.CalcHitInfo(clientPoint);
                     if (info.HitInfoType == HitInfoType.Cell)
                     {
                         list.FocusedNode = info.Node;

@@ -104,13 +104,13 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 				string current = null, label = null;
 				bool version = this.ParseVersionHistory && DocumentVersionNames.TryParse(f.Name, out current, out label)
 					&& names.Contains(Path.Combine(f.DirectoryName, current));
-				return new { File = f, Of = version ? Path.Combine(f.DirectoryName, current) : null, Label = version ? Version.Parse(label) : null };
+				return new { File = f, VersionOf = version ? Path.Combine(f.DirectoryName, current) : null, Label = version ? Version.Parse(label) : null };
 			}).ToList();
-			return entries.Where(e => e.Of == null).Select(e => new LocalFileOrFolder
+			return entries.Where(e => e.VersionOf == null).Select(e => new LocalFileOrFolder
 			{
 				RelativePath = path + e.File.Name,
 				FileInfo = e.File,
-				Versions = entries.Where(v => e.File.FullName.Equals(v.Of, StringComparison.OrdinalIgnoreCase)).OrderBy(v => v.Label).Select(v => v.File).ToList(),
+				Versions = entries.Where(v => e.File.FullName.Equals(v.VersionOf, StringComparison.OrdinalIgnoreCase)).OrderBy(v => v.Label).Select(v => v.File).ToList(),
 			});
 		}
 	}

@@ -275,12 +275,12 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 int filesCount = 0;
                 var lastProgressReportTime = DateTime.UtcNow;
 
-                foreach (LocalFileOrFolder fileInfo in source)
+                foreach (LocalFileOrFolder entry in source)
                 {
-                    if (fileInfo.FileInfo != null)
+                    if (entry.FileInfo != null)
                     {
                         filesCount++;
-                        filesSize += fileInfo.Size;
+                        filesSize += entry.Size;
                     }
 
                     if (args.Token.IsCancellationRequested)

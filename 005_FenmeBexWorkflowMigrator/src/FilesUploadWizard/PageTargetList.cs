@@ -118,7 +118,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 Wizard.PageActions.ClearInitialActions();
 
                 var action = new UploadFilesAction(Wizard.ClientContext, Wizard.Source, Wizard.IsLicensed, Wizard.LogFile);
-                action.IsUseExising = radioUseExisting.Checked;
+                action.IsUseExisting = radioUseExisting.Checked;
                 action.UploadHistory = Wizard.UploadHistory;
                 if (radioUseExisting.Checked)
                 {

@@ -29,7 +29,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         public string DocumentLibraryName { get; set; }
         public string SubfolderName { get; set; }
 
-        public bool IsUseExising { get; set; }
+        public bool IsUseExisting { get; set; }
         
         readonly ClientContextEx _context;
         readonly LocalFilesSource _source;
@@ -123,9 +123,9 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 
                 var allListVariables = new ListItemUploadVariables(null);
                 allListVariables.TargetList = spTargetList;
-                var cts = ContentTypeManager.GetOnlineContentTypes(_context);
-                allListVariables.AllContentTypes = ContentTypeManager.GetContentTypes(_context, cts,null);
-                allListVariables.ListContentTypes = ContentTypeManager.GetListContentTypes(spTargetList, _context, cts, null);
+                var onlineContentTypes = ContentTypeManager.GetOnlineContentTypes(_context);
+                allListVariables.AllContentTypes = ContentTypeManager.GetContentTypes(_context, onlineContentTypes,null);
+                allListVariables.ListContentTypes = ContentTypeManager.GetListContentTypes(spTargetList, _context, onlineContentTypes, null);
 
                 var uploader = new ItemsUploader(targetList, uploadOptions, allListVariables);
                 
@@ -190,7 +190,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
         {
             // A new library is created before the lookup, so both the new and existing cases are
             // found by title below.
-            if (!IsUseExising)
+            if (!IsUseExisting)
             { ListItem.CreateList(_context, DocumentLibraryName, ListTemplateType.DocumentLibrary); }
 
             // Matching needs both title and document-library type; a list of another type with the

@@ -185,9 +185,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
                             // not uploaded.
                             case OverwriteDialogResult.Skip:
                                 // leave the loop
-                                Exception ex2 = new Exception(string.Format(Resources.StrItemAlreadyExists, Resources.StrContentType.ToLower(), contentTypeItem.Title));
-                                ex2.Data.Add(ExceptionType, ExceptionTypeValue);
-                                throw ex2;
+                                Exception skipException = new Exception(string.Format(Resources.StrItemAlreadyExists, Resources.StrContentType.ToLower(), contentTypeItem.Title));
+                                skipException.Data.Add(ExceptionType, ExceptionTypeValue);
+                                throw skipException;
 
                             case OverwriteDialogResult.Cancel:
                                 // Cancel aborts the whole action run; any other choice moves on to

@@ -16,8 +16,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
     public class PageSettings : PageBase
     {
         private IContainer components;
-        private TextBox textListTitle;
-        private Label labelListTitle;
+        private TextBox textContentTypeTitle;
+        private Label labelContentTypeTitle;
         private Panel panelRefreshStatus;
         private Label labelRefreshingLists;
         private BackgroundWorker backgroundWorkerRefresh;
@@ -84,14 +84,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
                 // page invalid meanwhile.
                 if (Options == null)
                     return false;
-                if (String.IsNullOrEmpty(textListTitle.Text))
+                if (String.IsNullOrEmpty(textContentTypeTitle.Text))
                     return false;
 
                 return base.IsDataValid;
             }
         }
 
-        private void textListTitle_TextChanged(object sender, EventArgs e)
+        private void textContentTypeTitle_TextChanged(object sender, EventArgs e)
         {
             Wizard.ValidatePage(this);
         }
@@ -100,14 +100,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
         {
             if (Options == null)
                 return;
-            textListTitle.Text = Options.NewContentTypeTitle;
+            textContentTypeTitle.Text = Options.NewContentTypeTitle;
         }
 
         private void UpdateOptions()
         {
             if (Options == null)
                 return;
-            Options.NewContentTypeTitle = textListTitle.Text;
+            Options.NewContentTypeTitle = textContentTypeTitle.Text;
         }
 
         private void BeginRefreshData()
@@ -166,8 +166,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
 
         private void InitializeComponent()
         {
-            this.textListTitle = new System.Windows.Forms.TextBox();
-            this.labelListTitle = new System.Windows.Forms.Label();
+            this.textContentTypeTitle = new System.Windows.Forms.TextBox();
+            this.labelContentTypeTitle = new System.Windows.Forms.Label();
             this.panelRefreshStatus = new System.Windows.Forms.Panel();
             this.labelRefreshingLists = new System.Windows.Forms.Label();
             this.backgroundWorkerRefresh = new System.ComponentModel.BackgroundWorker();
@@ -176,25 +176,25 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
             this.panelControls.SuspendLayout();
             this.SuspendLayout();
             // 
-            // textListTitle
+            // textContentTypeTitle
             // 
-            this.textListTitle.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            this.textContentTypeTitle.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.textListTitle.Location = new System.Drawing.Point(95, 0);
-            this.textListTitle.MaxLength = 255;
-            this.textListTitle.Name = "textListTitle";
-            this.textListTitle.Size = new System.Drawing.Size(352, 20);
-            this.textListTitle.TabIndex = 7;
-            this.textListTitle.TextChanged += new System.EventHandler(this.textListTitle_TextChanged);
+            this.textContentTypeTitle.Location = new System.Drawing.Point(95, 0);
+            this.textContentTypeTitle.MaxLength = 255;
+            this.textContentTypeTitle.Name = "textContentTypeTitle";
+            this.textContentTypeTitle.Size = new System.Drawing.Size(352, 20);
+            this.textContentTypeTitle.TabIndex = 7;
+            this.textContentTypeTitle.TextChanged += new System.EventHandler(this.textContentTypeTitle_TextChanged);
             // 
-            // labelListTitle
+            // labelContentTypeTitle
             // 
-            this.labelListTitle.AutoSize = true;
-            this.labelListTitle.Location = new System.Drawing.Point(3, 3);
-            this.labelListTitle.Name = "labelListTitle";
-            this.labelListTitle.Size = new System.Drawing.Size(89, 13);
-            this.labelListTitle.TabIndex = 6;
-            this.labelListTitle.Text = "Content type title:";
+            this.labelContentTypeTitle.AutoSize = true;
+            this.labelContentTypeTitle.Location = new System.Drawing.Point(3, 3);
+            this.labelContentTypeTitle.Name = "labelContentTypeTitle";
+            this.labelContentTypeTitle.Size = new System.Drawing.Size(89, 13);
+            this.labelContentTypeTitle.TabIndex = 6;
+            this.labelContentTypeTitle.Text = "Content type title:";
             // 
             // panelRefreshStatus
             // 
@@ -230,8 +230,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
             this.panelControls.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.panelControls.Controls.Add(this.labelListTitle);
-            this.panelControls.Controls.Add(this.textListTitle);
+            this.panelControls.Controls.Add(this.labelContentTypeTitle);
+            this.panelControls.Controls.Add(this.textContentTypeTitle);
             this.panelControls.Location = new System.Drawing.Point(0, 0);
             this.panelControls.Name = "panelControls";
             this.panelControls.Size = new System.Drawing.Size(450, 369);
@@ -244,7 +244,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
             this.Controls.Add(this.panelRefreshStatus);
             this.Controls.Add(this.panelControls);
             this.Description = "At this step you can specify new names of selected content types for target site.";
-            this.Name = "PageTargetFolder";
+            this.Name = "PageSettings";
             this.Title = "Options";
             this.panelRefreshStatus.ResumeLayout(false);
             this.panelControls.ResumeLayout(false);

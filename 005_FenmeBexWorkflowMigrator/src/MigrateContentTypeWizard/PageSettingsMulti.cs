@@ -149,9 +149,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateContentTypeWizard
                 _options = new ContentTypeUploadOptions[Items.Length];
                 for (int i = 0; i < Items.Length; i++)
                 {
-                    ContentTypeItem wfItem = Items[i];
+                    ContentTypeItem contentTypeItem = Items[i];
                     _options[i] = new ContentTypeUploadOptions(Wizard.TargetClientContext.Clone(), Wizard.LogFile);
-                    _options[i].NewContentTypeTitle = wfItem.Title;
+                    _options[i].NewContentTypeTitle = contentTypeItem.Title;
                     _options[i].AlreadyExistsAction = MigrationItemAlreadyExists.Overwrite;
                     _options[i].IsOverwriteExistingId = true;
                 }

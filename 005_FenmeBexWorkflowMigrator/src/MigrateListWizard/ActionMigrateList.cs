@@ -229,12 +229,12 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                     if (Options.IsCopyListWorkflows || Options.IsCopyReusableWorkflows)
                     {
                         WriteLog("Getting associated worklfows.");
-                        var assWorkflows = Item.GetAssociatedWorkflows();
+                        var associatedWorkflows = Item.GetAssociatedWorkflows();
 
-                        WriteLog("Associated worklfows: {0}", assWorkflows.Count());
+                        WriteLog("Associated worklfows: {0}", associatedWorkflows.Count());
                         var actions = new List<PageActionBase>();
 
-                        foreach (var assWorkflow in assWorkflows)
+                        foreach (var associatedWorkflow in associatedWorkflows)
                         {
                             if (WorkflowsAlreadyCopied != null)
                             {
@@ -242,19 +242,19 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                                 {
                                     // Check and add happen under one lock so two concurrent list
                                     // actions cannot both claim the same workflow.
-                                    if (WorkflowsAlreadyCopied.Contains(assWorkflow.Id)) continue;
-                                    WorkflowsAlreadyCopied.Add(assWorkflow.Id);
+                                    if (WorkflowsAlreadyCopied.Contains(associatedWorkflow.Id)) continue;
+                                    WorkflowsAlreadyCopied.Add(associatedWorkflow.Id);
                                 }
                             }
 
                             var uploadWorkflowOptions = new WorkflowItemUploadOptions(Options.TargetSiteContext.Clone(),
                                 _logFile, Guid.Empty, Guid.Empty) { IsCopyContentType = false, AssociatedListId = resultListId };
 
-                            var workflowAction = new ActionMigrateWorkflow(assWorkflow, uploadWorkflowOptions, Keeper, IsLicensed);
+                            var workflowAction = new ActionMigrateWorkflow(associatedWorkflow, uploadWorkflowOptions, Keeper, IsLicensed);
                             // A workflow that fails both tests is still marked as copied but never
                             // queued.
-                            if ((assWorkflow.IsReusable && Options.IsCopyReusableWorkflows) ||
-                                (assWorkflow.WorkflowType == WorkflowTemplateType.Workflow2010 && Options.IsCopyListWorkflows))
+                            if ((associatedWorkflow.IsReusable && Options.IsCopyReusableWorkflows) ||
+                                (associatedWorkflow.WorkflowType == WorkflowTemplateType.Workflow2010 && Options.IsCopyListWorkflows))
                             {
                                 actions.Add(workflowAction);
                             }
@@ -293,9 +293,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
             }
         }
 
-        public void SetAlreadyExistsAction(OverwriteDialogResult c)
+        public void SetAlreadyExistsAction(OverwriteDialogResult choice)
         {
-            switch (c)
+            switch (choice)
             {
                 case OverwriteDialogResult.Overwrite:
                     Options.AlreadyExistsAction = MigrationItemAlreadyExists.Overwrite;

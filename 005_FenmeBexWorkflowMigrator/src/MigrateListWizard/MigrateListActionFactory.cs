@@ -37,13 +37,13 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
         public MigrateListActionFactory(
             ClientContextEx targetSiteContext,
-            IEnumerable<ListItem> allitems,
+            IEnumerable<ListItem> allItems,
             OverwriteOptionKeeper keeper,
             LogFile logFile,
             bool isLicensed)
         {
             _context = targetSiteContext;
-            _allItems = allitems;
+            _allItems = allItems;
             _keeper = keeper;
             _logFile = logFile;
             _isLicensed = isLicensed;
@@ -63,8 +63,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         public IEnumerable<PageActionBase> GetActions()
         {
             var itemsToCopy = BuildItemsToCopyCollection();
-            IEnumerable<ListItem> itemsArray = SortListItemsByReferences(itemsToCopy);
-            var actions = CreateMigrationActions(itemsToCopy, itemsArray);
+            IEnumerable<ListItem> sortedItems = SortListItemsByReferences(itemsToCopy);
+            var actions = CreateMigrationActions(itemsToCopy, sortedItems);
 
             // Apply-to-all is offered only when more than one list is migrated; this overrides the
             // value the constructors set.
@@ -74,13 +74,13 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
         }
 
         private List<PageActionBase> CreateMigrationActions(Dictionary<Guid, ItemOptions> itemsToCopy,
-                                                            IEnumerable<ListItem> itemsArray)
+                                                            IEnumerable<ListItem> sortedItems)
         {
             var actions = new List<PageActionBase>();
 
             HashSet<Guid> workflowsAlreadyCopied = new HashSet<Guid>();
 
-            foreach (var item in itemsArray)
+            foreach (var item in sortedItems)
             {
                 // Each id in the sorted sequence must be a key of itemsToCopy, or the indexer
                 // throws.

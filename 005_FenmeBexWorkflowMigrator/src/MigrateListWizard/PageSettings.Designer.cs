@@ -34,9 +34,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
       this.panelControls = new System.Windows.Forms.Panel();
       this.checkCopyFileVersionHistory = new System.Windows.Forms.CheckBox();
       this.panelFoldersToCopy = new System.Windows.Forms.Panel();
-      this.buttonBrowseTargetFolderPath = new System.Windows.Forms.Button();
-      this.textTargetFolderPath = new System.Windows.Forms.TextBox();
-      this.labelTargetFolderPath = new System.Windows.Forms.Label();
+      this.buttonBrowseSourceFolders = new System.Windows.Forms.Button();
+      this.textSourceFolders = new System.Windows.Forms.TextBox();
+      this.labelSourceFolders = new System.Windows.Forms.Label();
       this.checkCopySpecifiedFolders = new System.Windows.Forms.CheckBox();
       this.checkCopyViews = new System.Windows.Forms.CheckBox();
       this.checkCopyAttachments = new System.Windows.Forms.CheckBox();
@@ -121,45 +121,45 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
       // 
       this.panelFoldersToCopy.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-      this.panelFoldersToCopy.Controls.Add(this.buttonBrowseTargetFolderPath);
-      this.panelFoldersToCopy.Controls.Add(this.textTargetFolderPath);
-      this.panelFoldersToCopy.Controls.Add(this.labelTargetFolderPath);
+      this.panelFoldersToCopy.Controls.Add(this.buttonBrowseSourceFolders);
+      this.panelFoldersToCopy.Controls.Add(this.textSourceFolders);
+      this.panelFoldersToCopy.Controls.Add(this.labelSourceFolders);
       this.panelFoldersToCopy.Enabled = false;
       this.panelFoldersToCopy.Location = new System.Drawing.Point(25, 225);
       this.panelFoldersToCopy.Name = "panelFoldersToCopy";
       this.panelFoldersToCopy.Size = new System.Drawing.Size(402, 21);
       this.panelFoldersToCopy.TabIndex = 9;
       // 
-      // buttonBrowseTargetFolderPath
+      // buttonBrowseSourceFolders
       // 
-      this.buttonBrowseTargetFolderPath.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-      this.buttonBrowseTargetFolderPath.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-      this.buttonBrowseTargetFolderPath.Location = new System.Drawing.Point(375, 0);
-      this.buttonBrowseTargetFolderPath.Name = "buttonBrowseTargetFolderPath";
-      this.buttonBrowseTargetFolderPath.Size = new System.Drawing.Size(28, 22);
-      this.buttonBrowseTargetFolderPath.TabIndex = 5;
-      this.buttonBrowseTargetFolderPath.Text = "...";
-      this.buttonBrowseTargetFolderPath.UseVisualStyleBackColor = true;
-      this.buttonBrowseTargetFolderPath.Click += new System.EventHandler(this.buttonBrowseTargetFolderPath_Click);
+      this.buttonBrowseSourceFolders.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+      this.buttonBrowseSourceFolders.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+      this.buttonBrowseSourceFolders.Location = new System.Drawing.Point(375, 0);
+      this.buttonBrowseSourceFolders.Name = "buttonBrowseSourceFolders";
+      this.buttonBrowseSourceFolders.Size = new System.Drawing.Size(28, 22);
+      this.buttonBrowseSourceFolders.TabIndex = 5;
+      this.buttonBrowseSourceFolders.Text = "...";
+      this.buttonBrowseSourceFolders.UseVisualStyleBackColor = true;
+      this.buttonBrowseSourceFolders.Click += new System.EventHandler(this.buttonBrowseSourceFolders_Click);
       // 
-      // textTargetFolderPath
+      // textSourceFolders
       // 
-      this.textTargetFolderPath.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+      this.textSourceFolders.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-      this.textTargetFolderPath.Location = new System.Drawing.Point(48, 1);
-      this.textTargetFolderPath.Name = "textTargetFolderPath";
-      this.textTargetFolderPath.Size = new System.Drawing.Size(323, 20);
-      this.textTargetFolderPath.TabIndex = 4;
+      this.textSourceFolders.Location = new System.Drawing.Point(48, 1);
+      this.textSourceFolders.Name = "textSourceFolders";
+      this.textSourceFolders.Size = new System.Drawing.Size(323, 20);
+      this.textSourceFolders.TabIndex = 4;
       // 
-      // labelTargetFolderPath
+      // labelSourceFolders
       // 
-      this.labelTargetFolderPath.AutoSize = true;
-      this.labelTargetFolderPath.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-      this.labelTargetFolderPath.Location = new System.Drawing.Point(-2, 4);
-      this.labelTargetFolderPath.Name = "labelTargetFolderPath";
-      this.labelTargetFolderPath.Size = new System.Drawing.Size(44, 13);
-      this.labelTargetFolderPath.TabIndex = 3;
-      this.labelTargetFolderPath.Text = "Folders:";
+      this.labelSourceFolders.AutoSize = true;
+      this.labelSourceFolders.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+      this.labelSourceFolders.Location = new System.Drawing.Point(-2, 4);
+      this.labelSourceFolders.Name = "labelSourceFolders";
+      this.labelSourceFolders.Size = new System.Drawing.Size(44, 13);
+      this.labelSourceFolders.TabIndex = 3;
+      this.labelSourceFolders.Text = "Folders:";
       // 
       // checkCopySpecifiedFolders
       // 
@@ -319,9 +319,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
     private System.ComponentModel.BackgroundWorker bwListDependencies;
     private System.Windows.Forms.CheckBox checkCopySpecifiedFolders;
     private System.Windows.Forms.Panel panelFoldersToCopy;
-    private System.Windows.Forms.Button buttonBrowseTargetFolderPath;
-    private System.Windows.Forms.TextBox textTargetFolderPath;
-    private System.Windows.Forms.Label labelTargetFolderPath;
+    private System.Windows.Forms.Button buttonBrowseSourceFolders;
+    private System.Windows.Forms.TextBox textSourceFolders;
+    private System.Windows.Forms.Label labelSourceFolders;
     private System.Windows.Forms.CheckBox checkCopyFileVersionHistory;
     private System.Windows.Forms.CheckBox checkCopyPermissions;
   }

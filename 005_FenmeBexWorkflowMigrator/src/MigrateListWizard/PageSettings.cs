@@ -217,7 +217,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
       // With no source folders the text box keeps whatever it holds.
       if (Options.SourceFolders.Any())
       {
-        textTargetFolderPath.Text = string.Join(";", Options.SourceFolders);
+        textSourceFolders.Text = string.Join(";", Options.SourceFolders);
       }
       
     }
@@ -240,11 +240,11 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
       // Source folders are replaced only when the folder option is checked, visible and non-empty.
       // Otherwise the previous SourceFolders value is kept.
-      if (checkCopySpecifiedFolders.Checked && checkCopySpecifiedFolders.Visible && !string.IsNullOrEmpty(textTargetFolderPath.Text))
+      if (checkCopySpecifiedFolders.Checked && checkCopySpecifiedFolders.Visible && !string.IsNullOrEmpty(textSourceFolders.Text))
       {
         // Backslashes become slashes, empty entries and the bare root are dropped. Example: "A\B;
         // /;C" gives "A/B" and "C".
-        Options.SourceFolders = textTargetFolderPath.Text.Replace('\\', '/')
+        Options.SourceFolders = textSourceFolders.Text.Replace('\\', '/')
           .Split(new []{';'}, StringSplitOptions.RemoveEmptyEntries)
           .Select(s => s.Trim())
           .Where(s => s != "/");
@@ -296,10 +296,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
               {
                 Wizard.PageActions.AddInitialAction(action);
 
-                var action1 = action as ActionMigrateList;
-                if (action1 != null)
+                var listAction = action as ActionMigrateList;
+                if (listAction != null)
                 {
-                  Wizard.PageSummary.SummaryItems.Add(new ItemSummary(action1.Item, action1.Options.NewListTitle));
+                  Wizard.PageSummary.SummaryItems.Add(new ItemSummary(listAction.Item, listAction.Options.NewListTitle));
                 }
               }
             }
@@ -355,7 +355,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
     {
       panelFoldersToCopy.Visible = checkCopySpecifiedFolders.Visible;
     }
-    private void buttonBrowseTargetFolderPath_Click(object sender, EventArgs e)
+    private void buttonBrowseSourceFolders_Click(object sender, EventArgs e)
     {
       // UpdateOptions runs first, so the dialog is seeded from the current text box contents
       // rather than stale options.
@@ -363,7 +363,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
       var rootFolder = ((MigrationItem)Item).Context.Web.Lists.GetById(((MigrationItem) Item).Id).RootFolder;
       var folderDialog = new WorkflowMigrator.FilesDownloadWizard.FolderSelectDialog(((MigrationItem) Item).Context, new[] {rootFolder});
 
-      if (!string.IsNullOrEmpty(textTargetFolderPath.Text))
+      if (!string.IsNullOrEmpty(textSourceFolders.Text))
       {
         folderDialog.SelectedFolders = Options.SourceFolders;
       }

@@ -235,19 +235,19 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
             
             for (int i = 0; i < _options.Length; i++)
             {
-                var o = _options[i];
+                var options = _options[i];
                 // Values are passed in column order; reordering the columns in the designer
                 // requires reordering this list.
                 dataGrid.Rows[i + 1].SetValues(
-                    o.NewListTitle,
-                    o.IsCopyListItems,
-                    o.IsCopyAttachments,
-                    o.IsCopyPermissions,
-                    o.IsCopyLookupLists,
-                    o.IsCopyContentTypes,
-                    o.IsCopyViewPages,
-                    o.IsCopyListWorkflows,
-                    o.IsCopyReusableWorkflows);
+                    options.NewListTitle,
+                    options.IsCopyListItems,
+                    options.IsCopyAttachments,
+                    options.IsCopyPermissions,
+                    options.IsCopyLookupLists,
+                    options.IsCopyContentTypes,
+                    options.IsCopyViewPages,
+                    options.IsCopyListWorkflows,
+                    options.IsCopyReusableWorkflows);
             }
         }
         void UpdateOptions()
@@ -341,9 +341,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
 
         private void bwListDependencies_DoWork(object sender, DoWorkEventArgs e)
         {
-            var OverwriteOptionKeeper = new OverwriteOptionKeeper(Wizard, true);
+            var keeper = new OverwriteOptionKeeper(Wizard, true);
 
-            var l_factory = new MigrateListActionFactory(Wizard.TargetClientContext, Wizard.AllLists, OverwriteOptionKeeper, Wizard.LogFile, Wizard.IsLicensed);
+            var actionFactory = new MigrateListActionFactory(Wizard.TargetClientContext, Wizard.AllLists, keeper, Wizard.LogFile, Wizard.IsLicensed);
 
             for (int i = 0; i < Items.Length; i++)
             {
@@ -352,10 +352,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 // Lists whose option has no target context get no actions.
                 if (targetOptions.TargetSiteContext != null)
                 {
-                    l_factory.AddItem(sourceItem, targetOptions);
+                    actionFactory.AddItem(sourceItem, targetOptions);
                 }
             }
-            var initActions = l_factory.GetActions();
+            var initActions = actionFactory.GetActions();
 
             // The action and summary lists belong to the wizard pages, so they are filled on the
             // UI thread.
@@ -370,11 +370,11 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 foreach (var actionToAdd in initActions)
                 {
                     Wizard.PageActions.AddInitialAction(actionToAdd);
-                    var actionList = actionToAdd as ActionMigrateList;
+                    var listAction = actionToAdd as ActionMigrateList;
 
-                    if (actionList != null)
+                    if (listAction != null)
                     {
-                        Wizard.PageSummary.SummaryItems.Add(new ItemSummary(actionList.Item, actionList.Options.NewListTitle));
+                        Wizard.PageSummary.SummaryItems.Add(new ItemSummary(listAction.Item, listAction.Options.NewListTitle));
                     }
                 }
 

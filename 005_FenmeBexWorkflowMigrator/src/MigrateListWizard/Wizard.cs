@@ -70,10 +70,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                 this.IsTermSetsDownloadComplete = false;
 
                 // download term sets asynchronously
-                var t = new Task<IEnumerable<TermSet>>(this.DownloadTermSets);
+                var termSetsTask = new Task<IEnumerable<TermSet>>(this.DownloadTermSets);
                 // The continuation runs on the UI synchronization context, so this constructor
                 // must run on the UI thread.
-                t.ContinueWith(prev =>
+                termSetsTask.ContinueWith(prev =>
                 {
                     // The wizard may be closed before the download ends; nothing is set on a
                     // disposed form.
@@ -88,7 +88,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
                     this.IsTermSetsDownloadComplete = true;
                 }, TaskScheduler.FromCurrentSynchronizationContext());
 
-                t.Start();
+                termSetsTask.Start();
             }
 
             if (this.IsUploadWizard)

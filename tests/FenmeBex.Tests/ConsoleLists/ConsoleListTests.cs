@@ -398,7 +398,7 @@ namespace FenmeBex.Tests.ConsoleLists
 				System.Diagnostics.Process.Start("ln", $"-s /missing/{name} \"{Path.Combine(folder, name)}\"").WaitForExit();
 			var source = new WorkflowMigrator.FilesUploadWizard.LocalFilesSource();
 			source.SetFolder(folder, WorkflowMigrator.FilesUploadWizard.EnumSubfolders.AllFoldersAndFiles);
-			var action = new WorkflowMigrator.FilesUploadWizard.UploadFilesAction(a, source, false, new LogFile(farm.DataFolder, "test.log")) { IsUseExising = true, DocumentLibraryName = "Documents" };
+			var action = new WorkflowMigrator.FilesUploadWizard.UploadFilesAction(a, source, false, new LogFile(farm.DataFolder, "test.log")) { IsUseExisting = true, DocumentLibraryName = "Documents" };
 			var answers = new Queue<FileCopyFailedDialogResult>(new[] { FileCopyFailedDialogResult.Skip, FileCopyFailedDialogResult.Cancel });
 			action.UserDialogRequested += (s, e) =>
 			{

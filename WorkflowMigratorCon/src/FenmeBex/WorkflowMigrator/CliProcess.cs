@@ -301,7 +301,7 @@ namespace FenmeBex.WorkflowMigrator
       RunAction(new UploadFilesAction(context, source, isLicensed, null)
       {
         DocumentLibraryName = library.Title,
-        IsUseExising = true,
+        IsUseExisting = true,
         ExistingAction = ExistsAction(MigrationItemAlreadyExists.NoOverwrite),
         UploadHistory = history ? UploadDocumentHistoryOption.Overwrite : UploadDocumentHistoryOption.NoVersions,
       });
