@@ -311,7 +311,7 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
             this.Controls.Add(this.labelClickSave);
             this.Controls.Add(this.tablePanel);
             this.Controls.Add(this.labelHeader);
-            this.Description = "The Wizard is ready to save files from the SfenmeBex document library.";
+            this.Description = "The Wizard is ready to save files from the SharePoint document library.";
             this.Name = "PageSummary";
             this.Title = "Ready to Save";
             this.tablePanel.ResumeLayout(false);

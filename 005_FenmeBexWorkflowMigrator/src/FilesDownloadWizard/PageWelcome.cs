@@ -128,7 +128,7 @@ namespace FenmeBex.WorkflowMigrator.FilesDownloadWizard
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.linkLabel);
-            this.Description = "This wizard will help you download files from the SfenmeBex document library to" +
+            this.Description = "This wizard will help you download files from the SharePoint document library to" +
     " disk.";
             this.Name = "PageWelcome";
             this.Title = "Welcome";

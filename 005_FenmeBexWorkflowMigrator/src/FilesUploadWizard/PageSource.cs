@@ -716,7 +716,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             this.Controls.Add(this.radioFile);
             this.Controls.Add(this.panelFolder);
             this.Controls.Add(this.radioFolder);
-            this.Description = "Specify files or folder you wish to upload into the SfenmeBex document library";
+            this.Description = "Specify files or folder you wish to upload into the SharePoint document library";
             this.Name = "PageSource";
             this.Title = "Files";
             this.Load += new System.EventHandler(this.PageSource_Load);

@@ -22,7 +22,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
             Options = options;
         }
         /// <summary>
-        /// Source SfenmeBex list or document library.
+        /// Source SharePoint list or document library.
         /// </summary>
         public ListItem List { get; private set; }
         /// <summary>
