@@ -131,7 +131,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             {
                 return;
             }
-            if (folderListControl1.FocusedNode.Tag as FolderListControl.NodeModel is FolderListControl.MessageNodeModel)
+            if (folderListControl1.FocusedNode.Tag is FolderListControl.MessageNodeModel)
             {
                 return;
             }

@@ -91,8 +91,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
                 // Selected files are joined with ';', the same separator the note label tells
                 // users to type by hand.
-                string value = string.Join(";", fileDialog.FileNames);
-                this.textFile.Text = value;
+                this.textFile.Text = string.Join(";", fileDialog.FileNames);
             }
         }
 
@@ -292,8 +291,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                     // than 2 seconds have passed since the last report, e.g. at 200, 400, 600
                     // files, limiting UI posts. Folders leave the count unchanged, so a count of 0
                     // or a multiple of 200 is re-checked for each folder entry.
-                    int fileCount20 = (filesCount % 200);
-                    if (fileCount20 == 0)
+                    if (filesCount % 200 == 0)
                     {
                         double timeMs = (DateTime.UtcNow - lastProgressReportTime).TotalMilliseconds;
                         if (timeMs > 2000/*2 sec*/)
@@ -335,10 +333,8 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
                 if (radioFolder.Checked)
                 {
-                    string text = string.Format(Properties.Resources.StrFolderContains,
+                    this.labelFileCount.Text = string.Format(Properties.Resources.StrFolderContains,
                                             count, Utils.GetBytesCount(size), strFile);
-
-                    this.labelFileCount.Text = text;
                 }
 
                 if (radioFile.Checked)

@@ -72,7 +72,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
                 // Titles match case-insensitively. The marker shows only in create-new mode and is
                 // cleared on the next validation in the other mode.
-                var existingLists = comboExisting.Items.Cast<ListItem>().Cast<ListItem>().Where(list => list.Title.Equals(textTitle.Text, StringComparison.OrdinalIgnoreCase));
+                var existingLists = comboExisting.Items.Cast<ListItem>().Where(list => list.Title.Equals(textTitle.Text, StringComparison.OrdinalIgnoreCase));
                 if (existingLists.Any() && radioCreateNew.Checked)
                     errorProvider.SetError(textTitle, string.Format(Resources.StrErrorListAlreadyExists, existingLists.First().Title));
                 else
@@ -192,10 +192,10 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             if (list == null)
                 return;
 
-            var spList = ((Microsoft.SharePoint.Client.ClientContext)list.Context).Web.Lists.GetById(list.Id);
+            var spList = list.Context.Web.Lists.GetById(list.Id);
             var parent = spList.RootFolder;
 
-            var dialog = new FolderSelectDialog((list as MigrationItem).Context, parent, textTargetFolderPath.Text, true);
+            var dialog = new FolderSelectDialog(list.Context, parent, textTargetFolderPath.Text, true);
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
                 textTargetFolderPath.Text = dialog.SelectedPath;

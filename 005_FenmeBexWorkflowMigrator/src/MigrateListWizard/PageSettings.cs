@@ -96,7 +96,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
       checkCopyFileVersionHistory.Visible = Item.Type == ListItemType.Library;
       // The folder picker needs the source context, so it only appears for libraries that have
       // one.
-      checkCopySpecifiedFolders.Visible = Item.Type == ListItemType.Library && ((MigrationItem)Item).Context != null;
+      checkCopySpecifiedFolders.Visible = Item.Type == ListItemType.Library && Item.Context != null;
       
       BeginRefreshData();
     }
@@ -360,8 +360,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateListWizard
       // UpdateOptions runs first, so the dialog is seeded from the current text box contents
       // rather than stale options.
       UpdateOptions();
-      var rootFolder = ((MigrationItem)Item).Context.Web.Lists.GetById(((MigrationItem) Item).Id).RootFolder;
-      var folderDialog = new WorkflowMigrator.FilesDownloadWizard.FolderSelectDialog(((MigrationItem) Item).Context, new[] {rootFolder});
+      var rootFolder = Item.Context.Web.Lists.GetById(Item.Id).RootFolder;
+      var folderDialog = new WorkflowMigrator.FilesDownloadWizard.FolderSelectDialog(Item.Context, new[] {rootFolder});
 
       if (!string.IsNullOrEmpty(textSourceFolders.Text))
       {
