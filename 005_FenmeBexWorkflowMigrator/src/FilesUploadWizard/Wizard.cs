@@ -49,7 +49,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 // Any option other than the zero value makes the local source parse version
                 // history; this setter needs Source to exist, which the constructor creates before
                 // any page runs.
-                Source.ParseVersionHistory = value > 0;
+                Source.ParseVersionHistory = value > UploadDocumentHistoryOption.NoVersions;
             }
         }
 
