@@ -91,8 +91,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
                 // Selected files are joined with ';', the same separator the note label tells
                 // users to type by hand.
-                string value = string.Join(";", fileDialog.FileNames);
-                this.textFile.Text = value;
+                this.textFile.Text = string.Join(";", fileDialog.FileNames);
             }
         }
 
@@ -275,12 +274,12 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                 int filesCount = 0;
                 var lastProgressReportTime = DateTime.UtcNow;
 
-                foreach (LocalFileOrFolder fileInfo in source)
+                foreach (LocalFileOrFolder entry in source)
                 {
-                    if (fileInfo.FileInfo != null)
+                    if (entry.FileInfo != null)
                     {
                         filesCount++;
-                        filesSize += fileInfo.Size;
+                        filesSize += entry.Size;
                     }
 
                     if (args.Token.IsCancellationRequested)
@@ -292,8 +291,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
                     // than 2 seconds have passed since the last report, e.g. at 200, 400, 600
                     // files, limiting UI posts. Folders leave the count unchanged, so a count of 0
                     // or a multiple of 200 is re-checked for each folder entry.
-                    int fileCount20 = (filesCount % 200);
-                    if (fileCount20 == 0)
+                    if (filesCount % 200 == 0)
                     {
                         double timeMs = (DateTime.UtcNow - lastProgressReportTime).TotalMilliseconds;
                         if (timeMs > 2000/*2 sec*/)
@@ -335,10 +333,8 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
 
                 if (radioFolder.Checked)
                 {
-                    string text = string.Format(Properties.Resources.StrFolderContains,
+                    this.labelFileCount.Text = string.Format(Properties.Resources.StrFolderContains,
                                             count, Utils.GetBytesCount(size), strFile);
-
-                    this.labelFileCount.Text = text;
                 }
 
                 if (radioFile.Checked)
@@ -716,7 +712,7 @@ namespace FenmeBex.WorkflowMigrator.FilesUploadWizard
             this.Controls.Add(this.radioFile);
             this.Controls.Add(this.panelFolder);
             this.Controls.Add(this.radioFolder);
-            this.Description = "Specify files or folder you wish to upload into the SfenmeBex document library";
+            this.Description = "Specify files or folder you wish to upload into the SharePoint document library";
             this.Name = "PageSource";
             this.Title = "Files";
             this.Load += new System.EventHandler(this.PageSource_Load);
