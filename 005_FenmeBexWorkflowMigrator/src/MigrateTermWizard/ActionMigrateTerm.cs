@@ -14,16 +14,16 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ActionMigrateTerm"/> class
-		/// with the specified <paramref name="listItem"/> item and <paramref name="options"/>.
+		/// with the specified <paramref name="termItem"/> item and <paramref name="options"/>.
 		/// </summary>
-		/// <param name="listItem">Term item to upload.</param>
+		/// <param name="termItem">Term item to upload.</param>
 		/// <param name="keeper">Overwrite option keeper.</param>
 		/// <param name="options">Upload options.</param>
 		/// <param name="isLicensed">Whether an extended version of FenmeBex Workflow Manager is installed.</param>
-		public ActionMigrateTerm(TermItem listItem, OverwriteOptionKeeper keeper, TermItemUploadOptions options, bool isLicensed)
-			: base(listItem.Title, options.LogFile)
+		public ActionMigrateTerm(TermItem termItem, OverwriteOptionKeeper keeper, TermItemUploadOptions options, bool isLicensed)
+			: base(termItem.Title, options.LogFile)
 		{
-			Item = listItem;
+			Item = termItem;
 			Options = options;
 			IsLicensed = isLicensed;
 			Url = options.TargetSiteContext.Url;
@@ -79,12 +79,12 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 					UploadTermImpl(OverwriteDialogResult.Skip);
 					StatusMessage = string.Empty;
 				}
-				catch (MigrationItemAlreadyExistsException miaeex)
+				catch (MigrationItemAlreadyExistsException ex)
 				{
-					WriteLog("Term item exists on target site: {0}, asking user to overwrite...", miaeex.Title);
+					WriteLog("Term item exists on target site: {0}, asking user to overwrite...", ex.Title);
 					// The keeper decides whether the user is asked or a remembered choice is
 					// reused.
-					var dlgResult = Keeper.GetOverwriteChoice(miaeex.Item, miaeex.Title, Item.SourcePath, Options.Url);
+					var dlgResult = Keeper.GetOverwriteChoice(ex.Item, ex.Title, Item.SourcePath, Options.Url);
 					WriteLog("Term item already exists on target site: {0}, action={1}", Item.Title, dlgResult);
 					switch (dlgResult)
 					{
@@ -143,9 +143,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		/// is. The item's own context, when it has one, gets the retry-limit handler only for the
 		/// duration of the upload.
 		/// </summary>
-		private void UploadTermImpl(OverwriteDialogResult c)
+		private void UploadTermImpl(OverwriteDialogResult choice)
 		{
-			switch (c)
+			switch (choice)
 			{
 				case OverwriteDialogResult.Overwrite:
 					Options.AlreadyExistsAction = MigrationItemAlreadyExists.Overwrite;

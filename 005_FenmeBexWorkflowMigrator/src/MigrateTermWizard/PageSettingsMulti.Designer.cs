@@ -32,7 +32,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 			this.panelControls = new System.Windows.Forms.Panel();
 			this.dataGrid = new System.Windows.Forms.DataGridView();
 			this.backgroundWorkerRefresh = new System.ComponentModel.BackgroundWorker();
-			this.columnListTitle = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.columnTermTitle = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.panelRefreshStatus.SuspendLayout();
 			this.panelControls.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dataGrid)).BeginInit();
@@ -84,7 +84,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 			this.dataGrid.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.dataGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 			this.dataGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
-            this.columnListTitle});
+            this.columnTermTitle});
 			this.dataGrid.EditMode = System.Windows.Forms.DataGridViewEditMode.EditOnEnter;
 			this.dataGrid.Location = new System.Drawing.Point(0, 0);
 			this.dataGrid.MultiSelect = false;
@@ -98,11 +98,11 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 			this.backgroundWorkerRefresh.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerRefresh_DoWork);
 			this.backgroundWorkerRefresh.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorkerRefresh_RunWorkerCompleted);
 			// 
-			// columnListTitle
+			// columnTermTitle
 			// 
-			this.columnListTitle.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
-			this.columnListTitle.HeaderText = "Title";
-			this.columnListTitle.Name = "columnListTitle";
+			this.columnTermTitle.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+			this.columnTermTitle.HeaderText = "Title";
+			this.columnTermTitle.Name = "columnTermTitle";
 			// 
 			// PageSettingsMulti
 			// 
@@ -127,7 +127,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		private System.Windows.Forms.Label labelRefreshingLists;
 		private System.Windows.Forms.Panel panelControls;
 		private System.Windows.Forms.DataGridView dataGrid;
-		private System.Windows.Forms.DataGridViewTextBoxColumn columnListTitle;
+		private System.Windows.Forms.DataGridViewTextBoxColumn columnTermTitle;
 		private System.ComponentModel.BackgroundWorker backgroundWorkerRefresh;
 
 	}

@@ -143,7 +143,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 				foreach (DataGridViewRow row in dataGrid.Rows)
 				{
 					// This check marks no cells; IsDataTableValid sets the error texts.
-					if (string.IsNullOrEmpty(row.Cells[columnListTitle.Index].Value as string)) return false;
+					if (string.IsNullOrEmpty(row.Cells[columnTermTitle.Index].Value as string)) return false;
 				}
 				return base.IsDataValid;
 			}
@@ -187,7 +187,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 			{
 				var options = _options[i];
 				var row = dataGrid.Rows[i];
-				options.NewTermTitle = (string)row.Cells[columnListTitle.Index].Value;
+				options.NewTermTitle = (string)row.Cells[columnTermTitle.Index].Value;
 			}
 		}
 
@@ -211,14 +211,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 				var result = true;
 				foreach (DataGridViewRow row in dataGrid.Rows)
 				{
-					if (string.IsNullOrEmpty(row.Cells[columnListTitle.Index].Value as string))
+					if (string.IsNullOrEmpty(row.Cells[columnTermTitle.Index].Value as string))
 					{
-						row.Cells[columnListTitle.Index].ErrorText = Properties.Resources.StrTitleCannotBeEmpty;
+						row.Cells[columnTermTitle.Index].ErrorText = Properties.Resources.StrTitleCannotBeEmpty;
 						result = false;
 					}
 					else
 					{
-						row.Cells[columnListTitle.Index].ErrorText = string.Empty;
+						row.Cells[columnTermTitle.Index].ErrorText = string.Empty;
 					}
 				}
 				return result;

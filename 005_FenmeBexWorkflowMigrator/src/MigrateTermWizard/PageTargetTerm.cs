@@ -44,7 +44,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
         /// <summary>
         /// Gets target term item that is selected by current user.
         /// </summary>
-        public TermItem TargetTem
+        public TermItem TargetTerm
         {
             get
             {
@@ -79,15 +79,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
                 if (bwRefreshData.IsBusy)
                     return false;
 
-                var targetTermGroup = treeList.Selection[0].Tag as TermItem;
+                var target = treeList.Selection[0].Tag as TermItem;
 
                 // A term set needs a group as parent, so a store alone is rejected; a term needs a
                 // set or another term, so stores and groups are rejected.
-                if (Wizard.Items[0] is TermSet && targetTermGroup is TermStore)
+                if (Wizard.Items[0] is TermSet && target is TermStore)
                     return false;
                 
                 if (Wizard.Items[0] is Term)
-                    if (targetTermGroup is TermStore || targetTermGroup is TermGroup)
+                    if (target is TermStore || target is TermGroup)
                         return false;
                     
 
@@ -169,7 +169,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 
         private void UpdateControls()
         {
-            treeList.Terms = _stores;
+            treeList.TermStores = _stores;
         }
 
         private void treeList_SelectionChanged(object sender, EventArgs e)

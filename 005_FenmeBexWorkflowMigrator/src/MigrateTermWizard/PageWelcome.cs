@@ -54,7 +54,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
             {
                 // Only items loaded from a site have a context; items read from a file get no
                 // link.
-                var siteList = Wizard.Terms != null && Wizard.Terms[0].Context != null;
+                var isFromSite = Wizard.Terms != null && Wizard.Terms[0].Context != null;
                 var itemSource = Wizard.Source ?? FenmeBex.WorkflowMigrator.Properties.Resources.StrFile;
                 // Assumes Terms is non-empty here; one item is named by title, several by count.
                 string itemText = Resources.StrTermSet.ToLower() + " \"" + Wizard.Terms[0].Title + "\"";
@@ -63,7 +63,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 
                 linkLabel.Text = string.Format(FenmeBex.WorkflowMigrator.Properties.Resources.StrMigrateWizardWelcome, itemText, itemSource);
                 linkLabel.Links.Clear();
-                if (siteList)
+                if (isFromSite)
                 {
                     // Assumes the source is the last thing in the formatted text, followed by one
                     // closing character.

@@ -14,7 +14,7 @@ namespace FenmeBex.WorkflowManagement.MigrateUI
     /// </summary>
     public class TermsListControl : TreeList
     {
-        private TermStore[] terms = new TermStore[0];
+        private TermStore[] termStores = new TermStore[0];
 
         public TermsListControl()
         {
@@ -31,15 +31,15 @@ namespace FenmeBex.WorkflowManagement.MigrateUI
         /// </summary>
         public bool IsDisableTermStoreSelection { get; set; }
 
-        public TermStore[] Terms
+        public TermStore[] TermStores
         {
-            get => terms;
+            get => termStores;
             set
             {
-                terms = value ?? new TermStore[0];
+                termStores = value ?? new TermStore[0];
                 BeginUnboundLoad();
                 Nodes.Clear();
-                foreach (var store in terms)
+                foreach (var store in termStores)
                     AddNode(store, null);
                 EndUnboundLoad();
             }

@@ -75,7 +75,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
         {
             get
             {
-                return PageTargetTerm.TargetTem;
+                return PageTargetTerm.TargetTerm;
             }
         }
 

@@ -24,7 +24,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWizard
 
 		public bool ShowDialog(IWin32Window owner)
 		{
-			var ds = new TaskDialogInterop.TaskDialogOptions
+			var options = new TaskDialogInterop.TaskDialogOptions
 			{
 				MainInstruction = Resources.StrNetworkErrorDialogText,
 				Content = _error.Message,
@@ -38,18 +38,18 @@ namespace FenmeBex.WorkflowMigrator.MigrateWizard
 				{ RetriableNetworkErrorDialogResult.Retry, Resources.StrNetworkErrorDialogRetry, Resources.StrNetworkErrorDialogRetryDesc },
 				{ RetriableNetworkErrorDialogResult.Cancel, Resources.StrCancel, Resources.StrNetworkErrorDialogCancelDesc }
 			};
-			ds.CommandButtons = buttons.ToStringArray();
+			options.CommandButtons = buttons.ToStringArray();
 			// owner must not be null, since its handle is read here.
-			ds.OwnerHandle = owner.Handle;
+			options.OwnerHandle = owner.Handle;
 
-			var res = TaskDialogInterop.TaskDialog.Show(ds);
+			var result = TaskDialogInterop.TaskDialog.Show(options);
 
 			// Dismissing the dialog without a command button leaves Result at Cancel and returns
 			// false.
-			if (res.Result != TaskDialogInterop.TaskDialogSimpleResult.Cancel)
-				Result = buttons.GetResult(res);
+			if (result.Result != TaskDialogInterop.TaskDialogSimpleResult.Cancel)
+				Result = buttons.GetResult(result);
 
-			return res.Result != TaskDialogInterop.TaskDialogSimpleResult.Cancel;
+			return result.Result != TaskDialogInterop.TaskDialogSimpleResult.Cancel;
 		}
 
 		/// <summary>

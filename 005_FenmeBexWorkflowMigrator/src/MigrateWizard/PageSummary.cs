@@ -60,8 +60,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateWizard
 			base.Activated();
 
 			// One item uses StrItem; zero or several use StrItems.
-			var s = Wizard.Items.Length == 1 ? Resources.StrItem : Resources.StrItems;
-			labelAboutToMigrate.Text = String.Format(Resources.StrAboutToMigrate, Wizard.Items.Length, s, _action.ToLower());
+			var itemWord = Wizard.Items.Length == 1 ? Resources.StrItem : Resources.StrItems;
+			labelAboutToMigrate.Text = String.Format(Resources.StrAboutToMigrate, Wizard.Items.Length, itemWord, _action.ToLower());
 
 			// The Next button shows the action word only on this page; Deactivated restores the
 			// default text.
@@ -104,16 +104,16 @@ namespace FenmeBex.WorkflowMigrator.MigrateWizard
 		/// </summary>
 		private void link_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			var call = sender as LinkLabel;
-			if (call == null)
+			var link = sender as LinkLabel;
+			if (link == null)
 				return;
 
-			if (call.Tag == null || !(call.Tag is string))
+			if (link.Tag == null || !(link.Tag is string))
 				return;
 
 			try
 			{
-				Interop.OpenUrl(Handle, (string)call.Tag);
+				Interop.OpenUrl(Handle, (string)link.Tag);
 			}
 			catch (Exception) { }
 		}

@@ -58,8 +58,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
                     }
                     // Union drops duplicates by default equality and keeps Workflows ahead of
                     // Workflows13.
-                    Wizard.Packages = package.Workflows.Cast<WorkflowItemBase>().Union(package.Workflows13.Cast<WorkflowItemBase>()).ToArray();
-                    if (Wizard.Packages.Length > 1)
+                    Wizard.Workflows = package.Workflows.Cast<WorkflowItemBase>().Union(package.Workflows13.Cast<WorkflowItemBase>()).ToArray();
+                    if (Wizard.Workflows.Length > 1)
                         Wizard.ShowSettingsMulti();
                 }
                 catch (Exception ex)

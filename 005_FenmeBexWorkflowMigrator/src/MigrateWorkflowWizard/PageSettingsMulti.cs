@@ -62,7 +62,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 				HeaderContentType.TargetClientContext = Wizard.TargetClientContext;
 				// Column visibility is chosen from the first package's type alone, so mixed types
 				// are rejected before the grid is built.
-				if (Wizard.Packages.Where(wf => wf.WorkflowType != Wizard.Packages[0].WorkflowType).Count() > 0) { throw new Exception("All workflows passed to Wizard must be of the same type."); }
+				if (Wizard.Workflows.Where(wf => wf.WorkflowType != Wizard.Workflows[0].WorkflowType).Count() > 0) { throw new Exception("All workflows passed to Wizard must be of the same type."); }
 				RefreshDataGridControl();
 			}
 		}
@@ -72,9 +72,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 		/// </summary>
 		private void RefreshDataGridControl()
 		{
-			var type = Wizard.Packages[0].WorkflowType;
-			var hasContentTypeWorkflow = Wizard.Packages.Any(wf => wf.Platform == WorkflowEngineKind.SP2010);
-			var hasEDocWorkflow = Wizard.Packages.Any(wf => wf.Platform == WorkflowEngineKind.SP2013);
+			var type = Wizard.Workflows[0].WorkflowType;
+			var has2010Workflow = Wizard.Workflows.Any(wf => wf.Platform == WorkflowEngineKind.SP2010);
+			var has2013Workflow = Wizard.Workflows.Any(wf => wf.Platform == WorkflowEngineKind.SP2013);
 
 			dataGridView.SuspendLayout();
 
@@ -108,7 +108,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 
 			dataGridView.Rows.Add(applyRow);
 			
-			foreach (var item in Wizard.Packages)
+			foreach (var item in Wizard.Workflows)
 			{
 				var row = new DataGridViewRow();
 				row.CreateCells(dataGridView);
@@ -164,8 +164,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 					break;
 				case WorkflowTemplateType.Reusable:
 				case WorkflowTemplateType.GlobalReusable:
-					if (hasContentTypeWorkflow) { HeaderContentType.Visible = true; }
-					if (hasEDocWorkflow) { HeaderSubscriptionLists.Visible = true; }
+					if (has2010Workflow) { HeaderContentType.Visible = true; }
+					if (has2013Workflow) { HeaderSubscriptionLists.Visible = true; }
 					break;
 				case WorkflowTemplateType.Site:
 					// Site workflows hide the automatic start columns; their cells still keep
@@ -197,7 +197,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 				Wizard.PageSummary.SummaryItems.Clear();
 
 				// One keeper is shared by all actions created in this pass.
-				OverwriteOptionKeeper overwriteOption = new OverwriteOptionKeeper(ParentForm, true);
+				OverwriteOptionKeeper keeper = new OverwriteOptionKeeper(ParentForm, true);
 
 				foreach (DataGridViewRow row in dataGridView.Rows)
 				{
@@ -243,10 +243,10 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 					uploadOptions.IsCloneContextNeeded = true;
 					uploadOptions.NewContentTypeId = newContentTypeId;
 					uploadOptions.WorkflowTitle = workflowTitle;
-					var package = GetWorkflowItem(id);
+					var workflow = GetWorkflowItem(id);
 					// Only SP2013 reusable workflows read the subscriptions text; names that resolve
 					// to no list are dropped without error.
-					if (package.Platform == WorkflowEngineKind.SP2013 && package.WorkflowType == WorkflowTemplateType.Reusable)
+					if (workflow.Platform == WorkflowEngineKind.SP2013 && workflow.WorkflowType == WorkflowTemplateType.Reusable)
 					{
 						// RemoveEmptyEntries plus the trim handle the "; " separator written when
 						// the grid was filled.
@@ -257,14 +257,14 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 							.Where(i => i != null)
 							.Select(i => i.Value));
 					}
-					if (package.WorkflowType == WorkflowTemplateType.List) { uploadOptions.AssociatedListId = associationListId; }
+					if (workflow.WorkflowType == WorkflowTemplateType.List) { uploadOptions.AssociatedListId = associationListId; }
 					
-					var action = new ActionMigrateWorkflow(package, uploadOptions, overwriteOption, Wizard.IsLicensed);
+					var action = new ActionMigrateWorkflow(workflow, uploadOptions, keeper, Wizard.IsLicensed);
 
 					Wizard.PageActions.AddInitialAction(action);
 
 					// show Summary 
-					Wizard.PageSummary.SummaryItems.Add(new ItemSummary(package, uploadOptions.WorkflowTitle));
+					Wizard.PageSummary.SummaryItems.Add(new ItemSummary(workflow, uploadOptions.WorkflowTitle));
 				}
 			}
 
@@ -388,11 +388,11 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 				{
 					var rowId = (Guid)row.Cells[HeaderId.Index].Value;
 					if (rowId == ApplyToAllId) { continue; }
-					var package = GetWorkflowItem(rowId);
+					var workflow = GetWorkflowItem(rowId);
 					// An association list is preselected only when exactly one list has the
 					// package's stored title; no match or duplicate titles leave the cell empty.
-					var listNames = _tableAssociationList.Rows.Cast<DataRow>().Where(r => r[ColumnNames.DisplayName] as string == package.AssociatedListTitle).Select(r => r[ColumnNames.DisplayName] as string);
-					if (!string.IsNullOrEmpty(package.AssociatedListTitle) && listNames.Count() == 1)
+					var listNames = _tableAssociationList.Rows.Cast<DataRow>().Where(r => r[ColumnNames.DisplayName] as string == workflow.AssociatedListTitle).Select(r => r[ColumnNames.DisplayName] as string);
+					if (!string.IsNullOrEmpty(workflow.AssociatedListTitle) && listNames.Count() == 1)
 					{
 						row.Cells[HeaderAssociationList.Index].Value = listNames.First();
 					}
@@ -411,15 +411,15 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 
 		private void ShowNoWorkflowServiceDialogIfNeeded()
 		{
-			var packages = Wizard.Packages;
-			if (packages.Any(w => w.Platform == WorkflowEngineKind.SP2013) && !IsWorkflowServicesAvailable)
+			var workflows = Wizard.Workflows;
+			if (workflows.Any(w => w.Platform == WorkflowEngineKind.SP2013) && !IsWorkflowServicesAvailable)
 			{
-				var packages2010 = packages.Where(w => w.Platform == WorkflowEngineKind.SP2010);
-				var dlg = new NoWorkflowManagerDialog(false, packages2010.Any());
+				var workflows2010 = workflows.Where(w => w.Platform == WorkflowEngineKind.SP2010);
+				var dlg = new NoWorkflowManagerDialog(false, workflows2010.Any());
 				switch (dlg.ShowDialog(ParentForm))
 				{
 					case NoWorkflowManagerDialog.DialogResult.Continue:
-						Wizard.Packages = packages2010.ToArray();
+						Wizard.Workflows = workflows2010.ToArray();
 						RefreshDataGridControl();
 						break;
 					case NoWorkflowManagerDialog.DialogResult.Back:
@@ -451,8 +451,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 				{
 					if (row.Index != e.RowIndex)
 					{
-						var c = row.Cells[e.ColumnIndex];
-						if (!c.ReadOnly) { c.Value = cell.Value; }
+						var otherCell = row.Cells[e.ColumnIndex];
+						if (!otherCell.ReadOnly) { otherCell.Value = cell.Value; }
 					}
 				}
 			}
@@ -462,9 +462,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 
 		private WorkflowItemBase GetWorkflowItem(Guid id)
 		{
-			// Throws when no package has this id; rows are only built from Wizard.Packages, so
+			// Throws when no package has this id; rows are only built from Wizard.Workflows, so
 			// each row id has a package.
-			return Wizard.Packages.Where(pack => pack.Id == id).First();
+			return Wizard.Workflows.Where(workflow => workflow.Id == id).First();
 		}
 
 		/// <summary>

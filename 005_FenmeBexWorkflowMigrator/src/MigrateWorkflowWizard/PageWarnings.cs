@@ -108,11 +108,11 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
                 // the outer panel does the vertical scrolling. For example, a 20 px header, a 17
                 // px scroll bar and three 22 px rows give 20 + 17 + 15 + 66 = 118. The sum covers
                 // all rows so far, so the last pass sets the final height.
-                int hh = dataGridLists.ColumnHeadersHeight + 
+                int gridHeight = dataGridLists.ColumnHeadersHeight + 
                          SystemInformation.HorizontalScrollBarHeight + 15;
                 foreach (DataGridViewRow r in dataGridLists.Rows)
-                    hh += r.Height;
-                dataGridLists.Height = hh;
+                    gridHeight += r.Height;
+                dataGridLists.Height = gridHeight;
             }
 
             if (dataGridLists.RowCount == 0)
@@ -170,11 +170,11 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
                 }
 
                 // Same sizing rule as the lists grid.
-                int hh = dataGridFields.ColumnHeadersHeight +
+                int gridHeight = dataGridFields.ColumnHeadersHeight +
                          SystemInformation.HorizontalScrollBarHeight + 15;
                 foreach (DataGridViewRow r in dataGridFields.Rows)
-                    hh += r.Height;
-                dataGridFields.Height = hh;
+                    gridHeight += r.Height;
+                dataGridFields.Height = gridHeight;
             }
 
             if (dataGridFields.RowCount == 0)

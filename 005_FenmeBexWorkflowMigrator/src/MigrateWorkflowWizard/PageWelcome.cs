@@ -55,24 +55,24 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
             }
             else
             {
-                // When Packages is not null, it must hold at least one package, because index 0 is
+                // When Workflows is not null, it must hold at least one package, because index 0 is
                 // read without a check.
-                bool isTargetDefined = Wizard.Packages != null && Wizard.Packages[0].Context != null;
+                bool isFromSite = Wizard.Workflows != null && Wizard.Workflows[0].Context != null;
                 string url = Wizard.Source;
-                string objName = Wizard.Packages != null
-                    ? Properties.Resources.StrWorkflow.ToLower() + " " + "\"" + Wizard.Packages[0].Title + "\""
+                string objName = Wizard.Workflows != null
+                    ? Properties.Resources.StrWorkflow.ToLower() + " " + "\"" + Wizard.Workflows[0].Title + "\""
                     : Properties.Resources.StrWorkflow;
-                if (Wizard.Packages != null && Wizard.Packages.Length > 1)
+                if (Wizard.Workflows != null && Wizard.Workflows.Length > 1)
                 {
                     // With several packages the text shows a count, e.g. "3 workflows", instead of
                     // a quoted title.
-                    objName = Wizard.Packages.Length.ToString() + " " +
+                    objName = Wizard.Workflows.Length.ToString() + " " +
                               Properties.Resources.StrWorkflows.ToLower();
                 }
 
                 linkLabel.Text = String.Format(Properties.Resources.StrMigrateWizardWelcome, objName, url);
                 linkLabel.Links.Clear();
-                if (isTargetDefined)
+                if (isFromSite)
                 {
                     // This assumes the formatted text ends with the URL followed by exactly one
                     // character. For example, with 40 characters of text and a 20-character URL,

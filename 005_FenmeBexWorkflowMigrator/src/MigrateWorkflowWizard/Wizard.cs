@@ -64,9 +64,9 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 
 			// With no items given, the user must pick a source file. With more than one item, the
 			// multi-item settings page replaces the single one.
-			if (Packages == null)
+			if (Workflows == null)
 				UndoPageSkipping(PageOpenFile);
-			else if (Packages.Count() > 1)
+			else if (Workflows.Count() > 1)
 				ShowSettingsMulti();
 
 			if(IsUploadWizard)
@@ -78,7 +78,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 		/// <summary>
 		/// Returns null while Items is null, otherwise a fresh array cast from Items.
 		/// </summary>
-		public WorkflowItemBase[] Packages
+		public WorkflowItemBase[] Workflows
 		{
 			get
 			{

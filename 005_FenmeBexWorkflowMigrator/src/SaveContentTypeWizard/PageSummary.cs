@@ -66,8 +66,8 @@ namespace FenmeBex.WorkflowMigrator.SaveContentTypeWizard
             if (Wizard.MoveForward)
             {
                 Wizard.PageActions.ClearInitialActions();
-                SaveContentTypeAction listAction = new SaveContentTypeAction(Wizard.SourceContentTypes, Wizard.Filename, Wizard.LogFile);
-                Wizard.PageActions.AddInitialAction(listAction);
+                SaveContentTypeAction saveAction = new SaveContentTypeAction(Wizard.SourceContentTypes, Wizard.Filename, Wizard.LogFile);
+                Wizard.PageActions.AddInitialAction(saveAction);
             }
 
             return base.Deactivated();

@@ -24,10 +24,10 @@ namespace FenmeBex.WorkflowMigrator.SaveContentTypeWizard
                 linkLabel.Text = welcomeText;
                 // Link start is the position of "{1}" shifted by the title length minus the 3
                 // characters of "{0}".
-                int offsetList = Properties.Resources.StrSaveContentTypeWelcomeText.IndexOf("{1}") + sourceTitle.Length - 3;
+                int linkStart = Properties.Resources.StrSaveContentTypeWelcomeText.IndexOf("{1}") + sourceTitle.Length - 3;
 
                 linkLabel.Links.Clear();
-                linkLabel.Links.Add(offsetList, sourceUrl.Length);
+                linkLabel.Links.Add(linkStart, sourceUrl.Length);
                 linkLabel.Tag = sourceUrl;
             }
             else
@@ -37,10 +37,10 @@ namespace FenmeBex.WorkflowMigrator.SaveContentTypeWizard
                 linkLabel.Text = welcomeText;
                 // Here the shift is the digit count of the number of content types minus 3, for
                 // example 1 - 3 = -2 for 5.
-                int offsetList = Properties.Resources.StrSaveContentTypeManyWelcomeText.IndexOf("{1}") + Wizard.SourceContentTypes.Length.ToString().Length - 3;
+                int linkStart = Properties.Resources.StrSaveContentTypeManyWelcomeText.IndexOf("{1}") + Wizard.SourceContentTypes.Length.ToString().Length - 3;
 
                 linkLabel.Links.Clear();
-                linkLabel.Links.Add(offsetList, sourceUrl.Length);
+                linkLabel.Links.Add(linkStart, sourceUrl.Length);
                 linkLabel.Tag = sourceUrl;
             }
         }

@@ -47,16 +47,16 @@ namespace FenmeBex.WorkflowMigrator.SaveListWizard
                 };
 
             //get the list selected and their dependencies, this should be lookuped lists at least.
-            IEnumerable<ListItem> listToSave = AddLookupLists(_lists);
+            IEnumerable<ListItem> listsToSave = AddLookupLists(_lists);
 
             try
             {
                 // Lists reached from several selected lists are kept once, by Id, in first-seen
                 // order.
-                listToSave = RemoveDuplicates(listToSave);
+                listsToSave = RemoveDuplicates(listsToSave);
 
                 //hook event handler for lists selected and lookup lists
-                foreach (ListItem l in listToSave)
+                foreach (ListItem l in listsToSave)
                 {
                     l.FileSaveFailed += FileSaveFailed;
                     l.SerializeProgress += listProgress;
@@ -73,7 +73,7 @@ namespace FenmeBex.WorkflowMigrator.SaveListWizard
                 package.SaveProgress += packageProgress;
 
                 //add the lists to the package before save the package content.
-                package.Lists.AddRange(listToSave);
+                package.Lists.AddRange(listsToSave);
                 package.Save(_targetFile);
                 package.SaveProgress -= packageProgress;
                 // Cleared so the finished row shows no leftover progress text.
@@ -82,7 +82,7 @@ namespace FenmeBex.WorkflowMigrator.SaveListWizard
             finally
             {
                 //unhook to prevent memory leak.
-                foreach (ListItem l in listToSave)
+                foreach (ListItem l in listsToSave)
                 {
                     l.FileSaveFailed -= FileSaveFailed;
                     l.SerializeProgress -= listProgress;

@@ -29,12 +29,12 @@ namespace FenmeBex.WorkflowMigrator.SaveTermWizard
                 PercentDone = e.PercentDone;
                 StatusMessage = !string.IsNullOrEmpty(e.Message) ? e.Message : Properties.Resources.StrSaving;
             };
-            var contexts = _terms.Where(t => t.Context != null).Select(t => t.Context.RetryHandler).ToArray();
+            var retryHandlers = _terms.Where(t => t.Context != null).Select(t => t.Context.RetryHandler).ToArray();
             using (var package = new Package())
             {
                 try
                 {
-                    foreach (var handler in contexts)
+                    foreach (var handler in retryHandlers)
                         SubscribeRetryLimitExceeded(handler);
                     package.SaveProgress += packageProgress;
                     package.Terms.AddRange(_terms);
@@ -43,7 +43,7 @@ namespace FenmeBex.WorkflowMigrator.SaveTermWizard
                 }
                 finally
                 {
-                    foreach (var handler in contexts)
+                    foreach (var handler in retryHandlers)
                         UnsubscribeRetryLimitExceeded(handler);
                     package.SaveProgress -= packageProgress;
                 }

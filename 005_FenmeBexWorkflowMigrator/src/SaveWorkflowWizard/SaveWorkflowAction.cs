@@ -50,9 +50,9 @@ namespace FenmeBex.WorkflowMigrator.SaveWorkflowWizard
                 {
                     // Items with no Context have no retry handler to watch, so they are skipped
                     // here and in the finally block.
-                    foreach (var mi in _workflows.Where(t => t.Context != null))
+                    foreach (var workflow in _workflows.Where(t => t.Context != null))
                     {
-                        SubscribeRetryLimitExceeded(mi.Context.RetryHandler);
+                        SubscribeRetryLimitExceeded(workflow.Context.RetryHandler);
                     }
                     
                     package.SaveProgress += saveProgressHandler;
@@ -69,9 +69,9 @@ namespace FenmeBex.WorkflowMigrator.SaveWorkflowWizard
                 {
                     // Runs even when the save throws, so every retry subscription made above is
                     // removed.
-                    foreach (var mi in _workflows.Where(t => t.Context != null))
+                    foreach (var workflow in _workflows.Where(t => t.Context != null))
                     {
-                        UnsubscribeRetryLimitExceeded(mi.Context.RetryHandler);
+                        UnsubscribeRetryLimitExceeded(workflow.Context.RetryHandler);
                     }
                 }
             }

@@ -255,7 +255,7 @@ namespace FenmeBex.Tests.ConsoleItems
 				var grid = ConsoleListTests.Find<DataGridView>(wizard.PageSettings);
 				Func<WorkflowTemplateType, string> columns = type =>
 				{
-					wizard.Packages = workflows.Where(w => w.WorkflowType == type).Take(1).ToArray();
+					wizard.Workflows = workflows.Where(w => w.WorkflowType == type).Take(1).ToArray();
 					wizard.PageSettings.Activated();
 					Pump(() => grid.Enabled);
 					return string.Join(", ", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText));

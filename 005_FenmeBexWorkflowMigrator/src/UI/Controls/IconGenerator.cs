@@ -19,21 +19,21 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
                     bw.Write((short)0);
                     bw.Write((short)1);
                     bw.Write((short)1);
-                    var w = img.Width;
-                    if (w >= 256)
+                    var width = img.Width;
+                    if (width >= 256)
                     {
                         // ICO stores 256 as 0 in its one-byte size fields.
-                        w = 0;
+                        width = 0;
                     }
 
-                    bw.Write((byte)w);
-                    var h = img.Height;
-                    if (h >= 256)
+                    bw.Write((byte)width);
+                    var height = img.Height;
+                    if (height >= 256)
                     {
-                        h = 0;
+                        height = 0;
                     }
 
-                    bw.Write((byte)h);
+                    bw.Write((byte)height);
                     bw.Write((byte)0);
                     bw.Write((byte)0);
                     bw.Write((short)0);

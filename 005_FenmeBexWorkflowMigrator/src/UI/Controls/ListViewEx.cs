@@ -310,13 +310,13 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
             }
 
             // Settings are created on first request, so a lookup never fails for a named header.
-            if (!columnSettings.TryGetValue(header.Name, out ColumnSetting s))
+            if (!columnSettings.TryGetValue(header.Name, out ColumnSetting setting))
             {
                 // create if not there
-                s = new ColumnSetting(header.Name);
-                columnSettings.Add(header.Name, s);
+                setting = new ColumnSetting(header.Name);
+                columnSettings.Add(header.Name, setting);
             }
-            return s;
+            return setting;
         }
 
         public IEnumerable<ColumnHeader> ColumnHeaders { get; private set; }
@@ -441,10 +441,10 @@ namespace FenmeBex.WorkflowMigrator.UI.Controls
                 // Every known column whose name is not listed is shown, so an empty list makes all
                 // columns visible. Redraw runs only when something changed.
                 var shouldBeVisible = !hiddenColumnNames.Contains(columnHeader.Name);
-                var currentVisibility = ColumnSetting(columnHeader);
-                if (currentVisibility.IsVisible != shouldBeVisible)
+                var columnSetting = ColumnSetting(columnHeader);
+                if (columnSetting.IsVisible != shouldBeVisible)
                 {
-                    currentVisibility.IsVisible = shouldBeVisible;
+                    columnSetting.IsVisible = shouldBeVisible;
                     hasColumnsToRedraw = true;
                 }
             }

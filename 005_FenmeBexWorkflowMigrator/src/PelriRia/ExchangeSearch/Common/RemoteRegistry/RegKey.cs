@@ -272,8 +272,8 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
 
             // StdRegProv lives in root\default. Packet authentication with impersonation runs the
             // calls as the current user.
-            string path1 = String.Format(@"\\{0}\root\default", machineName);
-            ManagementScope scope = new ManagementScope(path1, options);
+            string scopePath = String.Format(@"\\{0}\root\default", machineName);
+            ManagementScope scope = new ManagementScope(scopePath, options);
             // Connect fails here, before any registry call, if the machine or namespace is
             // unreachable.
             scope.Connect();
