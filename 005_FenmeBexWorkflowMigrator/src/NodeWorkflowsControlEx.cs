@@ -38,7 +38,7 @@ namespace FenmeBex.WorkflowMigrator
             listView.SetupColumn(columnModifiedBy, "ModifiedBy", "ModifiedBy");
             listView.SetupColumn(columnCreated, "Created", "Created", o => ((DateTime)o).ToLocalTime().ToString());
             listView.SetupColumn(columnModified, "Modified", "Modified", o => ((DateTime)o).ToLocalTime().ToString());
-            listView.SetupColumn(columnPlatform, "Platform", "Platform", o => (WorkflowEngine)o == WorkflowEngine.Sfenmebex2007 ? "2010" : "2013");
+            listView.SetupColumn(columnPlatform, "Platform", "Platform", o => (WorkflowEngine)o == WorkflowEngine.SharePoint2007 ? "2010" : "2013");
             listView.ListItemFormat += ListViewItemFormat;
             listView.Sort(columnTitle, true);
         }

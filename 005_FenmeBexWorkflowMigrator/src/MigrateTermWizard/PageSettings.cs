@@ -117,7 +117,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 		}
 
 		/// <summary>
-		/// Loads data from the target SfenmeBex site.
+		/// Loads data from the target SharePoint site.
 		/// </summary>
 		public void BeginRefreshData()
 		{

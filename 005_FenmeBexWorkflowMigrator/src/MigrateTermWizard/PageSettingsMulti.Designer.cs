@@ -58,7 +58,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
 			this.labelRefreshingLists.Name = "labelRefreshingLists";
 			this.labelRefreshingLists.Size = new System.Drawing.Size(401, 20);
 			this.labelRefreshingLists.TabIndex = 0;
-			this.labelRefreshingLists.Text = "Downloading data from the SfenmeBex website...";
+			this.labelRefreshingLists.Text = "Downloading data from the SharePoint website...";
 			this.labelRefreshingLists.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// panelControls

@@ -135,7 +135,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateTermWizard
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.labelWelcome);
             this.Controls.Add(this.linkLabel);
-            this.Description = "This Wizard will help you to migrate SfenmeBex term sets with all nested items to another site.";
+            this.Description = "This Wizard will help you to migrate SharePoint term sets with all nested items to another site.";
             this.Name = "PageWelcome";
             this.Title = "Welcome";
             this.ResumeLayout(false);

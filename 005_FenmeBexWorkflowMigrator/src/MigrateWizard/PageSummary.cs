@@ -307,7 +307,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWizard
 			Controls.Add(tableLayoutPanel1);
 			Controls.Add(listItems);
 			Controls.Add(labelAboutToMigrate);
-			Description = "The Wizard is ready to migrate selected items to the target SfenmeBex site.";
+			Description = "The Wizard is ready to migrate selected items to the target SharePoint site.";
 			Name = "PageSummary";
 			Title = "Ready to Migrate";
 			Load += new EventHandler(PageSummary_Load);

@@ -170,7 +170,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 				case WorkflowTemplateType.Site:
 					// Site workflows hide the automatic start columns; their cells still keep
 					// the package values and are read back in Deactivated.
-					HeaderIsStartOnChange.Visible = false; // can not start site workflows automatically in SfenmeBex
+					HeaderIsStartOnChange.Visible = false; // can not start site workflows automatically in SharePoint
 					HeaderIsStartOnCreate.Visible = false;
 					break;
 			}
@@ -662,7 +662,7 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 			this.labelRefreshingLists.Name = "labelRefreshingLists";
 			this.labelRefreshingLists.Size = new System.Drawing.Size(405, 20);
 			this.labelRefreshingLists.TabIndex = 0;
-			this.labelRefreshingLists.Text = "Downloading data from the SfenmeBex website...";
+			this.labelRefreshingLists.Text = "Downloading data from the SharePoint website...";
 			this.labelRefreshingLists.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// dataGridViewTextBoxColumn1

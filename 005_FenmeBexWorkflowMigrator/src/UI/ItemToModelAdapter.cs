@@ -10,7 +10,7 @@ using System;
 namespace FenmeBex.WorkflowMigrator.UI
 {
     /// <summary>
-    /// Internal adapter to convert SfenmeBex-related items to the corresponding view-models.
+    /// Internal adapter to convert SharePoint-related items to the corresponding view-models.
     /// </summary>
     public static class ItemToModelAdapter
     {
@@ -70,8 +70,8 @@ namespace FenmeBex.WorkflowMigrator.UI
         {
             switch (kind)
             {
-                case WorkflowEngineKind.SharePoint2007: return WorkflowEngine.Sfenmebex2007;
-                case WorkflowEngineKind.SharePoint2010: return WorkflowEngine.Sfenmebex2010;
+                case WorkflowEngineKind.SharePoint2007: return WorkflowEngine.SharePoint2007;
+                case WorkflowEngineKind.SharePoint2010: return WorkflowEngine.SharePoint2010;
                 // A new WorkflowEngineKind value needs a case here, otherwise mapping any workflow
                 // of that kind throws.
                 default: throw new ArgumentOutOfRangeException("kind");

@@ -5,7 +5,7 @@ namespace FenmeBex.WorkflowMigrator.UI
 {
     /// <summary>
     /// Representation of the content type.
-    /// This is basically the view-model associated with the given SfenmeBex content type.
+    /// This is basically the view-model associated with the given SharePoint content type.
     /// </summary>
     public class NodeContentTypeModel : ContentTypeModel
     {

@@ -5,7 +5,7 @@ namespace FenmeBex.WorkflowMigrator.UI
 {
     /// <summary>
     /// Representation of the list.
-    /// This is basically the view-model associated with the SfenmeBex list.
+    /// This is basically the view-model associated with the SharePoint list.
     /// </summary>
     public class NodeListModel : ListModel
     {

@@ -5,8 +5,8 @@ using System.Linq;
 namespace FenmeBex.WorkflowMigrator.UI
 {
     /// <summary>
-    /// Representation of the workflow installed in the SfenmeBex.
-    /// This is basically the view-model associated with the SfenmeBex workflow.
+    /// Representation of the workflow installed in the SharePoint.
+    /// This is basically the view-model associated with the SharePoint workflow.
     /// </summary>
     public class NodeWorkflowModel : WorkflowModel
     {

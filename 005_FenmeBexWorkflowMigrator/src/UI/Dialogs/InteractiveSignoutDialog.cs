@@ -8,7 +8,7 @@ namespace FenmeBex.WorkflowMigrator.UI.Dialogs
     public class InteractiveSignoutDialog : Form
     {
         private System.ComponentModel.IContainer components;
-        public static readonly string SfenmeBexOnlineSignOutUrl = "https://login.microsoftonline.com/common/oauth2/logout";
+        public static readonly string SharePointOnlineSignOutUrl = "https://login.microsoftonline.com/common/oauth2/logout";
 
         private readonly WebBrowser webBrowser;
 
@@ -25,7 +25,7 @@ namespace FenmeBex.WorkflowMigrator.UI.Dialogs
             webBrowser.ScriptErrorsSuppressed = true; //stop error boxes 
             webBrowser.Navigated += WebBrowser_Navigated;
             // Navigation starts here, before the dialog is shown.
-            webBrowser.Navigate(SfenmeBexOnlineSignOutUrl);
+            webBrowser.Navigate(SharePointOnlineSignOutUrl);
         }
 
         private void WebBrowser_Navigated(object sender, WebBrowserNavigatedEventArgs e)
@@ -33,7 +33,7 @@ namespace FenmeBex.WorkflowMigrator.UI.Dialogs
         }
 
         /// <summary>
-        /// logoutUrl only feeds the title; the browser always opens SfenmeBexOnlineSignOutUrl.
+        /// logoutUrl only feeds the title; the browser always opens SharePointOnlineSignOutUrl.
         /// </summary>
         public InteractiveSignoutDialog(string siteName, string logoutUrl): this()
         {

@@ -50,7 +50,7 @@ namespace FenmeBex.Migrator.UI.Model.Users
 
 namespace FenmeBex.Migrator.UI.Model.Workflows
 {
-    public enum WorkflowEngine { Sfenmebex2007, Sfenmebex2010 }
+    public enum WorkflowEngine { SharePoint2007, SharePoint2010 }
 
     public class WorkflowModel
     {
