@@ -47,7 +47,6 @@ namespace FenmeBex.WorkflowMigrator.SaveContentTypeWizard
                 if (!string.IsNullOrEmpty(linkItem.Text))
                     linkItem.Text += ", ";
 
-                int offset = linkItem.Text.Length;
                 linkItem.Text += ct.Title;
             }
 

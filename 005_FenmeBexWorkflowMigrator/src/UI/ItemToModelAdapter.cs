@@ -20,7 +20,7 @@ namespace FenmeBex.WorkflowMigrator.UI
         /// </summary>
         internal static object Map(ContentTypeItem item)
         {
-            var node = new NodeContentTypeModel()
+            return new NodeContentTypeModel()
             {
                 Item = item,
                 Id = item.ContentTypeId,
@@ -30,7 +30,6 @@ namespace FenmeBex.WorkflowMigrator.UI
                 Source = item.SourcePath,
                 Description = item.Description
             };
-            return node;
         }
 
         /// <summary>
@@ -41,7 +40,7 @@ namespace FenmeBex.WorkflowMigrator.UI
         public static NodeWorkflowModel Map(WorkflowItemBase item)
         {
             // ModifiedBy must not be null, or this throws NullReferenceException.
-            var node = new NodeWorkflowModel
+            return new NodeWorkflowModel
             {
                 WorkflowItem = item,
                 Id = item.Id,
@@ -58,7 +57,6 @@ namespace FenmeBex.WorkflowMigrator.UI
                 HasFenmeBexActions = item.HasFenmeBexWorkflowActions,
                 HasCustomActions = item.HasCustomWorkflowActions
             };
-            return node;
         }
 
         /// <summary>
@@ -87,7 +85,7 @@ namespace FenmeBex.WorkflowMigrator.UI
         {
             // Values are copied at mapping time. Later changes to the item are reachable only
             // through Item.
-            var node = new NodeListModel
+            return new NodeListModel
             {
                 Item = item,
                 Id = item.Id,
@@ -98,7 +96,6 @@ namespace FenmeBex.WorkflowMigrator.UI
                 Description = item.Description,
                 Hidden = item.Hidden
             };
-            return node;
         }
     }
 }

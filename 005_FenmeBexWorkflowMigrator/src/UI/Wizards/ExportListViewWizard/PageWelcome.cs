@@ -111,8 +111,7 @@ namespace FenmeBex.WorkflowMigrator.UI.Wizards.ExportListViewWizard
             saveFileDialog.Filter = filter;
             saveFileDialog.DefaultExt = ExportFormat.Extension;
 
-            var dr = saveFileDialog.ShowDialog(this);
-            if (dr == DialogResult.OK)
+            if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
             {
                 textLocation.Text = saveFileDialog.FileName;
             }

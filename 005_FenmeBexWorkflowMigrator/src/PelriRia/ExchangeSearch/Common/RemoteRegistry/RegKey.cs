@@ -170,12 +170,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
                     // __ProviderArchitecture selects the 32- or 64-bit registry view, and
                     // __RequiredArchitecture makes the provider honour it. Default adds no
                     // context, so the provider's own view is used.
-                    options.Context.Add("__ProviderArchitecture", (int)32);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 32);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    options.Context.Add("__ProviderArchitecture", (int)64);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 64);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -220,12 +220,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (view)
             {
                 case RegistryView.v32:
-                    mparms.Context.Add("__ProviderArchitecture", (int)32);
-                    mparms.Context.Add("__RequiredArchitecture", (bool)true);
+                    mparms.Context.Add("__ProviderArchitecture", 32);
+                    mparms.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    mparms.Context.Add("__ProviderArchitecture", (int)64);
-                    mparms.Context.Add("__RequiredArchitecture", (bool)true);
+                    mparms.Context.Add("__ProviderArchitecture", 64);
+                    mparms.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -296,12 +296,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (View)
             {
                 case RegistryView.v32:
-                    options.Context.Add("__ProviderArchitecture", (int)32);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 32);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    options.Context.Add("__ProviderArchitecture", (int)64);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 64);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -387,12 +387,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (View)
             {
                 case RegistryView.v32:
-                    options.Context.Add("__ProviderArchitecture", (int)32);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 32);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    options.Context.Add("__ProviderArchitecture", (int)64);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 64);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
