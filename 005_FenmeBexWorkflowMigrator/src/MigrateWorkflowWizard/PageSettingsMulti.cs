@@ -224,8 +224,8 @@ namespace FenmeBex.WorkflowMigrator.MigrateWorkflowWizard
 						var contentTypeItem = (ContentTypeCellItem)((ContentTypeCell)row.Cells[HeaderContentType.Index]).Value;
 						switch (contentTypeItem.Id)
 						{
-							case "{0685B61A-86BE-4E96-8D81-F9CF93883BAA}": break;
-							case "{5B8914F9-01D8-4447-A404-57F5318F2117}": 
+							case ContentTypeCell.CopyContentOptionDoNotCopy: break;
+							case ContentTypeCell.ContentTypeOptionCopy: 
 								isCopyContentType = true;
 								break;
 							default:

@@ -430,8 +430,9 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
         }
 
         /// <summary>
-        /// These are the predefined HKEY handle values that StdRegProv expects. For example,
-        /// unchecked((uint)-2147483648) is 2147483648, which is 0x80000000 (HKEY_CLASSES_ROOT).
+        /// These are the predefined HKEY handle values that StdRegProv expects: each hive's
+        /// RegistryHive value read as uint. For example, unchecked((uint)RegistryHive.ClassesRoot)
+        /// is 2147483648, which is 0x80000000 (HKEY_CLASSES_ROOT).
         /// Hives not listed, such as PerformanceData, throw ArgumentException.
         /// </summary>
         public static uint GetHiveNumeric(Microsoft.Win32.RegistryHive hive)
@@ -439,17 +440,17 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (hive)
             {
                 case Microsoft.Win32.RegistryHive.ClassesRoot:
-                    return unchecked((uint)-2147483648);
+                    return unchecked((uint)RegistryHive.ClassesRoot);
                 case Microsoft.Win32.RegistryHive.CurrentConfig:
-                    return unchecked((uint)-2147483643);
+                    return unchecked((uint)RegistryHive.CurrentConfig);
                 case Microsoft.Win32.RegistryHive.CurrentUser:
-                    return unchecked((uint)-2147483647);
+                    return unchecked((uint)RegistryHive.CurrentUser);
                 case Microsoft.Win32.RegistryHive.LocalMachine:
-                    return unchecked((uint)-2147483646);
+                    return unchecked((uint)RegistryHive.LocalMachine);
                 case Microsoft.Win32.RegistryHive.Users:
-                    return unchecked((uint)-2147483645);
+                    return unchecked((uint)RegistryHive.Users);
                 case Microsoft.Win32.RegistryHive.DynData:
-                    return unchecked((uint)-2147483642);
+                    return unchecked((uint)RegistryHive.DynData);
                 default:
                     throw new ArgumentException();
             }
