@@ -47,7 +47,6 @@ namespace FenmeBex.WorkflowMigrator.SaveContentTypeWizard
                 if (!string.IsNullOrEmpty(linkItem.Text))
                     linkItem.Text += ", ";
 
-                int offset = linkItem.Text.Length;
                 linkItem.Text += ct.Title;
             }
 
@@ -66,8 +65,8 @@ namespace FenmeBex.WorkflowMigrator.SaveContentTypeWizard
             if (Wizard.MoveForward)
             {
                 Wizard.PageActions.ClearInitialActions();
-                SaveContentTypeAction listAction = new SaveContentTypeAction(Wizard.SourceContentTypes, Wizard.Filename, Wizard.LogFile);
-                Wizard.PageActions.AddInitialAction(listAction);
+                SaveContentTypeAction saveAction = new SaveContentTypeAction(Wizard.SourceContentTypes, Wizard.Filename, Wizard.LogFile);
+                Wizard.PageActions.AddInitialAction(saveAction);
             }
 
             return base.Deactivated();

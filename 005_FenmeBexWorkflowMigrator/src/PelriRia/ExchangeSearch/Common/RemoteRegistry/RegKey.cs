@@ -170,12 +170,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
                     // __ProviderArchitecture selects the 32- or 64-bit registry view, and
                     // __RequiredArchitecture makes the provider honour it. Default adds no
                     // context, so the provider's own view is used.
-                    options.Context.Add("__ProviderArchitecture", (int)32);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 32);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    options.Context.Add("__ProviderArchitecture", (int)64);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 64);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -220,12 +220,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (view)
             {
                 case RegistryView.v32:
-                    mparms.Context.Add("__ProviderArchitecture", (int)32);
-                    mparms.Context.Add("__RequiredArchitecture", (bool)true);
+                    mparms.Context.Add("__ProviderArchitecture", 32);
+                    mparms.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    mparms.Context.Add("__ProviderArchitecture", (int)64);
-                    mparms.Context.Add("__RequiredArchitecture", (bool)true);
+                    mparms.Context.Add("__ProviderArchitecture", 64);
+                    mparms.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -272,8 +272,8 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
 
             // StdRegProv lives in root\default. Packet authentication with impersonation runs the
             // calls as the current user.
-            string path1 = String.Format(@"\\{0}\root\default", machineName);
-            ManagementScope scope = new ManagementScope(path1, options);
+            string scopePath = String.Format(@"\\{0}\root\default", machineName);
+            ManagementScope scope = new ManagementScope(scopePath, options);
             // Connect fails here, before any registry call, if the machine or namespace is
             // unreachable.
             scope.Connect();
@@ -296,12 +296,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (View)
             {
                 case RegistryView.v32:
-                    options.Context.Add("__ProviderArchitecture", (int)32);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 32);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    options.Context.Add("__ProviderArchitecture", (int)64);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 64);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -387,12 +387,12 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (View)
             {
                 case RegistryView.v32:
-                    options.Context.Add("__ProviderArchitecture", (int)32);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 32);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.v64:
-                    options.Context.Add("__ProviderArchitecture", (int)64);
-                    options.Context.Add("__RequiredArchitecture", (bool)true);
+                    options.Context.Add("__ProviderArchitecture", 64);
+                    options.Context.Add("__RequiredArchitecture", true);
                     break;
                 case RegistryView.Default:
                     break;
@@ -430,8 +430,9 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
         }
 
         /// <summary>
-        /// These are the predefined HKEY handle values that StdRegProv expects. For example,
-        /// unchecked((uint)-2147483648) is 2147483648, which is 0x80000000 (HKEY_CLASSES_ROOT).
+        /// These are the predefined HKEY handle values that StdRegProv expects: each hive's
+        /// RegistryHive value read as uint. For example, unchecked((uint)RegistryHive.ClassesRoot)
+        /// is 2147483648, which is 0x80000000 (HKEY_CLASSES_ROOT).
         /// Hives not listed, such as PerformanceData, throw ArgumentException.
         /// </summary>
         public static uint GetHiveNumeric(Microsoft.Win32.RegistryHive hive)
@@ -439,17 +440,17 @@ namespace PelriRia.ExchangeSearch.Common.RemoteRegistry
             switch (hive)
             {
                 case Microsoft.Win32.RegistryHive.ClassesRoot:
-                    return unchecked((uint)-2147483648);
+                    return unchecked((uint)RegistryHive.ClassesRoot);
                 case Microsoft.Win32.RegistryHive.CurrentConfig:
-                    return unchecked((uint)-2147483643);
+                    return unchecked((uint)RegistryHive.CurrentConfig);
                 case Microsoft.Win32.RegistryHive.CurrentUser:
-                    return unchecked((uint)-2147483647);
+                    return unchecked((uint)RegistryHive.CurrentUser);
                 case Microsoft.Win32.RegistryHive.LocalMachine:
-                    return unchecked((uint)-2147483646);
+                    return unchecked((uint)RegistryHive.LocalMachine);
                 case Microsoft.Win32.RegistryHive.Users:
-                    return unchecked((uint)-2147483645);
+                    return unchecked((uint)RegistryHive.Users);
                 case Microsoft.Win32.RegistryHive.DynData:
-                    return unchecked((uint)-2147483642);
+                    return unchecked((uint)RegistryHive.DynData);
                 default:
                     throw new ArgumentException();
             }
